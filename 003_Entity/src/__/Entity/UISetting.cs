@@ -1,0 +1,7 @@
+namespace Entity
+{
+    public class UISetting
+    {
+        public string ThemeName { get; set; }
+    }
+}

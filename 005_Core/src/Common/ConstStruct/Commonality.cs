@@ -1,0 +1,8 @@
+namespace Common.Struct
+{
+    public struct ProtoHead
+    {
+        public int commandCode;
+        public int sequenceNo;
+    }
+}

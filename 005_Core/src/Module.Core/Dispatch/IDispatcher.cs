@@ -1,0 +1,9 @@
+using Common.Struct;
+
+namespace ServiceProxy
+{
+    public interface IDispatcher
+    {
+        void Dispatch(Package package);
+    }
+}

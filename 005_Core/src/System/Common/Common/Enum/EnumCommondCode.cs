@@ -1,0 +1,87 @@
+using System;
+
+namespace Common.Enum
+{
+    public enum EnumCommandCode
+    {
+        PAY_CHANGE = 0x0052,
+
+        // 报错返回
+        NETCMD_CM_ERROR = 0x10101,
+
+        NETCMD_LOGIN_BASE = 0x10200,
+
+        NETCMD_HEARTBEAT = 0x102FE,
+
+        NETCMD_LOGIN = 0x10201,
+
+        NETCMD_GETONLINEUSER = 0x10203,
+
+        NETCMD_LOGIN_FINI = 0x102FF,
+
+        NETCMD_USERINFO_BASE = 0x10400,
+
+        NETCMD_USER_ADD = 0x10401,
+
+        NETCMD_USER_GETLIST = 0x10403,
+
+        NETCMD_USER_GETINFO = 0x10404,
+
+        NETCMD_USER_BARGINADJUSTSET = 0x10409,
+
+        NETCMD_USER_GET_CONTRACTWHITELIST = 0x10412,
+
+        NETCMD_USERINFO_FINI = 0x104FF,
+
+        NETCMD_GFTRADE_BASE = 0x10500,
+
+        CMD53 = 0x10503,  // 交易通知
+
+        NETCMD_MARKETDATA_HIGHLOWPRICE = 0x10504,
+
+        NETCMD_KDATA = 0x10509,
+
+        NETCMD_TICKDATA = 0x1050A,
+
+        NETCMD_MARKETDATA_REGISTER_V3 = 0x1050C,
+
+        NETCMD_GFTRADE_FINI = 0x105FF,    // 交易模块结束
+
+        // 用户自动策略设置
+        NETCMD_ADDUSERAUTOSTRATEGY = 0x11101,
+
+        NETCMD_DELUSERAUTOSTRATEGY = 0x11102,
+
+        NETCMD_MODUSERAUTOSTRATEGY = 0x11103,
+
+        NETCMD_ROSUSERAUTOSTRATEGY = 0x11104,
+
+        // 报盘模块自定义格式定义
+        NETCMD_REPORT_BASE = 0x11000,
+
+        NETCMD_REQUEST_REPORT_CLOSE_RECORD = 0x11001,
+
+        NETCMD_REQUEST_REPORT_SETTLEMENT_RECORD = 0x11002,
+
+        NETCMD_REQUEST_REPORT_SETTLEMENT_PRICE = 0x11003,
+
+        NETCMD_REPORT_SETTLEMENT_COMMAND = 0x11004,
+
+        NETCMD_REPORT_SETTLE_MONEY_COMMAND= 0x11005,
+
+        NETCMD_REPORT_CONFIRM_SETTLEMENT = 0x11006,
+
+        NETCMD_REPORT_FINI = 0x110FF,    // 报盘模块结束
+
+        GetOpenCloseTime = 0x01,
+
+        LOSS_TOKEN = 0x0046,
+
+        REMOTE_LOGIN = 0x0040,
+
+        GetOrderCharge_Notice =0x0002,
+
+        NETCMD_TRADEDEAL = 0x03,       // 成交通知码
+
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+
+namespace Common.Enum
+{
+    /// <summary>
+    /// K线类型分类
+    /// </summary>
+    public enum EnumKType
+    {
+        [System.ComponentModel.Description("分时图")]
+        Trend = 0,
+        [System.ComponentModel.Description("Tick")]
+        Tick = 100,
+        [System.ComponentModel.Description("分钟线")]	
+        M1 = 1,
+        [System.ComponentModel.Description("3分钟线")]
+        M3 = 3,
+        [System.ComponentModel.Description("5分钟线")]
+        M5 = 5,
+        [System.ComponentModel.Description("10分钟线")]
+        M10 = 10,
+        [System.ComponentModel.Description("15分钟线")]
+        M15 = 15,
+        [System.ComponentModel.Description("30分钟线")]
+        M30 = 30,
+        [System.ComponentModel.Description("1小时线")]
+        M60 = 60,
+        [System.ComponentModel.Description("2小时线")]
+        M120 = 120,
+        [System.ComponentModel.Description("4小时线")]
+        M240 = 240,
+        [System.ComponentModel.Description("任意NM")]
+        MN = 999,
+        [System.ComponentModel.Description("日线")]
+        D1 = 24,
+        [System.ComponentModel.Description("周线")]
+        W1 = 25,
+        [System.ComponentModel.Description("月线")]
+        MM1 = 26,
+        [System.ComponentModel.Description("任意天")]
+        MD = 9999,
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Common.Enum
+{
+    public enum EnumUserPositionQueryType
+    {
+        ByInstrumentId = 1,
+        ByUserId = 2,
+        ByAccountName = 3,
+    }
+}

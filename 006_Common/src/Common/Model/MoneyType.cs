@@ -1,0 +1,14 @@
+namespace Common.Model
+{
+    /// <summary>
+    /// 币种
+    /// </summary>
+    public enum MoneyType
+    {
+        None                        = 0,
+        RMB                         = 1,
+        USD                         = 2,
+        EUR                         = 3,
+        HKD                         = 4,
+    }
+}

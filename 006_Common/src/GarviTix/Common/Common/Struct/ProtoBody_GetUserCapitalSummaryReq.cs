@@ -1,0 +1,15 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Common.Struct
+{
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi, Pack = 1, Size = 0)]
+    public struct ProtoBody_GetUserCapitalSummaryReq
+    {
+        public Int32 pageIndex;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 20)]
+        public String startTime;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 20)]
+        public String endTime;
+    }
+}

@@ -1,0 +1,38 @@
+using IxreTo.Chart;
+using IxreTo.AlsaRix.Common;
+using IxreTo.AlsaRix.Dialog;
+using IxreTo.AlsaRix.Engine;
+using IxreTo.AlsaRix.IndicatorConfig;
+using IxreTo.AlsaRix.Resource;
+using IxreTo.Util;
+using Zendalin.QuantBox.Util.FutureInfoUtils;
+using Telerik.Windows.Controls.Input;
+using System.Windows;
+using Bracket = IxreTo.AlsaRix.IndicatorConfig.Bracket;
+using CheckBox = System.Windows.Controls.CheckBox;
+using System.Windows.Controls;
+using Popup = System.Windows.Controls.Primitives.Popup;
+using TelerikChartDataPoint = Telerik.Windows.Controls.ChartView.DataPoint;
+using MessageBox = System.Windows.MessageBox;
+using IxreTo.AlsaRix.Model;
+
+namespace IxreTo.AlsaRix.Controls
+{
+    /// <summary>
+    /// ChartView.xaml 的交互逻辑
+    /// </summary>
+    public partial class ChartView : UserControl
+    {
+        public static int DebugQuoteCount = 0;
+        public static int DebugAllQuoteCount = 0;
+        public static int CreateCount = 0;
+        public static int DisposeCount = 0;
+        public static int UnloadCount = 0;
+        private static int Count;
+
+        public static int a = 0;
+        static bool X888Flag = false;
+        private static object myLock = new object();
+
+    }
+}
