@@ -28,7 +28,7 @@ namespace Common.Util
         static AppGlobal()
         {
             Logger = LogHelper.LogHelperFactory.Logger;
-            Logger.LogLevel = LogLevel.DEBUG;
+            Logger.LogLevel = LogLevel.Debug;
         }
 
         /// <summary>
@@ -61,5 +61,15 @@ namespace Common.Util
         /// 关闭连接标志
         /// </summary>
         public static bool CloseConnectFlag { get; set; }
+
+        /// <summary>
+        /// 委托单列表锁
+        /// </summary>
+        public static readonly object TrustOrderListLock = new object();
+
+        /// <summary>
+        /// 持仓列表锁
+        /// </summary>
+        public static readonly object PositionLock = new object();
     }
 }

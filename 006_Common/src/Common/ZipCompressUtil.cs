@@ -308,7 +308,7 @@ public static class ZipCompressUtil
     /// <param name="staticFolder"></param>
     public static void Zip(string sourceFolder, ZipOutputStream zos, string staticFolder)
     {
-        ICSharpCode.SharpZipLib.Checksums.Crc32 crc = new ICSharpCode.SharpZipLib.Checksums.Crc32();
+        ICSharpCode.SharpZipLib.Checksum.Crc32 crc = new ICSharpCode.SharpZipLib.Checksum.Crc32();
 
         string[] filesystemEntries = Directory.GetFileSystemEntries(sourceFolder);
         foreach (string file in filesystemEntries)

@@ -24,6 +24,10 @@ namespace Entity
         private bool _limitOpenOrder = false;
 
         public int UserID { get; set; }
+        /// <summary>
+        /// 付费剩余天数,0为未付费
+        /// </summary>
+        public int Days { get; set; }
         public EnumUserType UserType
         {
             get { return _userType; }

@@ -41,7 +41,7 @@ namespace Entity
         {
             get
             {
-                if (_direction == EnumDirection.BUY)
+                if (_direction == EnumDirection.Buy)
                     return CustomBrushes.RED_BRUSH;
                 else
                     return CustomBrushes.DARK_GREEN_BRUSH;

@@ -35,13 +35,13 @@ namespace Entity
         {
             get
             {
-                if(OrderStatus == EnumSPLOrderStatus.WORKING)
+                if(OrderStatus == EnumSPLOrderStatus.Working)
                     return "工作中";
-                else if (OrderStatus == EnumSPLOrderStatus.CANCEL)
+                else if (OrderStatus == EnumSPLOrderStatus.UserCancel)
                     return "已撤销";
-                else if (OrderStatus == EnumSPLOrderStatus.TRIGGERED)
+                else if (OrderStatus == EnumSPLOrderStatus.Triggered)
                     return "已触发";
-                else if (OrderStatus == EnumSPLOrderStatus.INVALID)
+                else if (OrderStatus == EnumSPLOrderStatus.Failure)
                     return "已失效";
                 return "";
             }

@@ -129,11 +129,11 @@ namespace Entity
         {
             get
             {
-                if (Direction == EnumDirection.BUY)
+                if (Direction == EnumDirection.Buy)
                 {
                     return "买入";
                 }
-                else if (Direction == EnumDirection.SELL)
+                else if (Direction == EnumDirection.Sell)
                 {
                     return "卖出";
                 }
@@ -145,7 +145,7 @@ namespace Entity
         {
             get
             {
-                if (Direction == EnumDirection.BUY)
+                if (Direction == EnumDirection.Buy)
                 {
                     return CustomBrushes.RED_BRUSH;
                 }
@@ -161,19 +161,19 @@ namespace Entity
         {
             get
             {
-                if (OpenOffsetFlag == EnumOpenOffsetFlag.OPEN)
+                if (OpenOffsetFlag == EnumOpenOffsetFlag.Open)
                 {
                     return "开仓";
                 }
-                else if (OpenOffsetFlag == EnumOpenOffsetFlag.OFFSETTODAY)
+                else if (OpenOffsetFlag == EnumOpenOffsetFlag.OffsetToday)
                 {
                     return "平今";
                 }
-                else if (OpenOffsetFlag == EnumOpenOffsetFlag.OFFSETPREVIOUS)
+                else if (OpenOffsetFlag == EnumOpenOffsetFlag.OffsetYesterday)
                 {
                     return "平昨";
                 }
-                else if (OpenOffsetFlag == EnumOpenOffsetFlag.OFFSET)
+                else if (OpenOffsetFlag == EnumOpenOffsetFlag.Offset)
                 {
                     return "平仓";
                 }
@@ -243,11 +243,11 @@ namespace Entity
         {
             get
             {
-                if (Direction == EnumDirection.BUY)
+                if (Direction == EnumDirection.Buy)
                 {
                     return "买入";
                 }
-                else if (Direction == EnumDirection.SELL)
+                else if (Direction == EnumDirection.Sell)
                 {
                     return "卖出";
                 }
@@ -258,7 +258,7 @@ namespace Entity
         {
             get
             {
-                if (Direction == EnumDirection.BUY)
+                if (Direction == EnumDirection.Buy)
                 {
                     return CustomBrushes.RED_BRUSH;
                 }
@@ -323,19 +323,19 @@ namespace Entity
         {
             get
             {
-                if (OpenOffsetFlag == EnumOpenOffsetFlag.OPEN)
+                if (OpenOffsetFlag == EnumOpenOffsetFlag.Open)
                 {
                     return "开仓";
                 }
-                else if (OpenOffsetFlag == EnumOpenOffsetFlag.OFFSETTODAY)
+                else if (OpenOffsetFlag == EnumOpenOffsetFlag.OffsetToday)
                 {
                     return "平今";
                 }
-                else if (OpenOffsetFlag == EnumOpenOffsetFlag.OFFSETPREVIOUS)
+                else if (OpenOffsetFlag == EnumOpenOffsetFlag.OffsetYesterday)
                 {
                     return "平昨";
                 }
-                else if (OpenOffsetFlag == EnumOpenOffsetFlag.OFFSET)
+                else if (OpenOffsetFlag == EnumOpenOffsetFlag.Offset)
                 {
                     return "平仓";
                 }

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using System.Threading.Tasks;
-using Dorsalin.Utils;
+using ELREVIA;
 
 namespace BLL
 {

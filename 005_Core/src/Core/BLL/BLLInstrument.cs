@@ -10,7 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
-using Dorsalin.Utils;
+using ELREVIA;
 
 namespace BLL
 {

@@ -12,7 +12,7 @@ using Core.Dto;
 using Core.Model;
 using Entity;
 using Newtonsoft.Json;
-using Ycfm.Utils;
+using ELREVIA;
 
 namespace BLL
 {

@@ -1,14 +1,14 @@
 using System;
 
-namespace Core.Model
+namespace Common.NewModel
 {
     /// <summary>
     /// ConditionOrder:实体类(属性说明自动提取数据库字段的描述信息)
     /// </summary>
     [Serializable]
-    public class ConditionOrder
+    public class ConditionOrderDto
     {
-        public ConditionOrder()
+        public ConditionOrderDto()
         { }
         #region Model
         public string GoodsName { get; set; }

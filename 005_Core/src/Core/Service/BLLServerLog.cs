@@ -1,5 +1,4 @@
 using Core.Dto;
-using Dorsalin.Log;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -444,7 +444,7 @@ namespace Entity
                     {
                         Status = string.Format("{0}，{1}", EnumHelper.GetDescription(this.OrderWayType), EnumHelper.GetDescription(this.CancelReasonCode));
                     }
-                    if (CancelReasonType != EnumOrderCancelReason.NoeOrderReason && CancelReasonCode != EnumErrorCode.ERR_CANCEL_FORCECANCEL)
+                    if (CancelReasonType != EnumOrderCancelReason.None && CancelReasonCode != EnumErrorCode.ERR_CANCEL_FORCECANCEL)
                     {
                         Status = string.Format("{0}，{1}", EnumHelper.GetDescription(this.OrderWayType), EnumHelper.GetDescription(this.CancelReasonType));
                     }

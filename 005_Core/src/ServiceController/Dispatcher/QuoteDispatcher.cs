@@ -3,8 +3,6 @@ using Common.Enum;
 using Common.Model;
 using Common.Struct;
 using Common.Util;
-using Core.Entity;
-using Core.Net;
 using Entity.Struct;
 using ServiceProxy;
 using System;

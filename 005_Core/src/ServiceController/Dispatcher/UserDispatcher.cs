@@ -8,8 +8,6 @@ using ServiceController.Helper;
 using Common.Util;
 using Common.DataConverter;
 using Common.Model;
-using Core.Entity;
-using Core.Net;
 using Core.Dto;
 using Core.Model;
 

@@ -5,8 +5,6 @@ using Common.Enum;
 using Common.Struct;
 using Common.Util;
 using Common.Model;
-using Easy.Common.Event;
-using Common.EventType;
 
 namespace Entity
 {

@@ -2,20 +2,10 @@ using System;
 using Common.Util;
 using Common.Enum;
 using Common.Struct;
-using Easy.Common.Collection.ThreadSystem;
-using Easy.Common;
-using Easy.Common.Session;
 using Common.Model;
-using Core.Entity;
-using Common.Helper;
 using System.Windows;
 using System.Windows.Controls;
-using Easy.Common.Event;
-using Common.EventType;
 using Core.Dto;
-using Core.Enum;
-using Core.Net.Http;
-using Core.Helper;
 
 namespace Entity
 {

@@ -280,6 +280,39 @@ namespace Common.Enum
 
         //远程登录回20
         REMOTE_LOGIN = 0x40,//64
+        PAY_CHANGE = 0x52,//82
+
+        // JSON协议(DispatcherConverter)使用的命令字
+        CsLogin = NETCMD_LOGIN,
+        CsModifyPassword = NETCMD_UPDLOGINUSERPWD,
+        HEARTBEAT = NETCMD_HEARTBEAT,
+        ReqAllContractData = NETCMD_USER_GETINFO,
+        ReqAllContractDataaByToken = NETCMD_USER_DETAILMONEY,
+        ReqCapitalHistoryPageCall = NETCMD_GET_MONEYCHANGE_HISTORY,
+        ReqAllInstrumentData = NETCMD_REQINSTRUMENTLIST,
+        ReqAllGroup = NETCMD_GET_PRODUCT_CATLIST,
+        ReqGroupInstrument = NETCMD_GET_PRODUCTLIST,
+        ReqServerRangeTime = GetOpenCloseTime,
+        ReqSeverTime = OtherCmd_Detail,
+        PushInfo = GetOrderCharge_Notice,
+        PushState = NETCMD_TRADEDEAL,
+        ReqBuyOrSell = NETCMD_CREATEORDER,
+        ReqCancelOrder = NETCMD_CANCELORDER,
+        CsReqTradeList = NETCMD_GETHOLDPOSITION,
+        ReqOrderListPagecall = NETCMD_GETUSERORDER,
+        ReqHistoryOrderBillList = NETCMD_GETUSERTRADE,
+        ReqConditionAndLossOrder = NETCMD_UPDATE_STOP_LOSS_ORDER,
+        RspConditionAndLossOrder = NETCMD_UPDATE_STOP_LOSS_ORDER,
+        CMD53 = NETCMD_MARKETDATA_REALPRICE,
+        ReqInstrumentQuoteSub = CMD53,
+        NETCMD_KDATA = NETCMD_MARKETDATA_HISTORY_CANDLE,
+        ReqKLineData = NETCMD_KDATA,
+        NETCMD_TICKDATA = NETCMD_MARKETDATA_HISTORY_TICK,
+        ReqRealTimeData = NETCMD_TICKDATA,
+        Sell = CMD71,                   // 新增条件单
+        CancelBuy = CMD73,              // 删除条件单
+        Buy = CMD75,                    // 条件单列表
+        QueryConditionOrder = CMD79,    // 修改条件单
     }
 
     public enum EnumCommandCode_K

@@ -9,10 +9,10 @@ namespace Common.Util
 {
     public static class EnumHelper
     {
-        public static T GetEnumAttribute<T>(Enum enumValue) where T : Attribute
+        public static T GetEnumAttribute<T>(System.Enum enumValue) where T : Attribute
         {
             Type type = enumValue.GetType();
-            string value = Enum.GetName(type, enumValue);
+            string value = System.Enum.GetName(type, enumValue);
 
             if (value == null)
                 return null;
@@ -27,7 +27,7 @@ namespace Common.Util
             return null;
         }
 
-        public static string GetDescription(this Enum enumValue)
+        public static string GetDescription(this System.Enum enumValue)
         {
             DescriptionAttribute attribute = GetEnumAttribute<DescriptionAttribute>(enumValue);
 
@@ -44,9 +44,9 @@ namespace Common.Util
             Dictionary<string, T> dict = new Dictionary<string, T>();
             if (typeof(System.Enum) != typeof(T).BaseType)
                 return dict;
-            foreach (object item in Enum.GetValues(typeof(T)))
+            foreach (object item in System.Enum.GetValues(typeof(T)))
             {
-                string key = ((Enum)item).GetDescription();
+                string key = ((System.Enum)item).GetDescription();
                 T val = (T)item;
                 dict[key] = val;
             }

@@ -31,7 +31,7 @@ namespace BLL.LocalCache
             {
                 return false;
             }
-            AppGlobal.Logger.InfoFormat("LoginUserLocalCache.Add()：添加登录用户缓存,登录名[{0}]",cache.LoginName);
+            AppGlobal.Logger.Info(string.Format("LoginUserLocalCache.Add()：添加登录用户缓存,登录名[{0}]",cache.LoginName));
             if (cache.IsSavePwd)
             {
                 _iniFileOperator.WriteString(cache.LoginName, "LoginPwd", ProtectPwd(cache.LoginPwd));
@@ -53,7 +53,7 @@ namespace BLL.LocalCache
         /// <returns></returns>
         public static bool Remove(string loginName)
         {
-            AppGlobal.Logger.InfoFormat("LoginUserLocalCache.Remove()：移除登录用户缓存,登录名[{0}]", loginName);
+            AppGlobal.Logger.Info(string.Format("LoginUserLocalCache.Remove()：移除登录用户缓存,登录名[{0}]", loginName));
             if (string.IsNullOrEmpty(loginName))
             {
                 return false;

@@ -7,7 +7,7 @@ using ServiceProxy;
 using System.Threading.Tasks;
 using Common.Util;
 using Entity;
-using Dorsalin.Utils;
+using ELREVIA;
 using System.Configuration;
 
 namespace BLL
@@ -49,7 +49,7 @@ namespace BLL
             foreach (var item in DataList)
             {
                 //必须是未处理的字段
-                if (item.OrderStatus == Common.Enum.EnumOrderStatus.Unprocessed)
+                if (item.OrderStatus == Common.Enum.EnumSPLOrderStatus.Working)
                 {
                     //1.找到相同商品，相同方向
                     if (order.InstrumentCode == item.InstrumentCode && order.Direction == item.Direction)

@@ -9,7 +9,7 @@ using Common.Util;
 using Core.Model;
 using Core.Setting;
 using Entity;
-using Ycfm.Utils;
+using ELREVIA;
 using Newtonsoft.Json;
 using Core.Dto;
 using Newtonsoft.Json.Linq;

@@ -6,7 +6,7 @@ using ServiceProxy;
 using System;
 using System.Configuration;
 using System.Threading.Tasks;
-using Dorsalin.Utils;
+using ELREVIA;
 
 namespace BLL
 {
