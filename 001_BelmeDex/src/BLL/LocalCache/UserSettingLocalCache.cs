@@ -1,5 +1,4 @@
 using Common.Enum;
-using Common.Extern;
 using Common.Util;
 using Entity;
 using LogHelper;
@@ -184,43 +183,43 @@ namespace BLL.LocalCache
 
             switch (type)
             {
-                case EnumRemindItemType.Tade_And_Revoke_Need_Remind:
+                case EnumRemindItemType.order_and_revoke_remind:
                     _remind_item.order_and_revoke_remind_ = tmp_value;
                     _iniFileOperator.WriteString("REMIND", "order_and_revoke_remind", tmp_value.ToString());
                     break;
-                case EnumRemindItemType.Order_Insert_Succeed_Remind:
+                case EnumRemindItemType.order_insert_succeed_remind:
                     _remind_item.order_insert_succeed_remind_ = tmp_value;
                     _iniFileOperator.WriteString("REMIND", "order_insert_succeed_remind", tmp_value.ToString());
                     break;
-                case EnumRemindItemType.Order_Insert_Defeat_Remind:
+                case EnumRemindItemType.order_insert_defeat_remind:
                     _remind_item.order_insert_defeat_remind_ = tmp_value;
                     _iniFileOperator.WriteString("REMIND", "order_insert_defeat_remind", tmp_value.ToString());
                     break;
-                case EnumRemindItemType.Order_Trade_Remind:
+                case EnumRemindItemType.order_trade_remind:
                     _remind_item.order_trade_remind_ = tmp_value;
                     _iniFileOperator.WriteString("REMIND", "order_trade_remind", tmp_value.ToString());
                     break;
-                case EnumRemindItemType.Revoke_Succeed_Remind:
+                case EnumRemindItemType.revoke_succeed_remind:
                     _remind_item.revoke_succeed_remind_ = tmp_value;
                     _iniFileOperator.WriteString("REMIND", "revoke_succeed_remind", tmp_value.ToString());
                     break;
-                case EnumRemindItemType.Revoke_Defeat_Remind:
+                case EnumRemindItemType.revoke_defeat_remind:
                     _remind_item.revoke_defeat_remind_ = tmp_value;
                     _iniFileOperator.WriteString("REMIND", "revoke_defeat_remind", tmp_value.ToString());
                     break;
-                case EnumRemindItemType.Stoploss_Order_Create_Tip:
+                case EnumRemindItemType.stoploss_create_remind:
                     _remind_item.stoploss_order_create_tip_ = tmp_value;
                     _iniFileOperator.WriteString("REMIND", "stoploss_order_create_tip", tmp_value.ToString());
                     break;
-                case EnumRemindItemType.Stoploss_Order_Update_Tip:
+                case EnumRemindItemType.stoploss_update_remind:
                     _remind_item.stoploss_order_update_tip_ = tmp_value;
                     _iniFileOperator.WriteString("REMIND", "stoploss_order_update_tip", tmp_value.ToString());
                     break;
-                case EnumRemindItemType.Stoploss_Order_Trigger_Tip:
+                case EnumRemindItemType.stoploss_trigger_remind:
                     _remind_item.stoploss_order_trigger_tip_ = tmp_value;
                     _iniFileOperator.WriteString("REMIND", "stoploss_order_trigger_tip", tmp_value.ToString());
                     break;
-                case EnumRemindItemType.Stoploss_Order_Cancel_Tip:
+                case EnumRemindItemType.stoploss_cancel_remind:
                     _remind_item.stoploss_order_cancel_tip_ = tmp_value;
                     _iniFileOperator.WriteString("REMIND", "stoploss_order_cancel_tip", tmp_value.ToString());
                     break;

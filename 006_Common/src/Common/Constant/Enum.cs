@@ -313,6 +313,106 @@ namespace Common.Enum
         CancelBuy = CMD73,              // 删除条件单
         Buy = CMD75,                    // 条件单列表
         QueryConditionOrder = CMD79,    // 修改条件单
+
+        // 分发器(ServiceController)使用的命令字
+        CREATE_ORDER = NETCMD_CREATEORDER,
+        ORDER_CHANGE = NETCMD_CHANGEORDER,
+        CANCEL_ORDER = NETCMD_CANCELORDER,
+        TRADE_CHANGE = NETCMD_TRADECHANGE,
+        CREATE_CONDITION_AND_LOSS_ORDER = NETCMD_CREATE_CONDITION_AND_STOP_LOSS_ORDER,
+        CANCEL_CONDITION_AND_LOSS_ORDER = NETCMD_CANCEL_CONDITION_AND_STOP_LOSS_ORDER,
+        QUERY_UN_TRIGGER_CONDITION_AND_LOSS_ORDER = NETCMD_GET_CONDITION_AND_STOP_LOSS_ORDER,
+        UPDATE_CONDITION_AND_LOSS_ORDER = NETCMD_UPDATE_STOP_LOSS_ORDER,
+        MODIFY_ORDER_SPL = NETCMD_MODIFYORDER_STOPLOSS,
+        GET_HISTORY_TRADE_DETAIL = OtherCmd_Detail,
+        ORDER_CHARGE_NOTICE = GetOrderCharge_Notice,
+        TRADEDEAL = NETCMD_TRADEDEAL,
+        CREATE_CONDITION_ORDER = CMD71,
+        CREATE_CONDITION_ORDER_RESULT = CMD72,
+        DELETE_CONDITION_ORDER = CMD73,
+        DELETE_CONDITION_ORDER_RESULT = CMD74,
+        CONDITION_ORDER_LIST = CMD75,
+        CONDITION_ORDER_LIST_RESULT = CMD76,
+        CONDITION_ORDER_LIST_CHANGE = CMD78,
+        UPDATE_CONDITION_ORDER = CMD79,
+        CommandCode_TimeOfOpenClose = GetOpenCloseTime,
+        CommandCode_ReqMarketList = NETCMD_REQMARKETLIST,
+        CommandCode_ReqInstrumentInfo = NETCMD_REQINSTRUMENTINFO,
+        CommandCode_ReqInstrumentList = NETCMD_REQINSTRUMENTLIST,
+        CommandCode_ReqInstrumentCts = NETCMD_REQINSTRUMENTCTS,
+        CommandCode_UpdateInstrumentInfo = NETCMD_UPDATEINSTRUMENTINFO,
+        CommandCode_UpdateInstrumentCts = NETCMD_UPDATEINSTRUMENTCTS,
+        CommandCode_ReqInstrumentBaseInfoList = NETCMD_REQCONTRACTBASEINFO,
+        CommandCode_ReqExchangeRate = NETCMD_REQCURRENCYEXCHANGERATE,
+        CommandCode_UpdateCurrencyExchangeRate = NETCMD_UPDATECURRENCYEXCHANGERATE,
+        CommandCode_AddInstrument = NETCMD_REQADDINSTRUMENTINFO,
+        CommandCode_ReqInstrumentMarketList = NETCMD_REQINSTRUMENTMARKETLIST,
+        CommandCode_ReqProductListCat = NETCMD_GET_PRODUCT_CATLIST,
+        CommandCode_ReqProductList = NETCMD_GET_PRODUCTLIST,
+        ReqSystemSet = NETCMD_REQSYSTEMSET,
+        UpdateSystemSet = NETCMD_UPDATESYSTEMSET,
+        GetSystemRunFlag = NETCMD_SYSRUNFLAG_GET,
+        SetSystemRunFlag = NETCMD_SYSRUNFLAG_SET,
+        SysMessage = NETCMD_SYS_MESSAGE,
+        ReceiveSystemNotice = NETCMD_SYSTEM_NOTICE,
+        PushSystemNotice = NETCMD_SYSTEM_NOTICE,
+        ReqSystemNoticeList = NETCMD_REQ_SYSTEM_NOTICE,
+        reqLinkAddress = NETCMD_SYS_PCNEED_ADDRESS,
+        GetViceAccountInfo = NETCMD_REQCTSACCOUNTINFO,
+        UpdateMainAccountInfo = NETCMD_UPDATECTSACCOUNTINFO,
+        GetViceAccountLoginStatus = NETCMD_CTSLOGINSTATUS,
+        LoginViceAccount = NETCMD_CTSLOGINCOMMAND,
+        RegisterMarket = NETCMD_CTSREGISTERMARKET,
+        LoginMainAccount = NETCMD_SPECIALCTS_LOGINCOMMAND,
+        GetMainAccountInfo = NETCMD_REQ_MAINACCOUNTINFO,
+        GetMainAccountLoginStatus = NETCMD_MAINLOGINSTATUS,
+        GetViceAccountList = NETCMD_REQ_MAINACCOUNTLIST,
+        GetQuoteAddressList = NETCMD_REQ_QUOTEADDRESSLIST,
+        ReqChangeCapital = NETCMD_USER_CHANGEMONEY,
+        ReqGetCapital = NETCMD_USER_DETAILMONEY,
+        ReqGetCapitalHistory = NETCMD_GET_MONEYCHANGE_HISTORY,
+        ReqGetCapitalChangeHistory = NETCMD_SYS_GETSPECIALUSERGATHERMONEY,
+        ReqCapitalMonitor = NETCMD_USER_MONEY_MONITOR,
+        ReqGetFundCurve = NETCMD_GET_FUND_CURVE,
+        QueryAllShoutAndShowUser = NETCMD_GET_USER_IF_THEY_CAN_SHOUTORDER,
+        SubscribeShoutOrder = NETCMD_REGISTER_SHOUTORDER_USER,
+        ShoutOrder = NETCMD_SHOUTORDER,
+        ShowTrade = NETCMD_SHOWTRADE,
+        QueryOwnRegisterUser = NRTCMD_GET_REGISTER_SHOUTORDER_USER,
+        SubscribeShowTrade = NETCMD_REGISTER_SHOW_TRADE_USER,
+    }
+
+    /// <summary>
+    /// 交易分发器3.x命令字,与同一请求的EnumCommandCode取值相同
+    /// </summary>
+    public enum EnumCommandCode3x
+    {
+        CREATE_ORDER = EnumCommandCode.ReqBuyOrSell,
+        CANCEL_ORDER = EnumCommandCode.ReqCancelOrder,
+        GET_POSITION = EnumCommandCode.CsReqTradeList,
+        GET_POSITION_REAL_TIME = EnumCommandCode.NETCMD_GETHOLDPOSITION_BYINS,
+        GET_POSITION_CHANGE = EnumCommandCode.NETCMD_GETHOLDPOSITION_BYUSERNAME,
+        GET_POSITION_BY_CONDITION = EnumCommandCode.NETCMD_GETHOLDPOSITION_BYCONDITION,
+        CREATE_CONDITION_AND_LOSS_ORDER = EnumCommandCode.CREATE_CONDITION_AND_LOSS_ORDER,
+        CANCEL_CONDITION_AND_LOSS_ORDER = EnumCommandCode.CANCEL_CONDITION_AND_LOSS_ORDER,
+        UPDATE_CONDITION_AND_LOSS_ORDER = EnumCommandCode.ReqConditionAndLossOrder,
+        QUERY_UN_TRIGGER_CONDITION_AND_LOSS_ORDER = EnumCommandCode.QUERY_UN_TRIGGER_CONDITION_AND_LOSS_ORDER,
+        MODIFY_ORDER_SPL = EnumCommandCode.MODIFY_ORDER_SPL,
+        GET_UNFINISHED_ORDER_LIST = EnumCommandCode.ReqOrderListPagecall,
+        GET_TRADE_HISTORY_LIST = EnumCommandCode.ReqHistoryOrderBillList,
+        GET_USER_ORDERS = EnumCommandCode.NETCMD_GETUSERORDERBYDATE,
+        GET_USER_HISTORY_ORDER = EnumCommandCode.NETCOM_GETUSERORDERBYDATEANDTYPE,
+        FORCE_CLOSE_ALL = EnumCommandCode.NETCOM_FROCECLOSE_BY_INSTRUMENT,
+        GET_INSTRUMENT_TRADE_HISTORY = EnumCommandCode.NETCOM_GETTRADERECORDBYINSTRUMENT,
+    }
+
+    /// <summary>
+    /// 系统运行许可标志
+    /// </summary>
+    public enum EnumPermitFlag
+    {
+        NotPermit = 0,
+        Permit = 1,
     }
 
     public enum EnumCommandCode_K

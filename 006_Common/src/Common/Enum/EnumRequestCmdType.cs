@@ -57,6 +57,7 @@ namespace Common.Enum
         PushState = 21,
         PushTrade = 64,             // 异地登录
         PushOrder = 70,             // token失效
+        PayChange = 82,             // 托管天数变更
         AddConditionOrder = 72,     // 新增/修改条件单结果
         QueryConditionOrder = 72,
         DeleteConditionOrder = 74,  // 删除条件单结果

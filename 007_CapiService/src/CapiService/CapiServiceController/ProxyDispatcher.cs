@@ -85,7 +85,7 @@ namespace ServiceController
             {
                 TradeDispatcher.Dispatch(package);
             }
-            else if (cmdCode == 70 || cmdCode == 64)
+            else if (cmdCode == 70 || cmdCode == 64 || cmdCode == 82 || cmdCode == 2 || cmdCode == 3)
             {
                 UserDispatcher.Dispatch(package);
             }

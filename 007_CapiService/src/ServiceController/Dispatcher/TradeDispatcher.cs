@@ -166,7 +166,7 @@ namespace ServiceController.Dispatcher
                 else
                 {
                     DispatcherConverter.TradeItemIndex = 0;
-                    _positionHelper_OnResult(EnumErrorCode.SUCCESS, list);
+                    _positionHelper_OnResult(EnumErrorCode.ERR_NOERROR, list);
                 }
             }
         }
@@ -240,7 +240,7 @@ namespace ServiceController.Dispatcher
                 }
                 else
                 {
-                    _unTradedOrderHelper_OnResult(EnumErrorCode.SUCCESS, dicList[((ResponseBase)data).header.sessionId.Split('-')[0]]);
+                    _unTradedOrderHelper_OnResult(EnumErrorCode.ERR_NOERROR, dicList[((ResponseBase)data).header.sessionId.Split('-')[0]]);
                     dicList.Remove(((ResponseBase)data).header.sessionId.Split('-')[0]);
                 }
             }
@@ -776,7 +776,7 @@ namespace ServiceController.Dispatcher
         public event Action<EnumErrorCode> OnFroceCloseAllResult;
         public event Action<EnumErrorCode, ProtoBody_PageInfo?, List<ProtoBody_Trade>> OnGetInstrumentTradeHistory;
 
-        public event CustomDelegates.ListDataHandler<ConditionOrderEntity> OnConditionOrderListResult;
+        public event CustomDelegates.ListDataHandler<ConditionOrderDto> OnConditionOrderListResult;
 
         public event CustomDelegates.OnResultHandler OnConditionOrderListChangeResult;
 

@@ -626,6 +626,7 @@ namespace ServiceProxy
                         Console.WriteLine("CMD70");
                         return new Package(jsonData.header.cmd, 0, body);
                     }
+                case (int)EnumResponseCmdType.PayChange:
                 case (int)EnumResponseCmdType.QueryConditionOrder:
                 case (int)EnumResponseCmdType.DeleteConditionOrder:
                 case (int)EnumResponseCmdType.GetConditionOrderList:

@@ -1,4 +1,3 @@
-using BLL.BLLFactory;
 using Common.Enum;
 using Common.Model;
 using Common.Struct;
@@ -13,7 +12,7 @@ namespace BLL
 
         public BLLInfomation()
         {
-            BLLFactory.BLLFactory.ProxyDispatcher.SystemDispatcher.OnSysMessage += new Action<ProtoBody_SysMessage>(OnSysMessageResult);
+            BLLFactory.ProxyDispatcher.SystemDispatcher.OnSysMessage += new Action<ProtoBody_SysMessage>(OnSysMessageResult);
         }
 
         private void OnSysMessageResult(ProtoBody_SysMessage msg)

@@ -6,8 +6,6 @@ using Common.Struct;
 using System.Runtime.InteropServices;
 using Common.DataConverter;
 using Common.Util;
-using Common.Module;
-using Common.Config;
 using System.IO;
 using System.Runtime.Serialization.Json;
 using Common.Model;
@@ -186,7 +184,7 @@ namespace ServiceController.Dispatcher
 
             if (OnMainAccountLoginStatus != null)
             {
-                OnMainAccountLoginStatus(enumStatus, EnumLinkType.Trade);
+                OnMainAccountLoginStatus(enumStatus, EnumLinkType.TRADELINK);
             }
         }
 
@@ -219,7 +217,7 @@ namespace ServiceController.Dispatcher
 
             if (OnMainAccountLogin != null)
             {
-                OnMainAccountLogin(errorCode, EnumLinkType.Trade);
+                OnMainAccountLogin(errorCode, EnumLinkType.TRADELINK);
             }
         }
 

@@ -35,7 +35,7 @@ namespace ServiceController.Helper
                 ProtoBody_SendFlag1 flag1Body = Common.DataConverter.ProxyDataConverter.NetBytesToHostT<ProtoBody_SendFlag1>(protoBody);
                 EnumErrorCode errorCode = (EnumErrorCode)flag1Body.errorCode;
 
-                if (errorCode != EnumErrorCode.Success)
+                if (errorCode != EnumErrorCode.ERR_NOERROR)
                 {
                     /// 错误码事件
                     if (OnResult != null)
@@ -47,7 +47,7 @@ namespace ServiceController.Helper
                 }
 
                 /// 2)开始发送,等待；完成本次数据接收，发送事件信号
-                if (flag1Body.sendFlag == (int)EnumSendFlag.Start)
+                if (flag1Body.sendFlag == (int)EnumSendFlag.Begin)
                 {
                     if (_list == null)
                     {
@@ -58,7 +58,7 @@ namespace ServiceController.Helper
                         _list.Clear();
                     }
                 }
-                else if (flag1Body.sendFlag == (int)EnumSendFlag.Finish)
+                else if (flag1Body.sendFlag == (int)EnumSendFlag.End)
                 {
                     if (OnResult != null)
                     {
@@ -95,7 +95,7 @@ namespace ServiceController.Helper
                 ProtoBody_SendFlag2 flag2Body = Common.DataConverter.ProxyDataConverter.NetBytesToHostT<ProtoBody_SendFlag2>(protoBody);
                 EnumErrorCode errorCode = (EnumErrorCode)flag2Body.errorCode;
 
-                if (errorCode != EnumErrorCode.Success)
+                if (errorCode != EnumErrorCode.ERR_NOERROR)
                 {
                     /// 错误码事件
                     if (OnResult != null)
@@ -107,7 +107,7 @@ namespace ServiceController.Helper
                 }
 
                 /// 2)开始发送,等待；完成本次数据接收，发送事件信号
-                if (flag2Body.sendFlag == (int)EnumSendFlag.Start)
+                if (flag2Body.sendFlag == (int)EnumSendFlag.Begin)
                 {
                     if (_list == null)
                     {
@@ -118,7 +118,7 @@ namespace ServiceController.Helper
                         _list.Clear();
                     }
                 }
-                else if (flag2Body.sendFlag == (int)EnumSendFlag.Finish)
+                else if (flag2Body.sendFlag == (int)EnumSendFlag.End)
                 {
                     if (OnResult != null)
                     {
@@ -156,7 +156,7 @@ namespace ServiceController.Helper
                 EnumErrorCode errorCode = (EnumErrorCode)flag3Body.errorCode;
 
                 int type = flag3Body.type;
-                if (errorCode != EnumErrorCode.Success)
+                if (errorCode != EnumErrorCode.ERR_NOERROR)
                 {
                     /// 错误码事件
                     if (OnShoutAndShowUserResult != null)
@@ -168,7 +168,7 @@ namespace ServiceController.Helper
                 }
 
                 /// 2)开始发送,等待；完成本次数据接收，发送事件信号
-                if (flag3Body.sendFlag == (int)EnumSendFlag.Start)
+                if (flag3Body.sendFlag == (int)EnumSendFlag.Begin)
                 {
                     if (_list == null)
                     {
@@ -179,7 +179,7 @@ namespace ServiceController.Helper
                         _list.Clear();
                     }
                 }
-                else if (flag3Body.sendFlag == (int)EnumSendFlag.Finish)
+                else if (flag3Body.sendFlag == (int)EnumSendFlag.End)
                 {
                     if (OnShoutAndShowUserResult != null)
                     {
@@ -218,7 +218,7 @@ namespace ServiceController.Helper
                 EnumErrorCode errorCode = (EnumErrorCode)flag4Body.errorCode;
 
                 int type = flag4Body.type;
-                if (errorCode != EnumErrorCode.Success)
+                if (errorCode != EnumErrorCode.ERR_NOERROR)
                 {
                     /// 错误码事件
                     if (OnLossOrderResult != null)
@@ -230,7 +230,7 @@ namespace ServiceController.Helper
                 }
 
                 /// 2)开始发送,等待；完成本次数据接收，发送事件信号
-                if (flag4Body.sendFlag == (int)EnumSendFlag.Start)
+                if (flag4Body.sendFlag == (int)EnumSendFlag.Begin)
                 {
                     if (_list == null)
                     {
@@ -241,7 +241,7 @@ namespace ServiceController.Helper
                         _list.Clear();
                     }
                 }
-                else if (flag4Body.sendFlag == (int)EnumSendFlag.Finish)
+                else if (flag4Body.sendFlag == (int)EnumSendFlag.End)
                 {
                     if (OnLossOrderResult != null)
                     {
@@ -287,7 +287,7 @@ namespace ServiceController.Helper
             else if (protoBody.Length == flag1LenByte)
             {
                 ProtoBody_SendFlag1 flag1Body = Common.DataConverter.ProxyDataConverter.NetBytesToHostT<ProtoBody_SendFlag1>(protoBody);
-                if (flag1Body.errorCode != (int)EnumErrorCode.Success)
+                if (flag1Body.errorCode != (int)EnumErrorCode.ERR_NOERROR)
                 {
                     if (OnPageDataResult != null)
                     {
@@ -298,7 +298,7 @@ namespace ServiceController.Helper
                 }
 
                 /// 2)开始发送,等待；完成本次数据接收，发送事件信号
-                if (flag1Body.sendFlag == (int)EnumSendFlag.Start)
+                if (flag1Body.sendFlag == (int)EnumSendFlag.Begin)
                 {
                     if (_list == null)
                     {
@@ -309,7 +309,7 @@ namespace ServiceController.Helper
                         _list.Clear();
                     }
                 }
-                else if (flag1Body.sendFlag == (int)EnumSendFlag.Finish)
+                else if (flag1Body.sendFlag == (int)EnumSendFlag.End)
                 {
                     if (OnPageDataResult != null)
                     {

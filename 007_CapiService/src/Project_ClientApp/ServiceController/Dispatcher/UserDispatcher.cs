@@ -166,7 +166,7 @@ namespace ServiceController.Dispatcher
             ResponseBase response = (ResponseBase)ds.ReadObject(ms);
             if (response != null && OnModifyPassword != null)
             {
-                OnModifyPassword(response.header.errorMsg == "成功" ? EnumErrorCode.Success : EnumErrorCode.ModifyPasswordFailed);
+                OnModifyPassword(response.header.errorMsg == "成功" ? EnumErrorCode.ERR_NOERROR : EnumErrorCode.ModifyPasswordFailed);
             }
         }
 
@@ -210,7 +210,7 @@ namespace ServiceController.Dispatcher
             MemoryStream ms = new MemoryStream(protoBody);
             DataContractJsonSerializer ds = new DataContractJsonSerializer(typeof(ResponseUser));
             ResponseUser response = (ResponseUser)ds.ReadObject(ms);
-            OnLogin(EnumErrorCode.Success, new ProtoBody_User()
+            OnLogin(EnumErrorCode.ERR_NOERROR, new ProtoBody_User()
             {
                 userID = response.data.userId,
                 szAccountName = response.data.realName,

@@ -253,7 +253,7 @@ namespace ServiceController.Dispatcher
             ProtoBody_User user = ProxyDataConverter.NetBytesToHostT<ProtoBody_User>(protoBody);
             if (this.OnLogin != null)
             {
-                this.OnLogin(EnumErrorCode.SUCCESS, user);
+                this.OnLogin(EnumErrorCode.ERR_NOERROR, user);
             }
         }
         #endregion
@@ -961,7 +961,7 @@ namespace ServiceController.Dispatcher
             var newProtoBody = new byte[4];
             Array.Copy(protoBody, newProtoBody, 4);
             EnumErrorCode errorCode = (EnumErrorCode)ProxyDataConverter.NetBytesToHostInt32(newProtoBody);
-            OnMainAccountLogin?.Invoke(errorCode, EnumLinkType.BidParty);
+            OnMainAccountLogin?.Invoke(errorCode, EnumLinkType.QUOTELINK);
         }
 
         public void GetMainAccountLoginStatus()
@@ -980,7 +980,7 @@ namespace ServiceController.Dispatcher
             var newProtoBody = new byte[4];
             Array.Copy(protoBody, newProtoBody, 4);
             EnumHedgeAccountLoginStatus status = (EnumHedgeAccountLoginStatus)ProxyDataConverter.NetBytesToHostInt32(newProtoBody);
-            OnMainAccountLoginStatus?.Invoke(status, EnumLinkType.BidParty);
+            OnMainAccountLoginStatus?.Invoke(status, EnumLinkType.QUOTELINK);
 
         }
         #endregion

@@ -126,7 +126,7 @@ namespace ServiceController.Dispatcher
             {
                 ProtoBody_ShoutOrder shoutOrder = Common.DataConverter.ProxyDataConverter.NetBytesToHostT<ProtoBody_ShoutOrder>(protoBody);
                 if (OnShoutOrder != null)
-                    OnShoutOrder(EnumErrorCode.None, shoutOrder);
+                    OnShoutOrder(EnumErrorCode.ERR_NOERROR, shoutOrder);
             }
             else
             {
@@ -199,7 +199,7 @@ namespace ServiceController.Dispatcher
             {
                 ProtoBody_ShoutTradeInfo info = Common.DataConverter.ProxyDataConverter.NetBytesToHostT<ProtoBody_ShoutTradeInfo>(protoBody);
                 if (OnShowTrade != null)
-                    OnShowTrade(EnumErrorCode.None, info);
+                    OnShowTrade(EnumErrorCode.ERR_NOERROR, info);
             }
             else
             {

@@ -162,11 +162,11 @@ namespace ServiceController.Dispatcher
                 {
                     list.Add(new ProtoBody_ProductCategory() { catId = item.goodsItemId, catName = item.goodsItemName });
                 }
-                _productCatHelper_OnResult(EnumErrorCode.EnumErrorCode_Success, list);
+                _productCatHelper_OnResult(EnumErrorCode.ERR_NOERROR, list);
             }
             else
             {
-                _productCatHelper_OnResult(EnumErrorCode.EnumErrorCode_SystemError, list);
+                _productCatHelper_OnResult(EnumErrorCode.ERR_COMMONERR, list);
             }
         }
 
@@ -327,15 +327,15 @@ namespace ServiceController.Dispatcher
                 {
                     if (OnReqInstrumentList != null)
                     {
-                        OnReqInstrumentList(EnumErrorCode.EnumErrorCode_Success, list);
+                        OnReqInstrumentList(EnumErrorCode.ERR_NOERROR, list);
                     }
                     if (OnInstrumentBaseInfoListResult != null)
                     {
-                        OnInstrumentBaseInfoListResult(EnumErrorCode.EnumErrorCode_Success, whitelist);
+                        OnInstrumentBaseInfoListResult(EnumErrorCode.ERR_NOERROR, whitelist);
                     }
                     if (OnReqProductList != null)
                     {
-                        OnReqProductList(EnumErrorCode.EnumErrorCode_Success, product);
+                        OnReqProductList(EnumErrorCode.ERR_NOERROR, product);
                     }
                     list = null;
                     whitelist = null;
@@ -589,7 +589,7 @@ namespace ServiceController.Dispatcher
 
                 if (OnReqExchangeRate != null)
                 {
-                    OnReqExchangeRate(EnumErrorCode.EnumErrorCode_Success, list);
+                    OnReqExchangeRate(EnumErrorCode.ERR_NOERROR, list);
                 }
             }
         }
