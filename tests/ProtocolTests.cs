@@ -12,8 +12,13 @@ using Xunit;
 
 namespace AlsaRix.Tests
 {
-    public class ProtocolTests
+    public class ProtocolTests : IDisposable
     {
+        public void Dispose()
+        {
+            DispatcherConverter.Token = null;   // the login token is process-wide: leave none behind
+        }
+
         private static JObject Frame(byte[] bytes)
         {
             int len = ProxyDataConverter.NetBytesToHostInt32(bytes.Take(4).ToArray());

@@ -1,7 +1,9 @@
 /* Stand-in for Windows kernel32's INI-file functions (and SetProcessWorkingSetSize), so that
- * INIFileOperator works under Mono on Linux: Mono resolves [DllImport("kernel32")] and
- * [DllImport("kernel32.dll")] to libkernel32.so, searched in the calling assembly's directory and
- * then through LD_LIBRARY_PATH.
+ * INIFileOperator works under Mono on Linux: Mono loads [DllImport("kernel32")] from libkernel32.so
+ * in the calling assembly's directory (xunit's shadow copy moves that: turn it off) or on
+ * LD_LIBRARY_PATH. [DllImport("kernel32.dll")] is sent to "__Internal" by /etc/mono/config's
+ * kernel32.dll dllmap, so it needs <dllmap dll="i:kernel32.dll" target="libkernel32.so"/> in the
+ * assembly's .dll.config (or libkernel32.so already loaded by a "kernel32" call).
  *
  * Build: gcc -shared -fPIC -O2 -o stubs/kernel32/libkernel32.so stubs/kernel32/kernel32.c
  *
@@ -146,6 +148,7 @@ static unsigned list(const char *section, char *buf, size_t size, const char *pa
     while (s && next_line(s, n, &pos, &l)) {
         if (l.kind == L_SECTION) {
             if (!sec) out_add(&o, l.name, l.nlen, NULL, 0, 0);
+            else if (in) break;                 /* only the first section of that name counts */
             else in = same(l.name, l.nlen, sec, sl);
         } else if (l.kind == L_KEY && in) {
             out_add(&o, l.name, l.nlen, l.val, l.vlen, pairs && l.val);
@@ -169,7 +172,7 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
     kl = strlen(key); k = trim(key, &kl);
     s = load(path, &n);
     while (s && !found && next_line(s, n, &pos, &l)) {
-        if (l.kind == L_SECTION) in = same(l.name, l.nlen, sec, sl);
+        if (l.kind == L_SECTION) { if (in) break; in = same(l.name, l.nlen, sec, sl); }
         else if (l.kind == L_KEY && in && same(l.name, l.nlen, k, kl)) {
             found = 1;
             v = l.val ? l.val : "";
@@ -281,6 +284,7 @@ long long WritePrivateProfileString(const char *section, const char *key, const 
     ok = fwrite(b.p ? b.p : "", 1, b.n, f) == b.n;
     ok = (fclose(f) == 0) && ok;
     free(b.p);
+    if (ok && !key) return WritePrivateProfileString(section, NULL, NULL, path);  /* and its duplicates */
     return ok;
 }
 

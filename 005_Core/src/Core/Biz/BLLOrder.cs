@@ -354,7 +354,7 @@ namespace BLL
             {
                 foreach (var item in this.OrderList)
                 {
-                    if (item.OrderStatus == EnumOrderStatus.AllTraded)
+                    if (item.OrderStatus != EnumOrderStatus.AllTraded)
                     {
                         this.CancelOrderHttp(item.OrderID, item.InstrumentID, false);
                     }

@@ -48,7 +48,7 @@ namespace Core.Service
                         stream.Read(bytes, 0, (int)stream.Length);
                         String JSONString = Encoding.UTF8.GetString(bytes);
 
-                        var url = "http://log.tradelog.example/pcLog/add.htm";
+                        var url = System.Configuration.ConfigurationManager.AppSettings["ServerLogAddress"];
 
                         HttpClientHandler handler = new HttpClientHandler() { AutomaticDecompression = System.Net.DecompressionMethods.None };
                         using (HttpClient httpclient = new HttpClient(handler))
@@ -92,7 +92,7 @@ namespace Core.Service
             {
                 try
                 {
-                    var url = "http://log.tradelog.example/pcLog/add.htm";
+                    var url = System.Configuration.ConfigurationManager.AppSettings["ServerLogAddress"];
 
                     HttpClientHandler handler = new HttpClientHandler() { AutomaticDecompression = System.Net.DecompressionMethods.None };
                     using (HttpClient httpclient = new HttpClient(handler))

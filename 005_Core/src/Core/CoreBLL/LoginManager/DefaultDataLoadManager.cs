@@ -237,7 +237,7 @@ namespace BLL.LoginManager
             BLLFactory.Instance.Order.OnDataListChanged -= OnLoadOrderList;
             if (errorCode == EnumErrorCode.ERR_NOERROR || errorCode == EnumErrorCode.ERR_DB_SELECTNOROW)
             {
-                OnLoadConditionOrderList();
+                LoadConditionOrderList();
             }
             else
             {
