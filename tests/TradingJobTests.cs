@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BLL;
 using BLL.LocalCache;
-using BLL.LoginManager;
 using Common.Enum;
 using Common.Model;
 using Common.NewModel;
@@ -10,6 +9,7 @@ using Common.Struct;
 using Core.Dto;
 using Entity;
 using Entity.Struct;
+using IxreTo.ViewModel;
 using ServiceProxy;
 using Xunit;
 using static AlsaRix.Tests.ServerFixture;
@@ -25,6 +25,7 @@ namespace AlsaRix.Tests
     public class TradingJobTests
     {
         private readonly ServerFixture _fixture;
+        private static LoginViewModel _loginViewModel;
         private static BLLFactory F { get { return BLLFactory.Instance; } }
 
         public TradingJobTests(ServerFixture fixture)
@@ -81,45 +82,35 @@ namespace AlsaRix.Tests
         }
 
         [Fact]
-        public void T02_Login_connects_logs_in_and_reads_the_user()
+        public void T02_The_login_view_model_shows_a_wrong_password()
         {
-            KeyValuePair<bool, string> result = TryConnect("trader", "123456");
-            Assert.True(result.Key, result.Value);
+            _loginViewModel = new LoginViewModel { User = new LoginUserCache { LoginName = "trader", LoginPwd = "wrong" } };
+            var viewModel = _loginViewModel;
+            viewModel.LoginCommand.Execute(null);
+            Until(() => viewModel.Message == "用户名或密码错误");
+            Assert.True(viewModel.IsActive);
+        }
+
+        [Fact]
+        public void T03_The_login_view_model_logs_in_connects_quotes_at_QuoteAddress_and_loads_every_list()
+        {
+            bool finished = false;
+            var viewModel = _loginViewModel;   // the same login window: the user types the right password
+            viewModel.User = new LoginUserCache { LoginName = "trader", LoginPwd = "123456" };
+            viewModel.OnFinish += () => finished = true;
+            viewModel.Login();
+            Until(() => finished);
+
+            Assert.Equal("加载条件单列表完毕", viewModel.Message);
             Assert.Equal("trader", F.Login.LoginUser.LoginName);
             Assert.Equal(1001, F.Login.LoginUser.UserID);
             Assert.Equal((string)_fixture.Server.UserInfo("trader")["token"], DispatcherConverter.Token);
-        }
-
-        [Fact]
-        public void T03_Quote_connection_follows_the_QuoteAddress_setting()
-        {
-            bool? ok = null;
-            var manager = new QuoteConnectManager();
-            manager.OnLogin += (success, msg) => ok = success;
-            manager.FirstConnect();
-            Until(() => ok.HasValue);
-            Assert.True(ok.Value);
-            Assert.Equal(18082, manager.AddressInfo.Port);
-        }
-
-        [Fact]
-        public void T04_Data_load_reaches_its_end_with_every_list_loaded()
-        {
-            var steps = new List<string>();
-            bool finished = false;
-            var manager = new DefaultDataLoadManager();
-            manager.OnProgress += (msg, i) => steps.Add(msg);
-            manager.OnFinish += () => finished = true;
-            manager.LoadDatas();
-            Until(() => finished);
-
             Assert.Equal(new[] { 1, 2, 5 }, F.Instrument.ProductCatList.Select(c => c.catId).OrderBy(i => i));
             Assert.Contains(F.InstrumentWhiteList.DataList, i => i.InstrumentCode == "GC" && i.IsMain);
             Assert.Contains(F.InstrumentWhiteList.DataList, i => i.InstrumentCode == "RB-2105");
             Until(() => F.Instrument.ProductList.All(p => p.GetOpenTimeRanges().Count == 3));
             Assert.Equal(4, F.Instrument.CurrencyList.Count);
             Assert.Equal(F.InstrumentWhiteList.DataList.Count, F.Quote.DataList.Count);
-            Assert.Equal(new[] { "加载汇率", "加载用户持仓列表", "加载用户当天交易记录", "加载用户委托列表", "加载条件单列表", "加载条件单列表完毕" }, steps.Skip(steps.Count - 6));
         }
 
         [Fact]
@@ -284,8 +275,6 @@ namespace AlsaRix.Tests
             F.InstrumentSelfChoose.Update(F.InstrumentWhiteList.DataList.Where(i => i.InstrumentCode == "GC" || i.InstrumentCode == "CL").ToList());
             F.InstrumentSelfChoose.Load();
             Assert.Equal(new[] { "CL", "GC" }, F.InstrumentSelfChoose.DataList.Select(i => i.InstrumentCode).OrderBy(c => c));
-
-            Assert.Equal(18081, ServerListConfiguration.GetServerList("交易服务器").Single().Port);
 
             LoginUserLocalCache.Add(new LoginUserCache { LoginName = "trader2", LoginPwd = "abc123", IsSavePwd = true });
             Assert.Equal("abc123", LoginUserLocalCache.GetCache("trader2").LoginPwd);

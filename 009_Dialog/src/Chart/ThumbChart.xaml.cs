@@ -12,7 +12,6 @@ using wDrawingGroup = System.Windows.Media.DrawingGroup;
 using wDrawing = System.Windows.Media.Drawing;
 using Size = System.Windows.Size;
 namespace IxreTo.Chart {
-using Thumb = System.Windows.Controls.Primitives.Thumb;
 public partial class ThumbChart : UserControl {
 public ThumbModel SelectedThumbModel;
 public int SelectedPoint;

@@ -74,7 +74,7 @@ namespace IxreTo.AlsaRix.Controls
             BLLFactory.Instance.Order.LoadHttp();
 
             foreach (Order item in from x in BLLFactory.Instance.Order.OrderList
-                                   where x.OrderStatus == EnumOrderStatus.Queued || x.OrderStatus == EnumOrderStatus.PartFinished
+                                   where x.OrderStatus == EnumOrderStatus.Test || x.OrderStatus == EnumOrderStatus.PartTradedQueueing
                                    select x)
             {
                 DataSourceLimitOrder.Add(item);
@@ -205,10 +205,10 @@ namespace IxreTo.AlsaRix.Controls
                                 InstrumentID = commission,
                                 Direction = ((position.Direction == EnumDirection.Buy) ? EnumDirection.Sell : EnumDirection.Buy),
 
-                                PriceType = EnumPriceType.MarketPrice,
+                                PriceType = EnumPriceType.Market,
                                 Price = 0.0,
                                 TotalVolume = position.Volume,
-                                OrderWayType = EnumOrderWayType.UIPlaceOrder,
+                                OrderWayType = EnumOrderWayType.ClientStandard,
                                 ContractID = contractID
                             };
                             order.ContractID = contractID;
@@ -262,10 +262,10 @@ namespace IxreTo.AlsaRix.Controls
                             InstrumentNameNC = position.InstrumentNameNC,
                             InstrumentID = commission,
                             Direction = ((position.Direction == EnumDirection.Buy) ? EnumDirection.Sell : EnumDirection.Buy),
-                            PriceType = EnumPriceType.MarketPrice,
+                            PriceType = EnumPriceType.Market,
                             Price = 0.0,
                             TotalVolume = position.Volume,
-                            OrderWayType = EnumOrderWayType.UIPlaceOrder,
+                            OrderWayType = EnumOrderWayType.ClientStandard,
                             ContractID = contractID
                         };
 
@@ -306,11 +306,11 @@ namespace IxreTo.AlsaRix.Controls
                             InstrumentID =commission,
 
                             Direction = ((position.Direction == EnumDirection.Buy) ? EnumDirection.Sell : EnumDirection.Buy),
-                            OpenOffsetFlag = EnumOpenOffsetFlag.ForceClose,
-                            PriceType = EnumPriceType.MarketPrice,
+                            OpenOffsetFlag = EnumOpenOffsetFlag.Offset,
+                            PriceType = EnumPriceType.Market,
                             Price = 0.0,
                             TotalVolume = position.Volume,
-                            OrderWayType = EnumOrderWayType.UIPlaceOrder,
+                            OrderWayType = EnumOrderWayType.ClientStandard,
                             ContractID = item2.InstrumentId
 
                         };
@@ -324,10 +324,10 @@ namespace IxreTo.AlsaRix.Controls
                             Direction = ((position.Direction == EnumDirection.Buy) ? EnumDirection.Sell : EnumDirection.Buy),
 
                             OpenOffsetFlag = EnumOpenOffsetFlag.Open,
-                            PriceType = EnumPriceType.MarketPrice,
+                            PriceType = EnumPriceType.Market,
                             Price = 0.0,
                             TotalVolume = position.Volume,
-                            OrderWayType = EnumOrderWayType.UIPlaceOrder,
+                            OrderWayType = EnumOrderWayType.ClientStandard,
                             ContractID = item2.InstrumentId
                         };
                         orderDown.ContractID = item2.InstrumentId;
@@ -375,10 +375,10 @@ namespace IxreTo.AlsaRix.Controls
 
                             Direction = ((position.Direction == EnumDirection.Buy) ? EnumDirection.Sell : EnumDirection.Buy),
                             OpenOffsetFlag = EnumOpenOffsetFlag.Open,
-                            PriceType = EnumPriceType.MarketPrice,
+                            PriceType = EnumPriceType.Market,
                             Price = 0.0,
                             TotalVolume = position.Volume,
-                            OrderWayType = EnumOrderWayType.UIPlaceOrder,
+                            OrderWayType = EnumOrderWayType.ClientStandard,
                             ContractID = item2.InstrumentId
 
                         };
@@ -409,7 +409,7 @@ namespace IxreTo.AlsaRix.Controls
                     {
                         // 判断止损数量
                         IEnumerable<Entity.StopProfitAndLossOrder> enumerable = from m in BLLFactory.Instance.SPLOrder.DataList
-                                                                                where m.InstrumentCode == position.InstrumentCode && m.Direction != position.Direction && m.OrderStatus == EnumSPLOrderStatus.AwaitingTrigger
+                                                                                where m.InstrumentCode == position.InstrumentCode && m.Direction != position.Direction && m.OrderStatus == EnumSPLOrderStatus.Working
                                                                                 select m;
 
                         Entity.InstrumentBaseInfo item2 = BLLFactory.Instance.InstrumentWhiteList.GetInstrumentByInstrumentCode(position.InstrumentCode);
@@ -629,7 +629,7 @@ namespace IxreTo.AlsaRix.Controls
                     
                         foreach (Order order in AA)
                         {
-                            if (order.OrderStatus == EnumOrderStatus.Queued || order.OrderStatus == EnumOrderStatus.PartFinished)
+                            if (order.OrderStatus == EnumOrderStatus.Test || order.OrderStatus == EnumOrderStatus.PartTradedQueueing)
                             {
                                 DataSourceLimitOrder.Add(order);
                             }
@@ -688,7 +688,7 @@ namespace IxreTo.AlsaRix.Controls
         {
             bool need_sound = false;
 
-            if (order.OrderStatus == EnumOrderStatus.Cancelfail || order.OrderStatus == EnumOrderStatus.Revoked)
+            if (order.OrderStatus == EnumOrderStatus.Cancelfail || order.OrderStatus == EnumOrderStatus.CanceledByUser)
             {
                 return need_sound;
             }
@@ -697,7 +697,7 @@ namespace IxreTo.AlsaRix.Controls
 
             switch (order.OrderStatus)
             {
-                case EnumOrderStatus.Inserted:// 挂单成功
+                case EnumOrderStatus.Sended:// 挂单成功
 
                     if (rItem.order_insert_succeed_sound_)
                     {
@@ -705,14 +705,14 @@ namespace IxreTo.AlsaRix.Controls
                     }
 
                     break;
-                case EnumOrderStatus.Finished:// 全部成交
+                case EnumOrderStatus.AllTraded:// 全部成交
 
                     if (rItem.order_trade_sound_)
                     {
                         need_sound = true;
                     }
                     break;
-                case EnumOrderStatus.PartFinished:// 部分成交
+                case EnumOrderStatus.PartTradedQueueing:// 部分成交
 
                     if (rItem.order_trade_sound_)
                     {
@@ -720,7 +720,7 @@ namespace IxreTo.AlsaRix.Controls
                     }
 
                     break;
-                case EnumOrderStatus.Revoked:// 已撤单
+                case EnumOrderStatus.CanceledByUser:// 已撤单
 
                     if (rItem.revoke_succeed_sound_)
                     {
@@ -750,7 +750,7 @@ namespace IxreTo.AlsaRix.Controls
         {
             bool need_remind = false;
             
-            if (order.OrderStatus == EnumOrderStatus.Cancelfail || order.OrderStatus == EnumOrderStatus.Revoked)
+            if (order.OrderStatus == EnumOrderStatus.Cancelfail || order.OrderStatus == EnumOrderStatus.CanceledByUser)
             {
                 return need_remind;
             }
@@ -759,7 +759,7 @@ namespace IxreTo.AlsaRix.Controls
 
             switch (order.OrderStatus)
             {
-                case EnumOrderStatus.Inserted:// 挂单成功
+                case EnumOrderStatus.Sended:// 挂单成功
 
                     if (rItem.order_insert_succeed_remind_)
                     {
@@ -767,21 +767,21 @@ namespace IxreTo.AlsaRix.Controls
                     }
 
                     break;
-                case EnumOrderStatus.Finished:// 全部成交
+                case EnumOrderStatus.AllTraded:// 全部成交
 
                     if (rItem.order_trade_remind_)
                     {
                         need_remind = true;
                     }
                     break;
-                case EnumOrderStatus.PartFinished:// 部分成交
+                case EnumOrderStatus.PartTradedQueueing:// 部分成交
 
                     if (rItem.order_trade_remind_)
                     {
                         need_remind = true;
                     }
                     break;
-                case EnumOrderStatus.Revoked:// 已撤单
+                case EnumOrderStatus.CanceledByUser:// 已撤单
 
                     if (rItem.revoke_succeed_remind_)
                     {
@@ -982,7 +982,7 @@ namespace IxreTo.AlsaRix.Controls
                         Direction = drg.Direction,
                         PriceType = drg.PriceType,
                         OpenOffsetFlag = drg.OpenOffsetFlag,
-                        OrderWayType = EnumOrderWayType.UIPlaceOrder,
+                        OrderWayType = EnumOrderWayType.ClientStandard,
                         InstrumentCode = drg.InstrumentCode
                     };
                     if (index == 4)

@@ -1,5 +1,4 @@
 using BLL;
-using Common.Dto;
 using Common.NewModel;
 using Entity;
 using System;

@@ -3,7 +3,6 @@ using Common.Enum;
 using Common.Model;
 using Common.Struct;
 using Common.Util;
-using Core.Event;
 using IxreTo.AlsaRix.Core;
 using IxreTo.AlsaRix.Dialog;
 using Entity;
@@ -407,7 +406,7 @@ namespace IxreTo.AlsaRix.Controls
                     var main = Application.Current.MainWindow as MainWindow;
                     if (main != null)
                     {
-                        if (main.klineView.CurrentKLineType == null || main.klineView.CurrentKLineType.enumKType == EnumKType.分时图 || main.klineView.CurrentKLineType.enumKType == EnumKType.财经)
+                        if (main.klineView.CurrentKLineType == null || main.klineView.CurrentKLineType.enumKType == EnumKType.Trend || main.klineView.CurrentKLineType.enumKType == EnumKType.财经)
                         {
                             return;
                         }
@@ -518,7 +517,7 @@ namespace IxreTo.AlsaRix.Controls
                 }
                 else
                 {
-                    if (main.klineView.CurrentKLineType == null || main.klineView.CurrentKLineType.enumKType == EnumKType.分时图 || main.klineView.CurrentKLineType.enumKType == EnumKType.财经)
+                    if (main.klineView.CurrentKLineType == null || main.klineView.CurrentKLineType.enumKType == EnumKType.Trend || main.klineView.CurrentKLineType.enumKType == EnumKType.财经)
                     {
                         return;
                     }

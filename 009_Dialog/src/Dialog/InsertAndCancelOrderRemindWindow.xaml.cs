@@ -8,7 +8,6 @@ using IxreTo.AlsaRix.Controls;
 using BLL.LocalCache;
 using Common.Enum;
 using LogHelper;
-using Common.Define;
 
 namespace PublicClient.UI
 {

@@ -1,4 +1,3 @@
-using IxreTo.Tools;
 using System;
 using System.Windows.Media;
 

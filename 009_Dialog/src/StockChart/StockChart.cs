@@ -9,7 +9,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using IxreTo.Skin;
 using Common.Util;
-using IxreTo.Core.UC.UCChart;
 using IxreTo.ViewModel;
 using IxreTo.Core;
 
@@ -298,11 +297,11 @@ namespace IxreTo.Chart
                 stockMaxPrice = priceMax;
             }
             double edgeHeight = (max - min) / this.ActualHeight * 18;
-            if (CurrentQuota != Common.Enum.EnumPara.Volume)
+            if (CurrentQuota != Common.Enum.EnumPara.VOL)
             {
                 min -= edgeHeight;
             }
-            if (this.CurrentQuota == Common.Enum.EnumPara.Volume)
+            if (this.CurrentQuota == Common.Enum.EnumPara.VOL)
             {
                 if (max < 10)
                 {
@@ -351,7 +350,7 @@ namespace IxreTo.Chart
                 }
             }
 
-            if (this.CurrentQuota != Common.Enum.EnumPara.Volume)
+            if (this.CurrentQuota != Common.Enum.EnumPara.VOL)
             {
                 max += edgeHeight;
             }
@@ -507,7 +506,7 @@ namespace IxreTo.Chart
             }
             else
             {
-                if (CurrentQuota == Common.Enum.EnumPara.Volume)
+                if (CurrentQuota == Common.Enum.EnumPara.VOL)
                 {
                     Prec = 0;
                 }
@@ -1788,7 +1787,7 @@ namespace IxreTo.Chart
             
         }
 
-        public IxreTo.Core.UC.UCChart.ThumbChart Canvas
+        public ThumbChart Canvas
         {
             get
             {

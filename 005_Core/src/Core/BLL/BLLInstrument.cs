@@ -145,6 +145,7 @@ namespace BLL
                                 productCode = item.goodsCode,
                                 productId = item.goodsId,
                                 tickSize = item.unitMinimum,
+                                tradeUnit = item.unitValue,
                                 currency = ((MoneyType)item.monetaryUnitId).ToString(),
                                 exchangeCode = item.exchangeCode
                                 #endregion
@@ -317,6 +318,12 @@ namespace BLL
                     productCode = ProductList[i].productCode,
                     productId = ProductList[i].productId,
                     tickSize = ProductList[i].tickSize,
+                    tradeUnit = ProductList[i].tradeUnit,
+                    currency = ProductList[i].currency,
+                    exchangeCode = ProductList[i].exchangeCode,
+                    time1UseFlag = 1,
+                    time2UseFlag = 1,
+                    time3UseFlag = 1,
                     openTime1 = timelist[0].OpeningTime,
                     openTime2 = timelist[1].OpeningTime,
                     openTime3 = timelist[2].OpeningTime,

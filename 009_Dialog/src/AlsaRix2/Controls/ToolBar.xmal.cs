@@ -4,7 +4,7 @@ using Telerik.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using IxreTo.AlsaRix.Dialog;
-using IxreTo.AlsaRix.Common.Enum;
+using Common.Enum;
 using IxreTo.Core;
 using IxreTo.AlsaRix;
 

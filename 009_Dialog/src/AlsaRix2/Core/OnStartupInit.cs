@@ -1,6 +1,6 @@
 using IxreTo.Core;
 using IxreTo.AlsaRix.Dialog;
-using IxreTo.AlsaRix.Json;
+using Common.Model;
 using IxreTo.AlsaRix.Views;
 using Microsoft.Win32;
 using Newtonsoft.Json;
@@ -208,9 +208,9 @@ namespace IxreTo.AlsaRix.Core
             try
             {
                 var task = client.GetStreamAsync(ConfigurationManager.AppSettings["TradeAddress"]);
-                DataContractJsonSerializer deseralizer = new DataContractJsonSerializer(typeof(Rootobject));
+                DataContractJsonSerializer deseralizer = new DataContractJsonSerializer(typeof(ServerModel));
                 task.Wait();
-                var obj = (Rootobject)deseralizer.ReadObject(task.Result);
+                var obj = (ServerModel)deseralizer.ReadObject(task.Result);
                 Common.Util.INIFileOperator INIOptReader = new Common.Util.INIFileOperator(System.IO.Path.Combine(global::Core.Setting.DataDirSetting.ApplicationSystemPath, "PCServerList.ini"));
                 var IPstring = Dns.GetHostAddresses(obj.data.ip);
                 INIOptReader.WriteString("交易服务器", "上海站点", $"{IPstring[0]}:{obj.data.port}");

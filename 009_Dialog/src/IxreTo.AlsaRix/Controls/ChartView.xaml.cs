@@ -5,28 +5,19 @@ using System.Windows.Controls;
 using System.Linq;
 using IxreTo.Chart;
 using Common.Model;
-using Common.Framework;
 using Common.Enum;
-using Common.Key;
 using System.Xml.Linq;
 using Common.Constant;
 using System.Runtime.Serialization.Json;
 using Common.Util;
-using IxreTo.Quotation;
 using System.Windows.Input;
-using Common.Schema;
 using System.Windows.Documents;
-using Common.Quote;
 using Telerik.Windows.Documents.Spreadsheet.Expressions.Functions;
 using Telerik.Windows.Media.Imaging;
 using IxreTo.Core;
 using IxreTo.AlsaRix.Core;
-using IxreTo.AlsaRix.Net;
-using IxreTo.AlsaRix.DataCenter;
 using Telerik.Windows.Data;
 using Common;
-using IxreTo.AlsaRix.Element;
-using IxreTo.BaseData;
 using System.Windows.Media.Animation;
 
 namespace IxreTo.AlsaRix.Controls
@@ -49,7 +40,7 @@ namespace IxreTo.AlsaRix.Controls
 
             if (key == Key.Down)
             {
-                if (CurrentKLineType.enumKType == EnumKType.DayK)
+                if (CurrentKLineType.enumKType == EnumKType.Trend)
                 {
                     Day += count;
 
@@ -128,14 +119,14 @@ namespace IxreTo.AlsaRix.Controls
                     UpdateKLine(true);
                 }
 
-                if (CurrentKLineType.enumKType == EnumKType.DayK)
+                if (CurrentKLineType.enumKType == EnumKType.Trend)
                 {
                     ShowHCutLine(Day);
                 }
             }
             else if (key == Key.Up)
             {
-                if (CurrentKLineType.enumKType == EnumKType.DayK)
+                if (CurrentKLineType.enumKType == EnumKType.Trend)
                 {
                     Day -= count;
                     if (Day < 0)
@@ -194,7 +185,7 @@ namespace IxreTo.AlsaRix.Controls
                     UpdateKLine(true);
                 }
 
-                if (CurrentKLineType.enumKType == EnumKType.DayK)
+                if (CurrentKLineType.enumKType == EnumKType.Trend)
                 {
                     ShowHCutLine(Day);
                 }
@@ -205,7 +196,7 @@ namespace IxreTo.AlsaRix.Controls
                 GlobalCache.BeginMove = true;
                 if (IsShowDetail)
                 {
-                    if (CurrentKLineType.enumKType == EnumKType.DayK)
+                    if (CurrentKLineType.enumKType == EnumKType.Trend)
                     {
                         int count_1 = listFenshiStock.Count;
 
@@ -279,7 +270,7 @@ namespace IxreTo.AlsaRix.Controls
 
                     MainChart.ShowPrice(IsShowDetail);
 
-                    if (CurrentKLineType.enumKType == EnumKType.DayK)
+                    if (CurrentKLineType.enumKType == EnumKType.Trend)
                         Detail2.Visibility = IsShowDetail ? Visibility.Visible : Visibility.Collapsed;
                     else
                         Detail.Visibility = IsShowDetail ? Visibility.Visible : Visibility.Collapsed;
@@ -293,7 +284,7 @@ namespace IxreTo.AlsaRix.Controls
                 GlobalCache.BeginMove = true;
                 if (IsShowDetail)
                 {
-                    if (CurrentKLineType.enumKType == EnumKType.DayK)
+                    if (CurrentKLineType.enumKType == EnumKType.Trend)
                     {
                         int count_1 = listFenshiStock.Count;
 
@@ -335,7 +326,7 @@ namespace IxreTo.AlsaRix.Controls
                 }
                 else
                 {
-                    if (CurrentKLineType.enumKType != EnumKType.DayK)
+                    if (CurrentKLineType.enumKType != EnumKType.Trend)
                     {
                         IsShowDetail = true;
 
@@ -354,7 +345,7 @@ namespace IxreTo.AlsaRix.Controls
 
                         MainChart.ShowPrice(IsShowDetail);
 
-                        if (CurrentKLineType.enumKType == EnumKType.DayK)
+                        if (CurrentKLineType.enumKType == EnumKType.Trend)
                             Detail2.Visibility = IsShowDetail ? Visibility.Visible : Visibility.Collapsed;
                         else
                             Detail.Visibility = IsShowDetail ? Visibility.Visible : Visibility.Collapsed;
@@ -374,17 +365,17 @@ namespace IxreTo.AlsaRix.Controls
                 Point point = e.GetPosition(sender as UIElement);
 
                 int count = 0;
-                if (CurrentKLineType.enumKType == EnumKType.LightningK)
+                if (CurrentKLineType.enumKType == EnumKType.Tick)
                 {
                     count = lightningRange + 50;
                     Play = (int)((point.X - 64) * count / (this.ActualWidth - 128));
                 }
-                else if (CurrentKLineType.enumKType == EnumKType.DayK)
+                else if (CurrentKLineType.enumKType == EnumKType.Trend)
                 {
                     count = listFenshiStock.Count;
                     Play = (int)((point.X - 64) * count / (this.ActualWidth - 128));
                 }
-                else if (CurrentKLineType.enumKType != EnumKType.DayK)
+                else if (CurrentKLineType.enumKType != EnumKType.Trend)
                 {
                     var w = (this.ActualWidth - 128) / (Range - LeftCount - RightCount);
 
@@ -409,7 +400,7 @@ namespace IxreTo.AlsaRix.Controls
 
                 ChartGroupC.ShowYLine(IsShowDetail);
 
-                if (CurrentKLineType.enumKType == EnumKType.DayK)
+                if (CurrentKLineType.enumKType == EnumKType.Trend)
                     Detail2.Visibility = IsShowDetail ? Visibility.Visible : Visibility.Collapsed;
                 else
                     Detail.Visibility = IsShowDetail ? Visibility.Visible : Visibility.Collapsed;
@@ -525,7 +516,7 @@ namespace IxreTo.AlsaRix.Controls
 
         private void ShowGroupBoart(StockChart stockChart, List<TextBlock> textBlockList)
         {
-            if (CurrentKLineType.enumKType == EnumKType.DayK)
+            if (CurrentKLineType.enumKType == EnumKType.Trend)
             {
                 textBlockList[0].Visibility = Visibility.Visible;
                 textBlockList[1].Visibility = Visibility.Collapsed;
@@ -536,7 +527,7 @@ namespace IxreTo.AlsaRix.Controls
                 return;
             }
 
-            if (stockChart.CurrentQuota == EnumPara.Volume)
+            if (stockChart.CurrentQuota == EnumPara.VOL)
             {
                 textBlockList[0].Visibility = Visibility.Visible;
                 textBlockList[1].Visibility = Visibility.Collapsed;
@@ -566,7 +557,7 @@ namespace IxreTo.AlsaRix.Controls
                 textBlockList[1].Text = "BIAS2:" + boardCurStock.TryGetIndex("BIAS2", 0).ToString("0.0000");
                 textBlockList[2].Text = "BIAS3:" + boardCurStock.TryGetIndex("BIAS3", 0).ToString("0.0000");
             }
-            else if (stockChart.CurrentQuota == EnumPara.BOLL)
+            else if (stockChart.CurrentQuota == EnumPara.BDT)
             {
                 textBlockList[0].Visibility = Visibility.Visible;
                 textBlockList[1].Visibility = Visibility.Visible;
@@ -598,7 +589,7 @@ namespace IxreTo.AlsaRix.Controls
                 textBlockList[3].Text = "CRMA3:" + boardCurStock.TryGetIndex("CRMA3", 0).ToString("0.0000");
                 textBlockList[4].Text = "CRMA4:" + boardCurStock.TryGetIndex("CRMA4", 0).ToString("0.0000");
             }
-            else if (stockChart.CurrentQuota == EnumPara.KDJ)
+            else if (stockChart.CurrentQuota == EnumPara.KD)
             {
                 textBlockList[0].Visibility = Visibility.Visible;
                 textBlockList[1].Visibility = Visibility.Visible;
@@ -608,7 +599,7 @@ namespace IxreTo.AlsaRix.Controls
                 textBlockList[0].Text = "K:" + boardCurStock.TryGetIndex("K", 0).ToString("0.0000");
                 textBlockList[1].Text = "D:" + boardCurStock.TryGetIndex("D", 0).ToString("0.0000");
             }
-            else if (stockChart.CurrentQuota == EnumPara.SKDJ)
+            else if (stockChart.CurrentQuota == EnumPara.KDJ)
             {
                 textBlockList[0].Visibility = Visibility.Visible;
                 textBlockList[1].Visibility = Visibility.Visible;

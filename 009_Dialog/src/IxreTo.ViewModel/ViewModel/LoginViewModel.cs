@@ -148,7 +148,7 @@ namespace IxreTo.ViewModel
                     BLLServerLog.App = $"Pc.{AlsaRix.Core.GlobalCache.AppTitle}.{System.Reflection.Assembly.GetExecutingAssembly().GetName().Version}-{SavedUserAccount}";
                     SavedPassword = User.LoginPwd;
                     IsActive = false;
-                    LocalCache.LoginUserLocalCache.Add(User);
+                    BLL.LocalCache.LoginUserLocalCache.Add(User);
                     var server = BLLFactory.Instance.Login.GetAllServerInfos()["交易服务器"][ServerIndex];
                     _tradeConnectManager.TryConnect(server, User.LoginName, User.LoginPwd);
 
@@ -197,7 +197,7 @@ namespace IxreTo.ViewModel
             SavedPassword = User.LoginPwd;
             DataLoadManagerBase.ReloadFinishedFlag = false;
             IsActive = false;
-            LocalCache.LoginUserLocalCache.Add(User);
+            BLL.LocalCache.LoginUserLocalCache.Add(User);
             var server = BLLFactory.Instance.Login.GetAllServerInfos()["交易服务器"][ServerIndex];
             _tradeConnectManager.TryConnect(server, User.LoginName, User.LoginPwd);
 

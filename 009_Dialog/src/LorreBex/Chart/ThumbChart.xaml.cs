@@ -11,10 +11,6 @@ namespace IxreTo.Chart
     using System.Windows.Media.Imaging;
     using System.Windows.Shapes;
 
-    using IxreTo.Command;
-    using IxreTo.Extend;
-    using IxreTo.Properties;
-    using IxreTo.Service;
     using IxreTo.Thumb;
 
     #endregion

@@ -1,11 +1,10 @@
 using System;
 using System.Windows;
-using IxreTo.AlsaRix.Common.Enum;
+using Common.Enum;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Text.RegularExpressions;
 using IxreTo.AlsaRix.Core;
-using IxreTo.AlsaRix.Common;
 using Telerik.Windows.Controls;
 
 namespace IxreTo.AlsaRix.Dialog
@@ -167,7 +166,7 @@ namespace IxreTo.AlsaRix.Dialog
                     TreeViewItemA.IsExpanded = true;
                     KDJ.Visibility = Visibility.Visible;
                     break;
-                case EnumPara.KDJ1:
+                case EnumPara.KD:
                     kdj.IsSelected = true;
                     xTreeView.SelectedItem = kdj;
                     TreeViewItemA.IsExpanded = true;

@@ -1,20 +1,12 @@
 using IxreTo.Chart;
-using IxreTo.AlsaRix.Common;
 using IxreTo.AlsaRix.Dialog;
-using IxreTo.AlsaRix.Engine;
-using IxreTo.AlsaRix.IndicatorConfig;
-using IxreTo.AlsaRix.Resource;
-using IxreTo.Util;
-using Zendalin.QuantBox.Util.FutureInfoUtils;
 using Telerik.Windows.Controls.Input;
 using System.Windows;
-using Bracket = IxreTo.AlsaRix.IndicatorConfig.Bracket;
 using CheckBox = System.Windows.Controls.CheckBox;
 using System.Windows.Controls;
 using Popup = System.Windows.Controls.Primitives.Popup;
 using TelerikChartDataPoint = Telerik.Windows.Controls.ChartView.DataPoint;
 using MessageBox = System.Windows.MessageBox;
-using IxreTo.AlsaRix.Model;
 
 namespace IxreTo.AlsaRix.Controls
 {

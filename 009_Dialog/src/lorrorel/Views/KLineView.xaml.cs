@@ -48,49 +48,49 @@ namespace IxreTo.AlsaRix.Views
                 int period = 0;
                 switch (enumKType)
                 {
-                    case Common.Enum.EnumKType.分时:
+                    case Common.Enum.EnumKType.Trend:
                         period = 1;
                         break;
-                    case Common.Enum.EnumKType.自定义:
+                    case Common.Enum.EnumKType.MN:
                         period = 1;
                         break;
-                    case Common.Enum.EnumKType.日K:
+                    case Common.Enum.EnumKType.D1:
                         period = 24;
                         break;
-                    case Common.Enum.EnumKType.周K:
+                    case Common.Enum.EnumKType.W1:
                         period = 24;
                         break;
-                    case Common.Enum.EnumKType.月K:
+                    case Common.Enum.EnumKType.MM1:
                         period = 24;
                         break;
                     case Common.Enum.EnumKType.MD:
                         period = 24;
                         break;
-                    case Common.Enum.EnumKType.一分钟K:
+                    case Common.Enum.EnumKType.M1:
                         period = 1;
                         break;
-                    case Common.Enum.EnumKType.三分钟K:
+                    case Common.Enum.EnumKType.M3:
                         period = 3;
                         break;
-                    case Common.Enum.EnumKType.五分钟K:
+                    case Common.Enum.EnumKType.M5:
                         period = 5;
                         break;
-                    case Common.Enum.EnumKType.十分钟K:
+                    case Common.Enum.EnumKType.M10:
                         period = 10;
                         break;
-                    case Common.Enum.EnumKType.十五分钟K:
+                    case Common.Enum.EnumKType.M15:
                         period = 15;
                         break;
-                    case Common.Enum.EnumKType.三十分钟K:
+                    case Common.Enum.EnumKType.M30:
                         period = 30;
                         break;
-                    case Common.Enum.EnumKType.六十分钟K:
+                    case Common.Enum.EnumKType.M60:
                         period = 60;
                         break;
-                    case Common.Enum.EnumKType.一百二十分钟K:
+                    case Common.Enum.EnumKType.M120:
                         period = 120;
                         break;
-                    case Common.Enum.EnumKType.二百四十分钟K:
+                    case Common.Enum.EnumKType.M240:
                         period = 240;
                         break;
                 }
@@ -363,14 +363,14 @@ namespace IxreTo.AlsaRix.Views
 
             bool zoomFlag = true;//放大缩小
 
-            if (CurrentKLineType.enumKType == Common.Enum.EnumKType.分时 && UserSettingLocalCache.TrendMouseOperation == 0
+            if (CurrentKLineType.enumKType == Common.Enum.EnumKType.Trend && UserSettingLocalCache.TrendMouseOperation == 0
                 && UserSettingLocalCache.TrendMouseNeverRemind == 0
                 && trendMouseTip)
             {
                 trendMouseTip = false;
                 ShowMouseWheelMessage("系统设置提醒", "分时鼠标滚轮可设置缩放或切换合约!");
             }
-            if (CurrentKLineType.enumKType != Common.Enum.EnumKType.分时 && CurrentKLineType.enumKType != Common.Enum.EnumKType.闪电
+            if (CurrentKLineType.enumKType != Common.Enum.EnumKType.Trend && CurrentKLineType.enumKType != Common.Enum.EnumKType.Tick
                     && UserSettingLocalCache.KLineMouseOperation == 0
                     && UserSettingLocalCache.KLineMouseNeverRemind == 0
                     && kLianMouseTip)
@@ -379,7 +379,7 @@ namespace IxreTo.AlsaRix.Views
                 ShowMouseWheelMessage("系统设置提醒", "K线鼠标滚轮可设置缩放或切换合约!");
             }
 
-            if (CurrentKLineType.enumKType == Common.Enum.EnumKType.分时)
+            if (CurrentKLineType.enumKType == Common.Enum.EnumKType.Trend)
             {
                 if (UserSettingLocalCache.TrendMouseOperation == 2)//切换合约
                 {
@@ -394,7 +394,7 @@ namespace IxreTo.AlsaRix.Views
                     zoomFlag = !zoomFlag;
                 }
             }
-            else if (CurrentKLineType.enumKType != Common.Enum.EnumKType.分时)
+            else if (CurrentKLineType.enumKType != Common.Enum.EnumKType.Trend)
             {
                 if (UserSettingLocalCache.KLineMouseOperation == 2)
                 {
@@ -434,7 +434,7 @@ namespace IxreTo.AlsaRix.Views
             }
             else
             {
-                if (CurrentKLineType.enumKType == Common.Enum.EnumKType.分时)
+                if (CurrentKLineType.enumKType == Common.Enum.EnumKType.Trend)
                 {
                     KeyPress(1, e.Delta > 0 ? Key.Up : Key.Down);
                 }
@@ -544,14 +544,14 @@ namespace IxreTo.AlsaRix.Views
                 //当没有上一条数据时，不请求历史数据
                 return;
             }
-            if (CurrentKLineType.enumKType == Common.Enum.EnumKType.分时)
+            if (CurrentKLineType.enumKType == Common.Enum.EnumKType.Trend)
             {
                 if (StockChart.Trend.Count / 1440 < 10)
                 {
                     flag = true;
                 }
             }
-            else if (CurrentKLineType.enumKType == Common.Enum.EnumKType.日K || CurrentKLineType.enumKType == Common.Enum.EnumKType.周K || CurrentKLineType.enumKType == Common.Enum.EnumKType.月K)
+            else if (CurrentKLineType.enumKType == Common.Enum.EnumKType.D1 || CurrentKLineType.enumKType == Common.Enum.EnumKType.W1 || CurrentKLineType.enumKType == Common.Enum.EnumKType.MM1)
             {
                 if (StockChart.DicStocks.Count - StockChart.Range < 100)
                 {
@@ -559,7 +559,7 @@ namespace IxreTo.AlsaRix.Views
                 }
             }
             //任意分钟K线mod
-            else if (CurrentKLineType.enumKType == Common.Enum.EnumKType.自定义)
+            else if (CurrentKLineType.enumKType == Common.Enum.EnumKType.MN)
             {
                 if (StockChart.Trend.Count / StockChart.AnyMoment - StockChart.Range < 1440 / StockChart.AnyMoment)
                 {
@@ -1029,7 +1029,7 @@ namespace IxreTo.AlsaRix.Views
 
             StockChart.Day = 0;
             StockChart.AnyMoment = 0;
-            if (enumKType == Common.Enum.EnumKType.自定义)
+            if (enumKType == Common.Enum.EnumKType.MN)
             {
                 ListViewItem_MouseLeftButtonUp();
             }
@@ -1078,7 +1078,7 @@ namespace IxreTo.AlsaRix.Views
         {
             var item = KLineType.SelectedValue as ToolBarItem;
             if (item == null) { return; }
-            if (item.enumKType == Common.Enum.EnumKType.自定义)
+            if (item.enumKType == Common.Enum.EnumKType.MN)
             {
                 AnyWindow any = new AnyWindow();
                 any.Owner = System.Windows.Application.Current.MainWindow;
@@ -1274,26 +1274,26 @@ namespace IxreTo.AlsaRix.Views
                             }
                             catch { }
 
-                            if (arg1.Period == Common.Enum.EnumKPeriod.分时)
+                            if (arg1.Period == Common.Enum.EnumKPeriod.M1)
                             {
                                 // 当天成交量
                                 model.TodayVolume = item.TodayVolume;
                             }
                             tmpStock = model;
-                            if (arg1.Period == Common.Enum.EnumKPeriod.分时
-                                || arg1.Period == Common.Enum.EnumKPeriod.A_3_分钟K
-                                || arg1.Period == Common.Enum.EnumKPeriod.A_5_分钟K
-                                || arg1.Period == Common.Enum.EnumKPeriod.A_10_分钟K
-                                || arg1.Period == Common.Enum.EnumKPeriod.A_15_分钟K
-                                || arg1.Period == Common.Enum.EnumKPeriod.A_30_分钟K
-                                || arg1.Period == Common.Enum.EnumKPeriod.A_60_分钟K
-                                || arg1.Period == Common.Enum.EnumKPeriod.A_120_分钟K
-                                || arg1.Period == Common.Enum.EnumKPeriod.A_240_分钟K
+                            if (arg1.Period == Common.Enum.EnumKPeriod.M1
+                                || arg1.Period == Common.Enum.EnumKPeriod.M3
+                                || arg1.Period == Common.Enum.EnumKPeriod.M5
+                                || arg1.Period == Common.Enum.EnumKPeriod.M10
+                                || arg1.Period == Common.Enum.EnumKPeriod.M15
+                                || arg1.Period == Common.Enum.EnumKPeriod.M30
+                                || arg1.Period == Common.Enum.EnumKPeriod.M60
+                                || arg1.Period == Common.Enum.EnumKPeriod.M120
+                                || arg1.Period == Common.Enum.EnumKPeriod.M240
                                 )
                             {
                                 StockChart.Trend[model.Date.ToString(TrendKey)] = model;
                             }
-                            if (arg1.Period == Common.Enum.EnumKPeriod.日K
+                            if (arg1.Period == Common.Enum.EnumKPeriod.D1
                                 )
                             {
                                 StockChart.DicStocks[model.Date.ToString(StockKey)] = model;
@@ -1375,26 +1375,26 @@ namespace IxreTo.AlsaRix.Views
                             }
                             catch { }
 
-                            if (arg1.Period == Common.Enum.EnumKPeriod.分时)
+                            if (arg1.Period == Common.Enum.EnumKPeriod.M1)
                             {
                                 // 当天成交量
                                 model.TodayVolume = item.TodayVolume;
                             }
                             tmpStock = model;
-                            if (arg1.Period == Common.Enum.EnumKPeriod.分时
-                                || arg1.Period == Common.Enum.EnumKPeriod.A_3_分钟K
-                                || arg1.Period == Common.Enum.EnumKPeriod.A_5_分钟K
-                                || arg1.Period == Common.Enum.EnumKPeriod.A_10_分钟K
-                                || arg1.Period == Common.Enum.EnumKPeriod.A_15_分钟K
-                                || arg1.Period == Common.Enum.EnumKPeriod.A_30_分钟K
-                                || arg1.Period == Common.Enum.EnumKPeriod.A_60_分钟K
-                                || arg1.Period == Common.Enum.EnumKPeriod.A_120_分钟K
-                                || arg1.Period == Common.Enum.EnumKPeriod.A_240_分钟K
+                            if (arg1.Period == Common.Enum.EnumKPeriod.M1
+                                || arg1.Period == Common.Enum.EnumKPeriod.M3
+                                || arg1.Period == Common.Enum.EnumKPeriod.M5
+                                || arg1.Period == Common.Enum.EnumKPeriod.M10
+                                || arg1.Period == Common.Enum.EnumKPeriod.M15
+                                || arg1.Period == Common.Enum.EnumKPeriod.M30
+                                || arg1.Period == Common.Enum.EnumKPeriod.M60
+                                || arg1.Period == Common.Enum.EnumKPeriod.M120
+                                || arg1.Period == Common.Enum.EnumKPeriod.M240
                                 )
                             {
                                 StockChart.Trend[model.Date.ToString(TrendKey)] = model;
                             }
-                            if (arg1.Period == Common.Enum.EnumKPeriod.日K
+                            if (arg1.Period == Common.Enum.EnumKPeriod.D1
                                 )
                             {
                                 StockChart.DicStocks[model.Date.ToString(StockKey)] = model;
@@ -1724,35 +1724,35 @@ namespace IxreTo.AlsaRix.Views
             }
             switch (CurrentKLineType.enumKType)
             {
-                case Common.Enum.EnumKType.分时:
+                case Common.Enum.EnumKType.Trend:
                     return "(分时)";
-                case Common.Enum.EnumKType.日K:
+                case Common.Enum.EnumKType.D1:
                     return "(日K)";
-                case Common.Enum.EnumKType.周K:
+                case Common.Enum.EnumKType.W1:
                     return "(周K)";
-                case Common.Enum.EnumKType.月K:
+                case Common.Enum.EnumKType.MM1:
                     return "(月K)";
-                case Common.Enum.EnumKType.一分钟K:
+                case Common.Enum.EnumKType.M1:
                     return "(1分)";
-                case Common.Enum.EnumKType.三分钟K:
+                case Common.Enum.EnumKType.M3:
                     return "(3分)";
-                case Common.Enum.EnumKType.五分钟K:
+                case Common.Enum.EnumKType.M5:
                     return "(5分)";
-                case Common.Enum.EnumKType.十分钟K:
+                case Common.Enum.EnumKType.M10:
                     return "(10分)";
-                case Common.Enum.EnumKType.十五分钟K:
+                case Common.Enum.EnumKType.M15:
                     return "(15分)";
-                case Common.Enum.EnumKType.三十分钟K:
+                case Common.Enum.EnumKType.M30:
                     return "(30分)";
-                case Common.Enum.EnumKType.六十分钟K:
+                case Common.Enum.EnumKType.M60:
                     return "(60分)";
-                case Common.Enum.EnumKType.一百二十分钟K:
+                case Common.Enum.EnumKType.M120:
                     return "(120分)";
-                case Common.Enum.EnumKType.二百四十分钟K:
+                case Common.Enum.EnumKType.M240:
                     return "(240分)";
-                case Common.Enum.EnumKType.自定义:
+                case Common.Enum.EnumKType.MN:
                     return "(" + StockChart.AnyMoment.ToString() + "分)";
-                case Common.Enum.EnumKType.闪电:
+                case Common.Enum.EnumKType.Tick:
                     return "(闪电)";
                 default:
                     return "";
@@ -1855,7 +1855,7 @@ namespace IxreTo.AlsaRix.Views
             MenuItem item = sender as MenuItem;
             if (item != null)
             {
-                if (CurrentKLineType.enumKType == Common.Enum.EnumKType.分时 || CurrentKLineType.enumKType == Common.Enum.EnumKType.闪电)
+                if (CurrentKLineType.enumKType == Common.Enum.EnumKType.Trend || CurrentKLineType.enumKType == Common.Enum.EnumKType.Tick)
                 {
                     item.Visibility = Visibility.Collapsed;
                 }
@@ -2002,7 +2002,7 @@ namespace IxreTo.AlsaRix.Views
             var mainWindow = System.Windows.Application.Current.MainWindow as MainWindow;
             if (mainWindow != null)
             {
-                mainWindow.ToolBar.MenuList2.SelectedIndex = (int)Common.Enum.EnumKType.分时;
+                mainWindow.ToolBar.MenuList2.SelectedIndex = (int)Common.Enum.EnumKType.Trend;
             }
         }
 
@@ -2031,7 +2031,7 @@ namespace IxreTo.AlsaRix.Views
             UIElement element = sender as UIElement;
             if (element != null)
             {
-                element.Visibility = CurrentKLineType.enumKType == Common.Enum.EnumKType.闪电 ? Visibility.Collapsed : Visibility.Visible;
+                element.Visibility = CurrentKLineType.enumKType == Common.Enum.EnumKType.Tick ? Visibility.Collapsed : Visibility.Visible;
             }
         }
 
@@ -2040,7 +2040,7 @@ namespace IxreTo.AlsaRix.Views
             UIElement element = sender as UIElement;
             if (element != null)
             {
-                element.Visibility = CurrentKLineType.enumKType == Common.Enum.EnumKType.分时 || CurrentKLineType.enumKType == Common.Enum.EnumKType.闪电 ? Visibility.Collapsed : Visibility.Visible;
+                element.Visibility = CurrentKLineType.enumKType == Common.Enum.EnumKType.Trend || CurrentKLineType.enumKType == Common.Enum.EnumKType.Tick ? Visibility.Collapsed : Visibility.Visible;
             }
         }
 

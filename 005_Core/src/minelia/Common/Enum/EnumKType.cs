@@ -39,5 +39,7 @@ namespace Common.Enum
         MM1 = 26,
         [Description("任意天")]
         MD = 9999,
+        [Description("财经")]
+        财经 = 9998,
     }
 }

@@ -57,5 +57,11 @@ namespace Common.Enum
         /// </summary>
         [Description("提交中")]
         Committing = 0x8,
+        [Description("撤单申请成功")]
+        ReqCanceled = 0x9,
+        [Description("撤单失败")]
+        Cancelfail = 0xA,
+        [Description("删单申请成功")]
+        ReqDeleted = 0xB,
     }
 }

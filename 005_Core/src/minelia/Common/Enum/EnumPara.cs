@@ -111,5 +111,11 @@ namespace Common.Enum
         /// </summary>
         [Description("MA")]
         MA = 18,
+
+        /// <summary>
+        /// 未选指标
+        /// </summary>
+        [Description("")]
+        BlankPara = 0,
     }
 }

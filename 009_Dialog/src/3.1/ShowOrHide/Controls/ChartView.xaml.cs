@@ -28,7 +28,7 @@ namespace IxreTo.AlsaRix.Controls
         /// <param name="reCalc"></param>
         private void DrawQuota(StockChart stockChart, Stock item, int i, bool last, bool reCalc, bool diffFlag = false)
         {
-            if (CurrentKLineType.enumKType == Common.Enum.EnumKType.Minute1F)
+            if (CurrentKLineType.enumKType == Common.Enum.EnumKType.Trend)
             {
                 if (reCalc)
                 {
@@ -91,7 +91,7 @@ namespace IxreTo.AlsaRix.Controls
                     stockChart.DrawCurvePath(BrushManager.Curve3Color, item.TryGetIndex("ADX", 0), i - Seek[CurrentKLineType.Mode], last, 1);
                     stockChart.DrawCurvePath(BrushManager.Curve4Color, item.TryGetIndex("ADXR", 0), i - Seek[CurrentKLineType.Mode], last, 1);
                 }
-                else if (stockChart.CurrentQuota == Common.Enum.EnumPara.DKD)
+                else if (stockChart.CurrentQuota == Common.Enum.EnumPara.DMA)
                 {
                     //DKD
                     stockChart.DrawCurvePath(BrushManager.Curve1Color, item.TryGetIndex("DDD", 0), i - Seek[CurrentKLineType.Mode], last, 1);
@@ -108,7 +108,7 @@ namespace IxreTo.AlsaRix.Controls
                     stockChart.DrawCurvePath(BrushManager.Curve2Color, item.TryGetIndex("D", 0), i - Seek[CurrentKLineType.Mode], last, 1);
                     stockChart.DrawCurvePath(BrushManager.Curve3Color, item.TryGetIndex("J", 0), i - Seek[CurrentKLineType.Mode], last, 1);
                 }
-                else if (stockChart.CurrentQuota == Common.Enum.EnumPara.SKD)
+                else if (stockChart.CurrentQuota == Common.Enum.EnumPara.KD)
                 {
                     stockChart.DrawCurvePath(BrushManager.Curve1Color, item.TryGetIndex("K", 0), i - Seek[CurrentKLineType.Mode], last, 1);
                     stockChart.DrawCurvePath(BrushManager.Curve2Color, item.TryGetIndex("D", 0), i - Seek[CurrentKLineType.Mode], last, 1);
@@ -119,11 +119,11 @@ namespace IxreTo.AlsaRix.Controls
                     stockChart.DrawCurvePath(BrushManager.Curve2Color, item.TryGetIndex("BIAS2", 0), i - Seek[CurrentKLineType.Mode], last, 1);
                     stockChart.DrawCurvePath(BrushManager.Curve3Color, item.TryGetIndex("BIAS3", 0), i - Seek[CurrentKLineType.Mode], last, 1);
                 }
-                else if (stockChart.CurrentQuota == Common.Enum.EnumPara.W_R)
+                else if (stockChart.CurrentQuota == Common.Enum.EnumPara.WR)
                 {
                     stockChart.DrawCurvePath(BrushManager.Curve1Color, item.TryGetIndex("WR", 0), i - Seek[CurrentKLineType.Mode], last, 1);
                 }
-                else if (stockChart.CurrentQuota == Common.Enum.EnumPara.TR)
+                else if (stockChart.CurrentQuota == Common.Enum.EnumPara.ATR)
                 {
                     stockChart.DrawCurvePath("#FFFFFF", item.TryGetIndex("TR", 0), i - Seek[CurrentKLineType.Mode], last, 1);
                     stockChart.DrawCurvePath("#DCDC0A", item.TryGetIndex("ATR", 0), i - Seek[CurrentKLineType.Mode], last, 1);
@@ -149,7 +149,7 @@ namespace IxreTo.AlsaRix.Controls
                 {
                     stockChart.DrawCurvePath(BrushManager.Curve1Color, item.TryGetIndex("OBV", 0), i - Seek[CurrentKLineType.Mode], last, 1);
                 }
-                else if (stockChart.CurrentQuota == Common.Enum.EnumPara.BDTH)
+                else if (stockChart.CurrentQuota == Common.Enum.EnumPara.BDT)
                 {
                     stockChart.DrawCurvePath(BrushManager.Curve1Color, item.TryGetIndex("J", 0), i - Seek[CurrentKLineType.Mode], last, 1);
                     stockChart.DrawCurvePath(BrushManager.Curve2Color, item.TryGetIndex("A2", 0), i - Seek[CurrentKLineType.Mode], last, 1);
@@ -445,7 +445,7 @@ namespace IxreTo.AlsaRix.Controls
             try
             {
                 String key;
-                if (CurrentKLineType.enumKType == Common.Enum.EnumKType.Day || CurrentKLineType.enumKType == Common.Enum.EnumKType.Week || CurrentKLineType.enumKType == Common.Enum.EnumKType.Month)
+                if (CurrentKLineType.enumKType == Common.Enum.EnumKType.D1 || CurrentKLineType.enumKType == Common.Enum.EnumKType.W1 || CurrentKLineType.enumKType == Common.Enum.EnumKType.MM1)
                 {
                     key = quote.kLineTime.ToString("yyyy-MM-dd");
                     
@@ -477,46 +477,46 @@ namespace IxreTo.AlsaRix.Controls
                 {
                     switch (CurrentKLineType.enumKType)
                     {
-                        case Common.Enum.EnumKType.Minute1F:
+                        case Common.Enum.EnumKType.Trend:
                             key = quote.UpdateTime.ToString("yyyy-MM-dd HH:mm");
                             break;
-                        case Common.Enum.EnumKType.Minute1:
+                        case Common.Enum.EnumKType.M1:
                             quote.UpdateTime = quote.UpdateTime.AddMinutes(-(quote.UpdateTime.Minute % CurrentKLineType.Period));
                             key = quote.UpdateTime.ToString("yyyy-MM-dd HH:mm");
                             break;
-                        case Common.Enum.EnumKType.Minute3:
+                        case Common.Enum.EnumKType.M3:
                             quote.UpdateTime = quote.UpdateTime.AddMinutes(-(quote.UpdateTime.Minute % CurrentKLineType.Period));
                             key = quote.UpdateTime.ToString("yyyy-MM-dd HH:mm");
                             break;
-                        case Common.Enum.EnumKType.Minute5:
+                        case Common.Enum.EnumKType.M5:
                             quote.UpdateTime = quote.UpdateTime.AddMinutes(-(quote.UpdateTime.Minute % CurrentKLineType.Period));
                             key = quote.UpdateTime.ToString("yyyy-MM-dd HH:mm");
                             break;
-                        case Common.Enum.EnumKType.Minute10:
+                        case Common.Enum.EnumKType.M10:
                             quote.UpdateTime = quote.UpdateTime.AddMinutes(-(quote.UpdateTime.Minute % CurrentKLineType.Period));
                             key = quote.UpdateTime.ToString("yyyy-MM-dd HH:mm");
                             break;
-                        case Common.Enum.EnumKType.Minute15:
+                        case Common.Enum.EnumKType.M15:
                             quote.UpdateTime = quote.UpdateTime.AddMinutes(-(quote.UpdateTime.Minute % CurrentKLineType.Period));
                             key = quote.UpdateTime.ToString("yyyy-MM-dd HH:mm");
                             break;
-                        case Common.Enum.EnumKType.Minute30:
+                        case Common.Enum.EnumKType.M30:
                             quote.UpdateTime = quote.UpdateTime.AddMinutes(-(quote.UpdateTime.Minute % CurrentKLineType.Period));
                             key = quote.UpdateTime.ToString("yyyy-MM-dd HH:mm");
                             break;
-                        case Common.Enum.EnumKType.Hour1:
+                        case Common.Enum.EnumKType.M60:
                             quote.UpdateTime = quote.UpdateTime.AddHours(-(quote.UpdateTime.Hour % (CurrentKLineType.Period/60)));
                             key = quote.UpdateTime.ToString("yyyy-MM-dd HH:00");
                             quote.UpdateTime=quote.UpdateTime.AddHours(-(quote.UpdateTime.Hour % (CurrentKLineType.Period / 60)));
                             quote.UpdateTime = quote.UpdateTime.AddSeconds(-quote.UpdateTime.Minute);
                             break;
-                        case Common.Enum.EnumKType.Hour2:
+                        case Common.Enum.EnumKType.M120:
                             quote.UpdateTime = quote.UpdateTime.AddHours(-(quote.UpdateTime.Hour % (CurrentKLineType.Period/60)));
                             key = quote.UpdateTime.ToString("yyyy-MM-dd HH:00");
                             quote.UpdateTime = quote.UpdateTime.AddHours(-(quote.UpdateTime.Hour % (CurrentKLineType.Period / 60)));
                             quote.UpdateTime = quote.UpdateTime.AddSeconds(-quote.UpdateTime.Minute);
                             break;
-                        case Common.Enum.EnumKType.Hour4:
+                        case Common.Enum.EnumKType.M240:
                             quote.UpdateTime = quote.UpdateTime.AddHours(-(quote.UpdateTime.Hour % (CurrentKLineType.Period/60)));
                             key = quote.UpdateTime.ToString("yyyy-MM-dd HH:00");
                             quote.UpdateTime = quote.UpdateTime.AddHours(-(quote.UpdateTime.Hour % (CurrentKLineType.Period / 60)));
@@ -612,14 +612,14 @@ namespace IxreTo.AlsaRix.Controls
         /// </summary>
         public Stock GetCurrentStock(int now)
         {
-            if (CurrentKLineType.enumKType == Common.Enum.EnumKType.Lightning)
+            if (CurrentKLineType.enumKType == Common.Enum.EnumKType.Tick)
             {
                 if (now > -1)
                 {
                     return LightningArray[now];
                 }
             }
-            else if (CurrentKLineType.enumKType == Common.Enum.EnumKType.Minute1F)
+            else if (CurrentKLineType.enumKType == Common.Enum.EnumKType.Trend)
             {
                 String key = DateTimeUtil.ToyyyyMMddHHmm(_startTime.AddMinutes(now));
                 if (Trend.ContainsKey(key))

@@ -1,8 +1,5 @@
 using BLL;
 using BLL.LocalCache;
-using Common.CommonUtility;
-using Common.Config;
-using Common.Define;
 using Common.Enum;
 using System.Windows;
 using System.Windows.Controls;
@@ -146,7 +143,7 @@ namespace PublicClient.UI
 
         public void TriggerEvent(EnumCommonUIEvents eventCode, object sender, RoutedEventArgs e)
         {
-            if (eventCode == EnumCommonUIEvents.Ok || eventCode == EnumCommonUIEvents.Apply)
+            if (eventCode == EnumCommonUIEvents.Confirm || eventCode == EnumCommonUIEvents.Apply)
             {
                 Save();
             }

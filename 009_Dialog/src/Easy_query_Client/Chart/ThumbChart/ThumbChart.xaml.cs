@@ -283,7 +283,7 @@ namespace IxreTo.Chart
                         DrawingFinishFlag = false;
                         break;
                     case LineMode.CycleLine:
-                        this.DrawingFinishFlag = false;
+                        DrawingFinishFlag = false;
                         CurrentCount = CanvasChart.Children.Count;
                         this.cycleLine.x2 = 0;
 

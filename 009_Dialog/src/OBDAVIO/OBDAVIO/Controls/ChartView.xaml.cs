@@ -8,12 +8,8 @@ using Common.Enum;
 using Entity;
 using Common.Struct;
 using Common.Util;
-using Common.Helper;
 using IxreTo.Chart;
-using IxreTo.AlsaRix.Utilities;
-using IxreTo.AlsaRix.Client;
 using IxreTo.AlsaRix.Core;
-using IxreTo.AlsaRix.Entity;
 
 namespace IxreTo.AlsaRix.Controls
 {
@@ -53,7 +49,7 @@ namespace IxreTo.AlsaRix.Controls
         {
             CheckBoxGroupA.IsChecked = true;
             CheckBoxGroupB.IsChecked = false;
-            CheckBoxGroupC.IsChecked = CurrentKLineType.enumKType == EnumKType.Fenshi ? false : true;
+            CheckBoxGroupC.IsChecked = CurrentKLineType.enumKType == EnumKType.Trend ? false : true;
             MA_Click(null, null);
         }
 
@@ -64,8 +60,8 @@ namespace IxreTo.AlsaRix.Controls
         public void FourChart_Click()
         {
             CheckBoxGroupA.IsChecked = true;
-            CheckBoxGroupB.IsChecked = CurrentKLineType.enumKType == EnumKType.Fenshi ? false : true;
-            CheckBoxGroupC.IsChecked = CurrentKLineType.enumKType == EnumKType.Fenshi ? false : true;
+            CheckBoxGroupB.IsChecked = CurrentKLineType.enumKType == EnumKType.Trend ? false : true;
+            CheckBoxGroupC.IsChecked = CurrentKLineType.enumKType == EnumKType.Trend ? false : true;
             MA_Click(null, null);
         }
 
@@ -212,7 +208,7 @@ namespace IxreTo.AlsaRix.Controls
             ButtonGroupA.Content = type;
             PopupGroupA.IsOpen = false;
 
-            this.Calculate();
+            this.Calculate(true);
             this.UpdateKLine(true);
 
         }
@@ -415,7 +411,7 @@ namespace IxreTo.AlsaRix.Controls
             {
                 if (e.LeftButton == MouseButtonState.Pressed)
                 {
-                    if (CurrentKLineType.enumKType == EnumKType.Fenshi)
+                    if (CurrentKLineType.enumKType == EnumKType.Trend)
                     {
                         vol_height_fenshi = m_height - pt.Y + m_point.Y;
                         if (vol_height_fenshi < 10)
@@ -555,7 +551,7 @@ namespace IxreTo.AlsaRix.Controls
             ChartGroupB.ShowHCutLine(count);
             ChartGroupC.ShowHCutLine(count);
             gridButtomTime.Children.Clear();
-            if (CurrentKLineType.enumKType == EnumKType.Fenshi)
+            if (CurrentKLineType.enumKType == EnumKType.Trend)
             {
                 if (count > 0)
                 {

@@ -1,12 +1,10 @@
 using IxreTo.AlsaRix.Core;
-using IxreTo.Utility;
 using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using IxreTo.Chart.Indicators;
 using Entity;
 
 namespace IxreTo.AlsaRix.Controls

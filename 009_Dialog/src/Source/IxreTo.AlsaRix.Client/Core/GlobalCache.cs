@@ -1,7 +1,5 @@
 using Core.Setting;
-using IxreTo.AlsaRix.UserControls;
 using IxreTo.AlsaRix.Views;
-using SocketLibrary.Json;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

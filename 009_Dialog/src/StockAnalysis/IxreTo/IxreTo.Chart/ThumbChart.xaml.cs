@@ -6,19 +6,15 @@ using IxreTo.Core;
 using IxreTo.Thumb;
 using System.Windows.Controls;
 using System.Windows;
-using IxreTo.IBLL;
-using IxreTo.BLL.Manager;
 using System.Windows.Media.Animation;
-using IxreTo.Model;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Windows.Shapes;
-using IxreTo.BLL;
 using Telerik.Windows.Controls;
 using Newtonsoft.Json.Linq;
 using System.IO;
 using System.Windows.Threading;
-using IxreTo.Common.Util;
+using Common.Util;
 using IxreTo.ViewModel;
 
 namespace IxreTo.Chart

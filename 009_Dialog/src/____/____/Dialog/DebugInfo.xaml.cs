@@ -1,5 +1,4 @@
 using BLL;
-using IxreTo.Control;
 using IxreTo.Core;
 using IxreTo.AlsaRix;
 using IxreTo.AlsaRix.Controls;
@@ -112,7 +111,7 @@ namespace IxreTo.AlsaRix.Dialog
             s += string.Format("DetailView1-QuoteCount:{0}-{1}   ",
                 AlsaRix.Controls.DetailView1.DebugAllQuoteCount, AlsaRix.Controls.DetailView1.DebugQuoteCount);
             s += string.Format("Csheet-QuoteCount:{0}-{1}   ",
-                AlsaRix.Csheet.DebugAllQuoteCount, AlsaRix.Csheet.DebugQuoteCount);
+                Csheet.DebugAllQuoteCount, Csheet.DebugQuoteCount);
             textQuoteInfo.Text = s;
         }
     }

@@ -4,9 +4,7 @@ using BLL;
 using Entity;
 using IxreTo.AlsaRix.Core;
 using Telerik.Windows.Controls;
-using IxreTo.AlsaRix.Common.Util;
 using Newtonsoft.Json;
-using IxreTo.AlsaRix.ViewModel.Object;
 using System.Media;
 
 namespace IxreTo.AlsaRix.Dialog

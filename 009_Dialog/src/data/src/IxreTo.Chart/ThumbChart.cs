@@ -260,7 +260,7 @@ namespace IxreTo.Chart
                                                         _name + ".dll"))
                     {
                         var draw = DrawingThumbList.Where(s => !s.MomentFlag);
-                        serializer.WriteObject(fileStream, draw);
+                        serializer.WriteObject(fileStream, draw.ToList());
                     }
                 }
             }

@@ -931,7 +931,7 @@ namespace IxreTo.AlsaRix.Views
                             CurrentStackPanel.Tag = CurrentStackPanel.Tag.ToString().Replace("CFDD-", "FUTU-");
                         }
                         SubSingle(CurrentStackPanel.Tag.ToString(), quote);
-                        if (fourPanel00.KLineType == Common.Enum.EnumKType.Minute)
+                        if (fourPanel00.KLineType == Common.Enum.EnumKType.Trend)
                         {
                             baseView.LoadStockOnFenshi(quote);
                         }
@@ -993,7 +993,7 @@ namespace IxreTo.AlsaRix.Views
                             CurrentStackPanel.Tag = CurrentStackPanel.Tag.ToString().Replace("CFDD-", "FUTU-");
                         }
                         SubSingle(CurrentStackPanel.Tag.ToString(), quote);
-                        if (fourPanel01.KLineType == Common.Enum.EnumKType.Minute)
+                        if (fourPanel01.KLineType == Common.Enum.EnumKType.Trend)
                         {
                             baseView.LoadStockOnFenshi(quote);
                         }
@@ -1499,7 +1499,7 @@ namespace IxreTo.AlsaRix.Views
                     fourGird.FourPanel01.GoodsNo = quote.GoodsNo;
                     fourGird.FourPanel01.CurrentDominantContract = quote.CurrentDominantContract;
                     fourGird.FourPanel01.PanelType = 3;
-                    fourGird.FourPanel01.KLineType = Common.Enum.EnumKType.Minute;
+                    fourGird.FourPanel01.KLineType = Common.Enum.EnumKType.Trend;
                 }
                 else
                 {
@@ -1508,7 +1508,7 @@ namespace IxreTo.AlsaRix.Views
                     fourGird.FourPanel00.GoodsNo = quote.GoodsNo;
                     fourGird.FourPanel00.CurrentDominantContract = quote.CurrentDominantContract;
                     fourGird.FourPanel00.PanelType = 3;
-                    fourGird.FourPanel00.KLineType = Common.Enum.EnumKType.Minute;
+                    fourGird.FourPanel00.KLineType = Common.Enum.EnumKType.Trend;
                 }
             }
         }
@@ -1559,7 +1559,7 @@ namespace IxreTo.AlsaRix.Views
                 SubSingle(stackPanel.Tag.ToString(), quote);
                 baseView.LoadStockOnFenshi(quote);
                 Root.Panel00 = stackPanel;
-                Root.FourPanel00 = new FourPanel() { GoodsNo = quote.GoodsNo, CurrentDominantContract = quote.CurrentDominantContract, PanelType = 3, EmptyFlag = false, KLineType = Common.Enum.EnumKType.Minute };
+                Root.FourPanel00 = new FourPanel() { GoodsNo = quote.GoodsNo, CurrentDominantContract = quote.CurrentDominantContract, PanelType = 3, EmptyFlag = false, KLineType = Common.Enum.EnumKType.Trend };
             }
             else//当窗口
             {
@@ -1572,7 +1572,7 @@ namespace IxreTo.AlsaRix.Views
                     fourGird.FourPanel01.GoodsNo = quote.GoodsNo;
                     fourGird.FourPanel01.CurrentDominantContract = quote.CurrentDominantContract;
                     fourGird.FourPanel01.PanelType = 3;
-                    fourGird.FourPanel01.KLineType = Common.Enum.EnumKType.Minute;
+                    fourGird.FourPanel01.KLineType = Common.Enum.EnumKType.Trend;
                 }
                 else
                 {
@@ -1581,7 +1581,7 @@ namespace IxreTo.AlsaRix.Views
                     fourGird.FourPanel00.GoodsNo = quote.GoodsNo;
                     fourGird.FourPanel00.CurrentDominantContract = quote.CurrentDominantContract;
                     fourGird.FourPanel00.PanelType = 3;
-                    fourGird.FourPanel00.KLineType = Common.Enum.EnumKType.Minute;
+                    fourGird.FourPanel00.KLineType = Common.Enum.EnumKType.Trend;
                 }
                 if (quote.GoodsCateId >= 5)
                 {
@@ -1815,11 +1815,11 @@ namespace IxreTo.AlsaRix.Views
                                     fourGird.FourPanel01.PanelType = 3;
                                     if (tag == "trend")
                                     {
-                                        fourGird.FourPanel01.KLineType = Common.Enum.EnumKType.Minute;
+                                        fourGird.FourPanel01.KLineType = Common.Enum.EnumKType.Trend;
                                     }
                                     else
                                     {
-                                        fourGird.FourPanel01.KLineType = Common.Enum.EnumKType.Day;
+                                        fourGird.FourPanel01.KLineType = Common.Enum.EnumKType.D1;
                                     }
                                 }
                                 else
@@ -1831,11 +1831,11 @@ namespace IxreTo.AlsaRix.Views
                                     fourGird.FourPanel00.PanelType = 3;
                                     if (tag == "trend")
                                     {
-                                        fourGird.FourPanel00.KLineType = Common.Enum.EnumKType.Minute;
+                                        fourGird.FourPanel00.KLineType = Common.Enum.EnumKType.Trend;
                                     }
                                     else
                                     {
-                                        fourGird.FourPanel00.KLineType = Common.Enum.EnumKType.Day;
+                                        fourGird.FourPanel00.KLineType = Common.Enum.EnumKType.D1;
                                     }
                                 }
                                 if (tag == "trend")
@@ -1844,7 +1844,7 @@ namespace IxreTo.AlsaRix.Views
                                 }
                                 else
                                 {
-                                    baseView.LoadStock(contractSelect.SelectedQuote, Common.Enum.EnumKType.Day);
+                                    baseView.LoadStock(contractSelect.SelectedQuote, Common.Enum.EnumKType.D1);
                                 }
                             }
                         }

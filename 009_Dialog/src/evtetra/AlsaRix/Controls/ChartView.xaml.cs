@@ -1,6 +1,5 @@
 using BLL;
 using Common.Util;
-using Coolector.Common.Struct.TQuote;
 using IxreTo.Core;
 using IxreTo.AlsaRix.Core;
 using Entity;
@@ -14,14 +13,12 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Common.Struct;
-using Coolector.Common.Struct;
 using System.Collections.ObjectModel;
 using IxreTo.AlsaRix.Views;
 using System.Windows.Media.Animation;
 using Telerik.Windows.Controls;
 using System.Threading;
 using IxreTo.Chart;
-using Stock = BLL.Logic.MdModel.EQuoteStock;
 using LogHelper;
 
 namespace IxreTo.AlsaRix.Controls {
@@ -42,11 +39,11 @@ namespace IxreTo.AlsaRix.Controls {
 			ChartGroupB.ChangedBlack();
 			ChartGroupC.ChangedBlack();
 			
-			ChartGroupA.CurrentQuota = Common.Enum.EnumPara.NEW;
+			ChartGroupA.CurrentQuota = Common.Enum.EnumPara.VOL;
 			ChartGroupB.CurrentQuota = Common.Enum.EnumPara.MACD;
 			ChartGroupC.CurrentQuota = Common.Enum.EnumPara.VOL;
 
-			ButtonGroupA.Content = GetTypeString(Common.Enum.EnumPara.NEW);
+			ButtonGroupA.Content = GetTypeString(Common.Enum.EnumPara.VOL);
 			ButtonGroupB.Content = GetTypeString(Common.Enum.EnumPara.MACD);
 			ButtonGroupC.Content = GetTypeString(Common.Enum.EnumPara.VOL);
 
@@ -69,7 +66,7 @@ namespace IxreTo.AlsaRix.Controls {
 			MainChart.SizeChanged += (obj, e) => {
 				UpdateKLine(true);
 				UpdateThumb();
-				if (CurrentKLineType.enumKType==Common.Enum.EnumKType.FenShi) {
+				if (CurrentKLineType.enumKType==Common.Enum.EnumKType.Trend) {
 					ShowHCutLine(Day);
 				}
 				MainChart.ShowBuyPrice();
@@ -160,9 +157,9 @@ namespace IxreTo.AlsaRix.Controls {
 		}
 
 		private void ButtonRight_Click(object sender, RoutedEventArgs e) {
-			if (CurrentKLineType.enumKType == Common.Enum.EnumKType.FenShi) {
+			if (CurrentKLineType.enumKType == Common.Enum.EnumKType.Trend) {
 				UpdateKey(1, Key.Up);
-			} else if (CurrentKLineType.enumKType != Common.Enum.EnumKType.Lightning) {
+			} else if (CurrentKLineType.enumKType != Common.Enum.EnumKType.Tick) {
 				int visible = Range - LeftCount - RightCount;
 				int half = visible / 2;
 				if (RightCount < half) {
@@ -181,9 +178,9 @@ namespace IxreTo.AlsaRix.Controls {
 		}
 
 		private void ButtonLeft_Click(object sender, RoutedEventArgs e) {
-			if (CurrentKLineType.enumKType == Common.Enum.EnumKType.FenShi) {
+			if (CurrentKLineType.enumKType == Common.Enum.EnumKType.Trend) {
 				((this.Parent as Grid).Parent as KLineView).KeyPress(1, Key.Down);
-			} else if (CurrentKLineType.enumKType != Common.Enum.EnumKType.Lightning) {
+			} else if (CurrentKLineType.enumKType != Common.Enum.EnumKType.Tick) {
 				int half = (Range - LeftCount - RightCount) / 2;
 				Seek[CurrentKLineType.Mode] -= half;
 				RightCount += half;
@@ -279,7 +276,7 @@ namespace IxreTo.AlsaRix.Controls {
 			old_ActualHeight = this.ActualHeight;
 			vol_height_fenshi = this.ActualHeight * 0.25;
 			ChartGroupA.Height = TrendHeight;
-			if (CurrentKLineType != null && CurrentKLineType.enumKType != Common.Enum.EnumKType.FenShi) {
+			if (CurrentKLineType != null && CurrentKLineType.enumKType != Common.Enum.EnumKType.Trend) {
 				ChartGroupA.Height = GroupAHeight;
 			}
 			ChartGroupB.Height = GroupBHeight;
@@ -320,7 +317,7 @@ namespace IxreTo.AlsaRix.Controls {
 		private string[] DateType = new string[] {"yyyy-MM-dd HH:mm","yyyy-MM-dd","yyyy-MM-dd","yyyy-MM","yyyy-MM-dd HH:mm","yyyy-MM-dd HH:mm",
 				"yyyy-MM-dd HH:mm","yyyy-MM-dd HH:mm","yyyy-MM-dd HH:mm","yyyy-MM-dd HH:mm","yyyy-MM-dd HH:mm","yyyy-MM-dd HH:mm","yyyy-MM-dd HH:mm","yyyy-MM-dd HH:mm:ss"};
 
-		private ToolBarItem CurrentKLineType { get; set; } = new ToolBarItem { enumKType = Common.Enum.EnumKType.FenShi };
+		private ToolBarItem CurrentKLineType { get; set; } = new ToolBarItem { enumKType = Common.Enum.EnumKType.Trend };
 
 		private Dictionary<string, bool> _isControls = new Dictionary<string, bool>();
 

@@ -1,4 +1,3 @@
-using IxreTo.Service;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -15,7 +14,6 @@ using Telerik.Windows.Controls.Input;
 using System.Windows.Media.Effects;
 using IxreTo.Thumb;
 using IxreTo.Dialog;
-using Stock = Entity.Stock;
 using IxreTo.Core;
 using Entity;
 using Common.Util;

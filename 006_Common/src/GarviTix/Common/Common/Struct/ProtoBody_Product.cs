@@ -21,6 +21,15 @@ namespace Common.Struct
         public String currency;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 20)]
         public String exchangeCode;
+        public Double tradeUnit;        // 每手数量
+        public Int32 prec;              // 价格小数位
+        public Double deposit_rate;     // 保证金
+        public Int32 time1UseFlag;      // 交易时段1~3是否启用(1启用)
+        public Int32 time2UseFlag;
+        public Int32 time3UseFlag;
+        public Int32 time1T1Flag;       // 交易时段1~3跨日(1收盘在次日)
+        public Int32 time2T1Flag;
+        public Int32 time3T1Flag;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 20)]
         public String openTime1;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 20)]

@@ -1,7 +1,5 @@
 using IxreTo.AlsaRix.Controls;
-using IxreTo.ViewModels;
 using Entity;
-using Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -77,7 +75,7 @@ namespace PublicClient.UI
             LbVolume.Content = _info.Volume;
 
             //已有止损单的总手数
-            var hasOrder = BLL.BLLFactory.Instance.SPLOrder.DataList.Where(m => m.InstrumentCode == _info.InstrumentCode && m.Direction != _info.Direction && m.OrderStatus == Common.Enum.EnumSPLOrderStatus.Unfinished);
+            var hasOrder = BLL.BLLFactory.Instance.SPLOrder.DataList.Where(m => m.InstrumentCode == _info.InstrumentCode && m.Direction != _info.Direction && m.OrderStatus == Common.Enum.EnumSPLOrderStatus.Working);
             int total_volume = 0;
             if (hasOrder.Count() > 0)
             {
@@ -128,7 +126,7 @@ namespace PublicClient.UI
                 InstrumentID = _info.InstrumentId,
                 OrderRef = Guid.NewGuid().ToString(),
                 InsertTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
-                OrderStatus = Common.Enum.EnumSPLOrderStatus.Unfinished,
+                OrderStatus = Common.Enum.EnumSPLOrderStatus.Working,
                 UserID = BLL.BLLFactory.Instance.Login.LoginUser.UserID,
                 Direction = _info.Direction,
                 PositionID = _info.PositionId
@@ -217,13 +215,13 @@ namespace PublicClient.UI
             if (CbbOrderType.SelectedIndex == 0)
             {
                 // 市价
-                this.Order.OrderPriceType = Common.Enum.EnumPriceType.AnyPrice;
+                this.Order.OrderPriceType = Common.Enum.EnumPriceType.Market;
 
             }
             else
             {
                 // 挂单
-                this.Order.OrderPriceType = Common.Enum.EnumPriceType.LimitPrice;
+                this.Order.OrderPriceType = Common.Enum.EnumPriceType.Limit;
                 Order.StopLossDelta = 0;
                 Order.StopWinDelta = 0;
             }

@@ -5,8 +5,6 @@ using Newtonsoft.Json;
 
 using IxreTo.Chart;
 using IxreTo.AlsaRix.Core;
-using IxreTo.AlsaRix.Factory;
-using IxreTo.Trade.Entity;
 using System;
 using System.Globalization;
 using System.Linq;
@@ -39,33 +37,33 @@ namespace IxreTo.AlsaRix.Controls
                 DetailDate.Tag = boardCurStock.Date.ToString(CurrentKLineType.DateType);
                 switch (CurrentKLineType.enumKType)
                 {
-                    case EnumKType.Tsfj://分时总成交量
+                    case EnumKType.Trend://分时总成交量
                         {
                             DetailDateTrend.Text = boardCurStock.Date.ToString("MMddHHmm");
                         }
                         break;
-                    case EnumKType.Minute1:
-                    case EnumKType.Minute3:
-                    case EnumKType.Minute5:
-                    case EnumKType.Minute10:
-                    case EnumKType.Minute15:
-                    case EnumKType.Minute30:
-                    case EnumKType.Minute60:
-                    case EnumKType.Minute120:
-                    case EnumKType.Minute240:
-                    case EnumKType.OtherMins:
+                    case EnumKType.M1:
+                    case EnumKType.M3:
+                    case EnumKType.M5:
+                    case EnumKType.M10:
+                    case EnumKType.M15:
+                    case EnumKType.M30:
+                    case EnumKType.M60:
+                    case EnumKType.M120:
+                    case EnumKType.M240:
+                    case EnumKType.MN:
                         {
                             DetailDate.Text = boardCurStock.EndDate.ToString("MMddHHmm");
                             DetailDate.Tag = DetailDate.Tag?.ToString() + "~" + boardCurStock.EndDate.ToString("HH:mm");
                         }
                         break;
-                    case EnumKType.DayK://日K
+                    case EnumKType.D1://日K
                         {
                             DetailDate.Text = boardCurStock.Date.ToString("yyyyMMdd");
                             DetailDate.Tag = DetailDate.Text + "(" + CultureInfo.CurrentCulture.DateTimeFormat.GetDayName(boardCurStock.Date.DayOfWeek) + ")";
                         }
                         break;
-                    case EnumKType.WeekK://周K
+                    case EnumKType.W1://周K
                         {
                             DateTime date = boardCurStock.Date;
                             DateTime lastDay = date.AddDays(4);
@@ -76,7 +74,7 @@ namespace IxreTo.AlsaRix.Controls
                                              CultureInfo.CurrentCulture.DateTimeFormat.GetDayName(lastDay.DayOfWeek) + ")";
                         }
                         break;
-                    case EnumKType.MonthK://月K
+                    case EnumKType.MM1://月K
                         {
                             DateTime date = boardCurStock.Date;
                             int day = 1;
@@ -89,7 +87,7 @@ namespace IxreTo.AlsaRix.Controls
                                              CultureInfo.CurrentCulture.DateTimeFormat.GetDayName(lastDay.DayOfWeek) + ")";
                         }
                         break;
-                    case EnumKType.Season://年K
+                    case EnumKType.MD://年K
                         {
                             DetailDate.Text = boardCurStock.EndDate.ToString("yyyyMMdd");
                             DetailDate.Tag = DetailDate.Tag?.ToString() + "~" + boardCurStock.EndDate.ToString("MM-dd");
@@ -314,7 +312,7 @@ namespace IxreTo.AlsaRix.Controls
                 Play = (int)((p.X - 64) * num / (this.ActualWidth - 128));
                 stock = this.GetCurrentStock(Play);
             }
-            else if (CurrentKLineType.enumKType == EnumKType.Tsfj)
+            else if (CurrentKLineType.enumKType == EnumKType.Trend)
             {
                 num = listFenshiStock.Count;
                 Play = (int)((p.X - 64) * num / (this.ActualWidth - 128));
@@ -343,7 +341,7 @@ namespace IxreTo.AlsaRix.Controls
                     }
                 }                
             }
-            else if (CurrentKLineType.enumKType != EnumKType.Tsfj)
+            else if (CurrentKLineType.enumKType != EnumKType.Trend)
             {
                 num = this.Range - LeftCount - RightCount;
                 Play = (int)((p.X - 64) / ((this.ActualWidth - 128) / num));
@@ -367,7 +365,7 @@ namespace IxreTo.AlsaRix.Controls
         public void SetModeNew(ToolBarItem item)
         {
             CurrentKLineType = item;
-            if (CurrentKLineType.enumKType == EnumKType.Tsfj)
+            if (CurrentKLineType.enumKType == EnumKType.Trend)
             {
                 MainChart.SetShowStyle("Trend");
                 ChartGroupA.SetShowStyle("Trend");
@@ -383,7 +381,7 @@ namespace IxreTo.AlsaRix.Controls
             }
             switch (CurrentKLineType.enumKType)
             {
-                case EnumKType.Tsfj://分时总成交量
+                case EnumKType.Trend://分时总成交量
                     {
                         TimePanel.Visibility = Visibility.Collapsed;
                         gridButtomTime.Visibility = Visibility.Visible;
@@ -391,35 +389,35 @@ namespace IxreTo.AlsaRix.Controls
                         MenuBtn.Visibility = Visibility.Collapsed;
                         break;
                     }
-                case EnumKType.Minute1:
-                case EnumKType.Minute3:
-                case EnumKType.Minute5:
-                case EnumKType.Minute10:
-                case EnumKType.Minute15:
-                case EnumKType.Minute30:
-                case EnumKType.Minute60:
-                case EnumKType.Minute120:
-                case EnumKType.Minute240:
+                case EnumKType.M1:
+                case EnumKType.M3:
+                case EnumKType.M5:
+                case EnumKType.M10:
+                case EnumKType.M15:
+                case EnumKType.M30:
+                case EnumKType.M60:
+                case EnumKType.M120:
+                case EnumKType.M240:
                     {
                         MenuBtn.Visibility = Visibility.Visible;
                         break;
                     }
-                case EnumKType.DayK:
+                case EnumKType.D1:
                     {
                         MenuBtn.Visibility = Visibility.Visible;
                         break;
                     }
-                case EnumKType.WeekK:
+                case EnumKType.W1:
                     {
                         MenuBtn.Visibility = Visibility.Visible;
                         break;
                     }
-                case EnumKType.MonthK:
+                case EnumKType.MM1:
                     {
                         MenuBtn.Visibility = Visibility.Visible;
                         break;
                     }
-                case EnumKType.OtherMins:
+                case EnumKType.MN:
                     {
                         TimePanel.Visibility = Visibility.Visible;
                         gridButtomTime.Visibility = Visibility.Collapsed;
@@ -460,20 +458,20 @@ namespace IxreTo.AlsaRix.Controls
             ChartGroupA.Visibility = CheckBoxGroupA.IsChecked.Value ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             ChartGroupB.Visibility = CheckBoxGroupB.IsChecked.Value ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             ChartGroupC.Visibility = CheckBoxGroupC.IsChecked.Value ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
-            if (CurrentKLineType.enumKType == EnumKType.Tsfj)
+            if (CurrentKLineType.enumKType == EnumKType.Trend)
             {
                 ChartGroupA.Visibility = Visibility.Visible;
                 ChartGroupB.Visibility = Visibility.Collapsed;
                 ChartGroupC.Visibility = Visibility.Collapsed;
                 MA.IsChecked = true;
             }
-            BOLL.Visibility = (CurrentKLineType.enumKType == EnumKType.Tsfj ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
-            BBI.Visibility = (CurrentKLineType.enumKType == EnumKType.Tsfj ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
-            CheckBoxGroupC.Visibility = (CurrentKLineType.enumKType == EnumKType.Tsfj ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
-            CheckBoxGroupB.Visibility = (CurrentKLineType.enumKType == EnumKType.Tsfj ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
-            CheckBoxGroupA.Visibility = (CurrentKLineType.enumKType == EnumKType.Tsfj ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
-            MAPanel.Visibility = (CurrentKLineType.enumKType == EnumKType.Tsfj ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
-            if (CurrentKLineType.enumKType == EnumKType.Tsfj)
+            BOLL.Visibility = (CurrentKLineType.enumKType == EnumKType.Trend ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
+            BBI.Visibility = (CurrentKLineType.enumKType == EnumKType.Trend ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
+            CheckBoxGroupC.Visibility = (CurrentKLineType.enumKType == EnumKType.Trend ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
+            CheckBoxGroupB.Visibility = (CurrentKLineType.enumKType == EnumKType.Trend ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
+            CheckBoxGroupA.Visibility = (CurrentKLineType.enumKType == EnumKType.Trend ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
+            MAPanel.Visibility = (CurrentKLineType.enumKType == EnumKType.Trend ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
+            if (CurrentKLineType.enumKType == EnumKType.Trend)
             {
                 ChartGroupA.Height = vol_height_fenshi;
             }
@@ -485,7 +483,7 @@ namespace IxreTo.AlsaRix.Controls
 
         public void ShowHCutLine()
         {
-            if (CurrentKLineType.enumKType == EnumKType.Tsfj)
+            if (CurrentKLineType.enumKType == EnumKType.Trend)
             {
                 if(Day > 0)
                 {

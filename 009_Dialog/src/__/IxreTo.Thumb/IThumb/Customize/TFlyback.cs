@@ -5,7 +5,7 @@ using System.Windows.Shapes;
 
 namespace IxreTo.Thumb
 {
-    public class TFlyback : IThumb
+    public class TFlyback
     {
         public DateTime StartDate;
         public DateTime EndDate;

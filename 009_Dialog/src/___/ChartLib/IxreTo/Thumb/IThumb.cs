@@ -10,7 +10,5 @@ namespace IxreTo.Thumb
         Shape Create(Point point, bool dottedFlag = false);
         // 移动图形
         void Move(Shape shape, Point point);
-        // 拖动图形
-        bool Drag(Shape shape, Point first, Point now);
     }
 }

@@ -33,7 +33,7 @@ namespace IxreTo.AlsaRix.Controls
 
             switch (CurrentKLineType.enumKType)
             {
-                case EnumKType.日线:
+                case EnumKType.D1:
                     Temps.Clear();
                     Temps.AddRange(DicStocks.Values);
 
@@ -52,7 +52,7 @@ namespace IxreTo.AlsaRix.Controls
                         }
                     }
                     break;
-                case EnumKType.周线:
+                case EnumKType.W1:
                     Temps.Clear();
                     Stock weekTemp = new Stock();
                     int weekNo = 0;
@@ -92,7 +92,7 @@ namespace IxreTo.AlsaRix.Controls
                         Temps.Add(weekTemp);
                     }
                     break;
-                case EnumKType.月线:
+                case EnumKType.MM1:
                     Temps.Clear();
                     Stock monthTemp = new Stock();
                     int monthNo = 0;//临界月份
@@ -132,7 +132,7 @@ namespace IxreTo.AlsaRix.Controls
                         Temps.Add(monthTemp);
                     }
                     break;
-                case EnumKType.自定义分K:
+                case EnumKType.MD:
                     Temps.Clear();
                     Stock customTemp = new Stock();
                     int count = 0;
@@ -173,7 +173,8 @@ namespace IxreTo.AlsaRix.Controls
                         Temps.Add(customTemp);
                     }
                     break;
-                case EnumKType.分时://1分钟保存的每个数据都是分时数据
+                case EnumKType.MN:
+                case EnumKType.Trend://1分钟保存的每个数据都是分时数据
                     int truncateMoment = (int)AnyMoment;
                     if (truncateMoment != 0)//自定义分时
                     {
@@ -242,31 +243,31 @@ namespace IxreTo.AlsaRix.Controls
                         }
                     }
                     break;
-                case EnumKType.一分钟:
+                case EnumKType.M1:
                     CalMinKByTrend(1, isNeed);
                     break;
-                case EnumKType.三分钟:
+                case EnumKType.M3:
                     CalMinKByTrend(3, isNeed);
                     break;
-                case EnumKType.五分钟:
+                case EnumKType.M5:
                     CalMinKByTrend(5, isNeed);
                     break;
-                case EnumKType.十分钟:
+                case EnumKType.M10:
                     CalMinKByTrend(10, isNeed);
                     break;
-                case EnumKType.十五分钟:
+                case EnumKType.M15:
                     CalMinKByTrend(15, isNeed);
                     break;
-                case EnumKType.三十分钟:
+                case EnumKType.M30:
                     CalMinKByTrend(30, isNeed);
                     break;
-                case EnumKType.六十分钟:
+                case EnumKType.M60:
                     CalMinKByTrend(60, isNeed);
                     break;
-                case EnumKType.一百二十分钟:
+                case EnumKType.M120:
                     CalMinKByTrend(120, isNeed);
                     break;
-                case EnumKType.二百四十分钟:
+                case EnumKType.M240:
                     CalMinKByTrend(240, isNeed);
                     break;
                 default:
@@ -306,7 +307,7 @@ namespace IxreTo.AlsaRix.Controls
                     if (ChartGroupA.CurrentQuota == EnumPara.ATR || ChartGroupB.CurrentQuota == EnumPara.ATR || ChartGroupC.CurrentQuota == EnumPara.ATR)
                         CalcATR(i, triLow);
 
-                    if (ChartGroupA.CurrentQuota == EnumPara.BCKP || ChartGroupB.CurrentQuota == EnumPara.BCKP || ChartGroupC.CurrentQuota == EnumPara.BCKP)
+                    if (ChartGroupA.CurrentQuota == EnumPara.BDT || ChartGroupB.CurrentQuota == EnumPara.BDT || ChartGroupC.CurrentQuota == EnumPara.BDT)
                         CalcBDT(i,triLow);
 
                     if (AppGlobal.MainChartPara == EnumPara.BBI && i > 0)
@@ -343,7 +344,7 @@ namespace IxreTo.AlsaRix.Controls
                             stockCur.Index["MA60"] = Temps.GetRange(i - GlobalCache.MA5 + 1, GlobalCache.MA5).Average(m => m.Close);
                     }
                     if (ChartGroupA.CurrentQuota == EnumPara.KDJ || ChartGroupB.CurrentQuota == EnumPara.KDJ || ChartGroupC.CurrentQuota == EnumPara.KDJ
-                    || ChartGroupA.CurrentQuota == EnumPara.KDJK || ChartGroupB.CurrentQuota == EnumPara.KDJK || ChartGroupC.CurrentQuota == EnumPara.KDJK)
+                    || ChartGroupA.CurrentQuota == EnumPara.KD || ChartGroupB.CurrentQuota == EnumPara.KD || ChartGroupC.CurrentQuota == EnumPara.KD)
                         CalcKDJ(i, triLow);
 
                     if (ChartGroupA.CurrentQuota == EnumPara.OBV || ChartGroupB.CurrentQuota == EnumPara.OBV || ChartGroupC.CurrentQuota == EnumPara.OBV)

@@ -52,7 +52,7 @@ namespace IxreTo.AlsaRix.Dialog
                     lossPrice = temp;
 
                 //校验止盈价格
-                if (item.Direction == Common.Enum.EnumDirection.LONG)
+                if (item.Direction == Common.Enum.EnumDirection.Buy)
                 {
                     if (winPrice < 0)
                     {
@@ -65,7 +65,7 @@ namespace IxreTo.AlsaRix.Dialog
                         return;
                     }
                 }
-                else if (item.Direction == Common.Enum.EnumDirection.SHORT)
+                else if (item.Direction == Common.Enum.EnumDirection.Sell)
                 {
                     if (winPrice >= quote.LastPrice)
                     {
@@ -79,7 +79,7 @@ namespace IxreTo.AlsaRix.Dialog
                     }
                 }
                 //校验止损价格
-                if (item.Direction == Common.Enum.EnumDirection.LONG)
+                if (item.Direction == Common.Enum.EnumDirection.Buy)
                 {
                     if (lossPrice >= quote.LastPrice)
                     {
@@ -92,7 +92,7 @@ namespace IxreTo.AlsaRix.Dialog
                         return;
                     }
                 }
-                else if (item.Direction == Common.Enum.EnumDirection.SHORT)
+                else if (item.Direction == Common.Enum.EnumDirection.Sell)
                 {
                     if (lossPrice < 0)
                     {
@@ -123,7 +123,7 @@ namespace IxreTo.AlsaRix.Dialog
                 double lossPrice = item.StopLossPrice;
 
                 //校验止盈价格
-                if (item.Direction == Common.Enum.EnumDirection.LONG)
+                if (item.Direction == Common.Enum.EnumDirection.Buy)
                 {
                     if (winPrice <= quote.LastPrice)
                     {
@@ -131,7 +131,7 @@ namespace IxreTo.AlsaRix.Dialog
                         return;
                     }
                 }
-                else if (item.Direction == Common.Enum.EnumDirection.SHORT)
+                else if (item.Direction == Common.Enum.EnumDirection.Sell)
                 {
                     if (winPrice >= quote.LastPrice)
                     {
@@ -140,7 +140,7 @@ namespace IxreTo.AlsaRix.Dialog
                     }
                 }
                 //校验止损价格
-                if (item.Direction == Common.Enum.EnumDirection.LONG)
+                if (item.Direction == Common.Enum.EnumDirection.Buy)
                 {
                     if (lossPrice >= quote.LastPrice)
                     {
@@ -148,7 +148,7 @@ namespace IxreTo.AlsaRix.Dialog
                         return;
                     }
                 }
-                else if (item.Direction == Common.Enum.EnumDirection.SHORT)
+                else if (item.Direction == Common.Enum.EnumDirection.Sell)
                 {
                     if (lossPrice <= quote.LastPrice)
                     {
@@ -174,13 +174,13 @@ namespace IxreTo.AlsaRix.Dialog
                     Entity.InstrumentBaseInfo ins = BLL.BLLFactory.Instance.InstrumentWhiteList.GetInstrumentById(order.InstrumentID);
                     double temp = 0;
                     double.TryParse(tBox.ContentText, out temp);
-                    if (order.Direction == Common.Enum.EnumDirection.SHORT)
+                    if (order.Direction == Common.Enum.EnumDirection.Sell)
                     {
                         if ((tBox as Telerik.Windows.Controls.RadRangeBase).Value <= 0)
                             (tBox as Telerik.Windows.Controls.RadRangeBase).Value = quote.LastPrice - ins.TickSize;
                         this._StopLossPrice[order] = tBox.ContentText;
                     }
-                    else if (order.Direction == Common.Enum.EnumDirection.LONG)
+                    else if (order.Direction == Common.Enum.EnumDirection.Buy)
                     {
                         if ((tBox as Telerik.Windows.Controls.RadRangeBase).Value <= 0)
                             (tBox as Telerik.Windows.Controls.RadRangeBase).Value = quote.LastPrice + ins.TickSize;
@@ -202,13 +202,13 @@ namespace IxreTo.AlsaRix.Dialog
                     Entity.InstrumentBaseInfo ins = BLL.BLLFactory.Instance.InstrumentWhiteList.GetInstrumentById(order.InstrumentID);
                     double temp = 0;
                     double.TryParse(tBox.ContentText, out temp);
-                    if (order.Direction == Common.Enum.EnumDirection.SHORT)
+                    if (order.Direction == Common.Enum.EnumDirection.Sell)
                     {
                         if ((tBox as Telerik.Windows.Controls.RadRangeBase).Value <= 0)
                             (tBox as Telerik.Windows.Controls.RadRangeBase).Value = quote.LastPrice + ins.TickSize;
                         this._StopWinPrice[order] = tBox.ContentText;
                     }
-                    else if (order.Direction == Common.Enum.EnumDirection.LONG)
+                    else if (order.Direction == Common.Enum.EnumDirection.Buy)
                     {
                         if ((tBox as Telerik.Windows.Controls.RadRangeBase).Value <= 0)
                             (tBox as Telerik.Windows.Controls.RadRangeBase).Value = quote.LastPrice - ins.TickSize;

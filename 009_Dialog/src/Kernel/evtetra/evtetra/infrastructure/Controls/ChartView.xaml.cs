@@ -5,9 +5,6 @@ using Entity;
 using System.Linq;
 using System.Collections.Generic;
 using System.Windows.Controls;
-using TDFDepthQuoteDotNet;
-using TDFAPIInc.Net;
-using ControlLibrary;
 
 namespace IxreTo.AlsaRix.Controls
 {
@@ -25,7 +22,7 @@ namespace IxreTo.AlsaRix.Controls
                 if (instrument != null)
                 {
 
-                    byte trade = 0, exchangeBeginTime = 0, noon = 0;
+                    int trade = 0, exchangeBeginTime = 0, noon = 0;
 
                     var ld = BLLFactory.Instance.Instrument.ProductList.Where(m => m.productCode == instrument.ProductCode);
                     if (ld.Count() > 0)

@@ -37,26 +37,26 @@ namespace IxreTo.AlsaRix.Controls
             MenuList1.ItemsSource = items;
 
             var periodList = new List<ToolBarItem>();
-            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/走势.png", Value = "走势", Period = 1, KMode = "Trend", Mode = 0, enumKType = Common.Enum.EnumKType.TREND, DateType = "yyyy-MM-dd HH:mm" });
-            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/Tick.png", Value = "闪电", Period = 1, KMode = "Trend", Mode = 11, enumKType = Common.Enum.EnumKType.K_TIC, DateType = "yyyy-MM-dd HH:mm:ss" });
+            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/走势.png", Value = "走势", Period = 1, KMode = "Trend", Mode = 0, enumKType = Common.Enum.EnumKType.Trend, DateType = "yyyy-MM-dd HH:mm" });
+            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/Tick.png", Value = "闪电", Period = 1, KMode = "Trend", Mode = 11, enumKType = Common.Enum.EnumKType.Tick, DateType = "yyyy-MM-dd HH:mm:ss" });
 
-            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/日.png", Value = "日", Period = 24, KMode = "Trend", Mode = 1, enumKType = Common.Enum.EnumKType.K_DAY, DateType = "yyyy-MM-dd" });
-            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/周.png", Value = "周", Period = 24, KMode = "Trend", Mode = 2, enumKType = Common.Enum.EnumKType.K_WEEK, DateType = "yyyy-MM-dd" });
-            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/月.png", Value = "月", Period = 24, KMode = "Trend", Mode = 3, enumKType = Common.Enum.EnumKType.K_MON, DateType = "yyyy-MM" });
-            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/x日.png", Value = "任意日", Period = 24, KMode = "Trend", Mode = 14, enumKType = Common.Enum.EnumKType.TD, DateType = "yyyy-MM-dd" });
-            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/1.png", Value = "1", Period = 1, KMode = "Trend", Mode = 4, enumKType = Common.Enum.EnumKType.K_1M, DateType = "yyyy-MM-dd HH:mm" });
-            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/3.png", Value = "3", Period = 3, KMode = "Trend", Mode = 5, enumKType = Common.Enum.EnumKType.K_3M, DateType = "yyyy-MM-dd HH:mm" });
-            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/5.png", Value = "5", Period = 5, KMode = "Trend", Mode = 6, enumKType = Common.Enum.EnumKType.K_5M, DateType = "yyyy-MM-dd HH:mm" });
+            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/日.png", Value = "日", Period = 24, KMode = "Trend", Mode = 1, enumKType = Common.Enum.EnumKType.D1, DateType = "yyyy-MM-dd" });
+            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/周.png", Value = "周", Period = 24, KMode = "Trend", Mode = 2, enumKType = Common.Enum.EnumKType.W1, DateType = "yyyy-MM-dd" });
+            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/月.png", Value = "月", Period = 24, KMode = "Trend", Mode = 3, enumKType = Common.Enum.EnumKType.MM1, DateType = "yyyy-MM" });
+            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/x日.png", Value = "任意日", Period = 24, KMode = "Trend", Mode = 14, enumKType = Common.Enum.EnumKType.MD, DateType = "yyyy-MM-dd" });
+            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/1.png", Value = "1", Period = 1, KMode = "Trend", Mode = 4, enumKType = Common.Enum.EnumKType.M1, DateType = "yyyy-MM-dd HH:mm" });
+            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/3.png", Value = "3", Period = 3, KMode = "Trend", Mode = 5, enumKType = Common.Enum.EnumKType.M3, DateType = "yyyy-MM-dd HH:mm" });
+            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/5.png", Value = "5", Period = 5, KMode = "Trend", Mode = 6, enumKType = Common.Enum.EnumKType.M5, DateType = "yyyy-MM-dd HH:mm" });
             if (AppGlobal.ShowM10KLine)
             {
-                periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/10.png", Value = "10", Period = 10, KMode = "Trend", Mode = 15, enumKType = Common.Enum.EnumKType.K_10M, DateType = "yyyy-MM-dd HH:mm" });
+                periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/10.png", Value = "10", Period = 10, KMode = "Trend", Mode = 15, enumKType = Common.Enum.EnumKType.M10, DateType = "yyyy-MM-dd HH:mm" });
             }
-            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/15.png", Value = "15", Period = 15, KMode = "Trend", Mode = 7, enumKType = Common.Enum.EnumKType.K_15M, DateType = "yyyy-MM-dd HH:mm" });
-            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/30.png", Value = "30", Period = 30, KMode = "Trend", Mode = 8, enumKType = Common.Enum.EnumKType.K_30M, DateType = "yyyy-MM-dd HH:mm" });
-            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/60.png", Value = "60", Period = 60, KMode = "Trend", Mode = 9, enumKType = Common.Enum.EnumKType.K_60M, DateType = "yyyy-MM-dd HH:mm" });
-            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/120.png", Value = "120", Period = 120, KMode = "Trend", Mode = 12, enumKType = Common.Enum.EnumKType.K_120M, DateType = "yyyy-MM-dd HH:mm" });
-            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/240.png", Value = "240", Period = 240, KMode = "Trend", Mode = 13, enumKType = Common.Enum.EnumKType.K_240M, DateType = "yyyy-MM-dd HH:mm" });
-            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/Y.png", Value = "任意", Period = 1, KMode = "Trend", Mode = 10, enumKType = Common.Enum.EnumKType.XL, DateType = "yyyy-MM-dd HH:mm" });
+            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/15.png", Value = "15", Period = 15, KMode = "Trend", Mode = 7, enumKType = Common.Enum.EnumKType.M15, DateType = "yyyy-MM-dd HH:mm" });
+            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/30.png", Value = "30", Period = 30, KMode = "Trend", Mode = 8, enumKType = Common.Enum.EnumKType.M30, DateType = "yyyy-MM-dd HH:mm" });
+            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/60.png", Value = "60", Period = 60, KMode = "Trend", Mode = 9, enumKType = Common.Enum.EnumKType.M60, DateType = "yyyy-MM-dd HH:mm" });
+            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/120.png", Value = "120", Period = 120, KMode = "Trend", Mode = 12, enumKType = Common.Enum.EnumKType.M120, DateType = "yyyy-MM-dd HH:mm" });
+            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/240.png", Value = "240", Period = 240, KMode = "Trend", Mode = 13, enumKType = Common.Enum.EnumKType.M240, DateType = "yyyy-MM-dd HH:mm" });
+            periodList.Add(new ToolBarItem() { Key = "/Static/ToolImg/Y.png", Value = "任意", Period = 1, KMode = "Trend", Mode = 10, enumKType = Common.Enum.EnumKType.MN, DateType = "yyyy-MM-dd HH:mm" });
 
             MenuList2.ItemsSource = periodList;
             MenuList3.ItemsSource = GlobalCache.LineDrawingTool;
