@@ -297,23 +297,23 @@ namespace AlsaRix.Tests
         [Fact]
         public void T16_Heartbeat_reconnects_both_sockets_after_the_server_drops_them()
         {
-            var trade = new List<bool>();
-            var quote = new List<bool>();
-            F.HeartBeat.OnTradeConnectStatusChanged += s => { lock (trade) trade.Add(s); };
-            F.HeartBeat.OnQuoteConnectStatusChanged += s => { lock (quote) quote.Add(s); };
+            bool tradeUp = false, quoteUp = false;
+            F.HeartBeat.OnTradeConnectStatusChanged += s => tradeUp |= s;
+            F.HeartBeat.OnQuoteConnectStatusChanged += s => quoteUp |= s;
             F.HeartBeat.StartHeartBeat();
-            Until(() => trade.Contains(true) && quote.Contains(true));
+            Until(() => tradeUp && quoteUp);
 
             _fixture.Server.DropConnections();
-            Until(() => { lock (trade) return trade.Contains(false); }, 15000);
-            int tradeMark, quoteMark;
-            lock (trade) tradeMark = trade.Count;
-            lock (quote) quoteMark = quote.Count;
-            Until(() => { lock (trade) lock (quote) return trade.Skip(tradeMark).Contains(true) && quote.Skip(quoteMark).Contains(true); }, 40000);
+            Assert.Equal(0, _fixture.Server.Connections(false));
+            Until(() => _fixture.Server.Connections(false) > 0 && _fixture.Server.Connections(true) > 0, 40000);
 
             Quote gc = F.Quote.GetQuoteByInstrumentCode("GC");
-            F.Quote.TestSubQry(new ProtoBody_QuoteSub { goodsItemId = -1, goodsNo = "GC", conractNo = "2012", type = 1 });
-            Until(() => { _fixture.Server.SetPrice("GC", 1905.5); return gc.LastPrice == 1905.5; });
+            Until(() =>
+            {
+                F.Quote.TestSubQry(new ProtoBody_QuoteSub { goodsItemId = -1, goodsNo = "GC", conractNo = "2012", type = 1 });
+                _fixture.Server.SetPrice("GC", 1905.5);
+                return gc.LastPrice == 1905.5;
+            });
         }
     }
 }

@@ -86,6 +86,9 @@ namespace StandIn
         public void Dispose() { Stop(); }
 
         /// <summary>Closes every trade and quote socket (tokens stay valid, as after a network drop).</summary>
+        /// <summary>Open trade (quote = false) or quote (quote = true) connections.</summary>
+        public int Connections(bool quote) { lock (sync) return conns.Count(c => c.Quote == quote); }
+
         public void DropConnections()
         {
             List<Conn> all;
