@@ -9,6 +9,7 @@ using Common.Struct;
 using Core.Dto;
 using Entity;
 using Entity.Struct;
+using IxreTo.AlsaRix.Core;
 using IxreTo.ViewModel;
 using ServiceProxy;
 using Xunit;
@@ -126,6 +127,23 @@ namespace AlsaRix.Tests
             }
             finally { F.Quote.OnQuoteChanged -= handler; }
             Assert.Same(F.Quote.GetQuoteByInstrumentCode("GC"), changed);
+        }
+
+        [Fact]
+        public void T05a_A_price_alert_fires_once_per_condition_when_the_quote_reaches_it()
+        {
+            Quote gc = F.Quote.GetQuoteByInstrumentCode("GC");
+            GlobalCache.QuoteAlertHisList = new List<QuoteAlertHis>();
+            GlobalCache.QuoteAlertList = new Dictionary<string, QuoteAlert>
+            {
+                [gc.GoodsNo + "¤" + gc.CurrentDominantContract] = new QuoteAlert { GoodsCode = "GC", CurrentDominantContract = gc.CurrentDominantContract, AlertType = "1", PriceCeiling1 = 1895, PriceFloor1 = 1800 }
+            };
+            Assert.Null(GlobalCache.CheckAlert(gc));
+
+            Until(() => { _fixture.Server.SetPrice("GC", 1896); return gc.LastPrice == 1896; });
+            Assert.Equal("1", GlobalCache.CheckAlert(gc).AlertType);
+            Assert.Null(GlobalCache.CheckAlert(gc));
+            Assert.Contains("价格上限1:1895", GlobalCache.QuoteAlertHisList.Single().AlertMessage);
         }
 
         [Fact]

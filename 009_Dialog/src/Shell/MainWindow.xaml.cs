@@ -1,4 +1,5 @@
 using System.Windows;
+using BLL;
 using Common.Util;
 using Entity;
 using IxreTo.AlsaRix.Core;
@@ -39,6 +40,19 @@ namespace IxreTo.AlsaRix
             InitializeComponent();
             WindowPriceAlertHisList = new PriceAlertHisList();
             Closing += (s, e) => is_closing = true;
+            // 持仓合约的行情(浮动盈亏):现有持仓及持仓变化时订阅
+            GlobalCache.DoSubPosition();
+            BLLFactory.Instance.Position.OnDataListChanged += e => GlobalCache.DoSubPosition();
+            // 预警:订阅预警合约,行情到达预警条件时弹出预警历史并响铃
+            GlobalCache.DoSubAlert();
+            BLLFactory.Instance.Quote.OnQuoteChanged += quote =>
+            {
+                QuoteAlert alert = GlobalCache.CheckAlert(quote);
+                if (alert != null)
+                {
+                    Dispatcher.BeginInvoke(new System.Action(() => WindowPriceAlertHisList.Alert(true, alert.AlertType)));
+                }
+            };
             SetDisplay(GlobalCache.SoftType == "CFD" || GlobalCache.SoftType == "CFDOnly" ? "cfd" : "futures", true);
             if (AppGlobal.ConfirmFlag)
             {

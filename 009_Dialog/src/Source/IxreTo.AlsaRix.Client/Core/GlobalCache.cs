@@ -393,6 +393,49 @@ namespace IxreTo.AlsaRix.Core
         /// </summary>
         public static List<QuoteAlertHis> QuoteAlertHisList{ get; set; }
 
+        /// <summary>
+        /// 行情到达预警设置的价格(上限、下限)或涨跌幅(涨幅、跌幅,百分比)时记入预警历史;
+        /// 每项条件触发一次后置为已预警,重新保存设置后复位。返回触发的预警设置,未触发返回null
+        /// </summary>
+        public static QuoteAlert CheckAlert(Entity.Quote quote)
+        {
+            QuoteAlert alert;
+            if (QuoteAlertList == null || !QuoteAlertList.TryGetValue(quote.GoodsNo + "¤" + quote.CurrentDominantContract, out alert))
+            {
+                return null;
+            }
+            var messages = new List<string>();
+            double price = quote.LastPrice, range = quote.ChangeRange * 100;
+            alert.PriceCeiling1Status = Reached(alert.PriceCeiling1Status, alert.PriceCeiling1.HasValue && price >= alert.PriceCeiling1, "价格上限1:" + alert.PriceCeiling1, messages);
+            alert.PriceCeiling2Status = Reached(alert.PriceCeiling2Status, alert.PriceCeiling2.HasValue && price >= alert.PriceCeiling2, "价格上限2:" + alert.PriceCeiling2, messages);
+            alert.PriceFloor1Status = Reached(alert.PriceFloor1Status, alert.PriceFloor1.HasValue && price <= alert.PriceFloor1, "价格下限1:" + alert.PriceFloor1, messages);
+            alert.PriceFloor2Status = Reached(alert.PriceFloor2Status, alert.PriceFloor2.HasValue && price <= alert.PriceFloor2, "价格下限2:" + alert.PriceFloor2, messages);
+            alert.LimitUpStatus = Reached(alert.LimitUpStatus, alert.LimitUp.HasValue && range >= alert.LimitUp, "涨幅:" + alert.LimitUp + "%", messages);
+            alert.LimitDownStatus = Reached(alert.LimitDownStatus, alert.LimitDown.HasValue && range <= -alert.LimitDown, "跌幅:" + alert.LimitDown + "%", messages);
+            if (messages.Count == 0)
+            {
+                return null;
+            }
+            alert.LastAlertDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            QuoteAlertHisList.Insert(0, new QuoteAlertHis
+            {
+                GoodsCode = alert.GoodsCode,
+                CurrentDominantContract = alert.CurrentDominantContract,
+                LastAlertDate = alert.LastAlertDate,
+                AlertMessage = quote.InstrumentName + " 最新价" + price + " 达到" + string.Join(",", messages)
+            });
+            return alert;
+        }
+
+        private static bool Reached(bool alerted, bool reached, string message, List<string> messages)
+        {
+            if (reached && !alerted)
+            {
+                messages.Add(message);
+            }
+            return alerted || reached;
+        }
+
         #region 请注意本算法在各模块中存在一定问题，请在调用完成之后，将CurrentLineMode重置为None，否则会导致调用CurrentLineMode值的模块无法正常使用
         /// <summary>
         /// 辅助预警线状态
