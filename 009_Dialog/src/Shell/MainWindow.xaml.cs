@@ -20,7 +20,7 @@ namespace IxreTo.AlsaRix
         public static PriceAlertHisList WindowPriceAlertHisList;
 
         /// <summary>
-        /// 当前显示的页面:futures 期货报价、cfd 差价合约报价、custom K线或自定义页面
+        /// 当前显示的页面:futures 期货报价、cfd 差价合约报价、custom K线或自定义页面、contract 合约规则
         /// </summary>
         public string ShowPage { get; private set; }
 
@@ -75,7 +75,7 @@ namespace IxreTo.AlsaRix
                 HomeView = page;
                 InCustomFlag = false;
             }
-            NavigationBar.SelectedIndex = page == "futures" ? 0 : page == "cfd" ? 1 : InCustomFlag ? 2 : 4;
+            NavigationBar.SelectedIndex = page == "futures" ? 0 : page == "cfd" ? 1 : page == "contract" ? 3 : InCustomFlag ? 2 : 4;
         }
 
         public void GoBack()

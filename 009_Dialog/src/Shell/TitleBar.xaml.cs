@@ -5,6 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using IxreTo.AlsaRix.Core;
 using IxreTo.AlsaRix.Dialog;
+using PublicClient.UI;
 
 namespace IxreTo.AlsaRix.Controls
 {
@@ -38,6 +39,46 @@ namespace IxreTo.AlsaRix.Controls
         private void Forum_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             System.Diagnostics.Process.Start(payurl + "?token=" + ServiceProxy.DispatcherConverter.Token);
+        }
+
+        private void Font_Click(object sender, RoutedEventArgs e)
+        {
+            var main = Application.Current.MainWindow as MainWindow;
+            if (ShowDialog(new FontWindows()) == true)
+            {
+                // 字体已保存(UserFont.dll),各个界面的字体进行变更
+                main.quotationView.SetFont();
+                main.selectView.SetFont();
+                main.kLineViewDock.SetFont();
+                main.klineView.SetFont();
+            }
+        }
+
+        private void Tips_Click(object sender, RoutedEventArgs e)
+        {
+            ShowDialog(new OptionsSettingWindow("提示设置", new TipsAndFeedbackCtrl()));
+        }
+
+        private void SelfInstruments_Click(object sender, RoutedEventArgs e)
+        {
+            ShowDialog(new OptionsSettingWindow("自选合约", new SelfInstrumentsSettingCtrl()));
+        }
+
+        private void Contract_Click(object sender, RoutedEventArgs e)
+        {
+            (Application.Current.MainWindow as MainWindow).SetDisplay("contract", false);
+        }
+
+        private void AppDown_Click(object sender, RoutedEventArgs e)
+        {
+            ShowDialog(new AppDown());
+        }
+
+        private static bool? ShowDialog(Window dialog)
+        {
+            dialog.Owner = Application.Current.MainWindow;
+            dialog.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            return dialog.ShowDialog();
         }
 
         private void TitleBar_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

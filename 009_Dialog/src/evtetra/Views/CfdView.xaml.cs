@@ -524,6 +524,19 @@ namespace IxreTo.AlsaRix.Views
             }
         }
 
+        private void Csheet_Click(object sender, RoutedEventArgs e)
+        {
+            var se = Table.SelectedItem as Quote;
+            if (se != null && AppGlobal.ConfirmFlag)
+            {
+                new Dialog.Csheet(se.InstrumentCode)
+                {
+                    Owner = Application.Current.MainWindow,
+                    WindowStartupLocation = WindowStartupLocation.CenterOwner
+                }.ShowDialog();
+            }
+        }
+
         private void Add_Click(object sender, RoutedEventArgs e)
         {
             if (Table.ItemsSource is IList<Quote>)

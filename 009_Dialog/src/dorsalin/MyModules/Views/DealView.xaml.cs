@@ -219,6 +219,12 @@ namespace IxreTo.AlsaRix.Views {
             Tab4.Foreground = (TabMenu.SelectedIndex == 3 ? new SolidColorBrush(Colors.White) : new SolidColorBrush(Colors.Black));
             Tab5.Foreground = (TabMenu.SelectedIndex == 4 ? new SolidColorBrush(Colors.White) : new SolidColorBrush(Colors.Black));
             Tab6.Foreground = (TabMenu.SelectedIndex == 5 ? new SolidColorBrush(Colors.White) : new SolidColorBrush(Colors.Black));
+            if (TabMenu.SelectedIndex == 4) {
+                var aboutUs = new Dialog.AboutUs { Owner = Application.Current.MainWindow };
+                if (aboutUs.ShowDialog() == true) {
+                    new Dialog.DebugInfo { Owner = Application.Current.MainWindow }.Show();
+                }
+            }
             if (TabMenu.SelectedIndex == 5) {
                 if (!string.IsNullOrEmpty(TitleBar.payurl)) {
                     System.Diagnostics.Process.Start(TitleBar.payurl + "?token=" + ServiceProxy.DispatcherConverter.Token);
