@@ -656,7 +656,14 @@ namespace IxreTo.AlsaRix.Controls
             }
             newOrder.InstrumentCode = instrument.InstrumentCode;
             newOrder.ContractID = instrument.InstrumentId;
-           
+            SendOrder(newOrder);
+        }
+
+        /// <summary>
+        /// 下单:开启下单提示时先确认(10 开仓、20 平仓)
+        /// </summary>
+        public static void SendOrder(Order newOrder)
+        {
             if (UserSettingLocalCache.GetRemindItem().order_and_revoke_remind_)
             {
                 InsertAndCancelOrderRemindWindow remindWindow = new InsertAndCancelOrderRemindWindow(newOrder, ((newOrder.OpenOffsetFlag == EnumOpenOffsetFlag.Open) ? 10 : 20))

@@ -22,7 +22,7 @@ namespace IxreTo.AlsaRix.Controls
         private Quote _quote;
 
         /// <summary>
-        /// 选中的持仓(平仓对象),为空时平当前合约的全部持仓
+        /// 选中的持仓(平仓对象),为空时平当前合约的全部持仓(每笔按下单提示确认)
         /// </summary>
         public Position position;
 
@@ -103,6 +103,9 @@ namespace IxreTo.AlsaRix.Controls
             }
         }
 
+        /// <summary>
+        /// 下单同统一下单方法的规则:合约须存在,开启下单提示时先确认(DetailView1.SendOrder)
+        /// </summary>
         private void PlaceOrder(EnumDirection direction, EnumOpenOffsetFlag flag, int volume)
         {
             if (_quote == null || volume <= 0)
@@ -110,12 +113,17 @@ namespace IxreTo.AlsaRix.Controls
                 return;
             }
             var instrument = BLLFactory.Instance.InstrumentWhiteList.GetInstrumentByInstrumentCode(_quote.InstrumentCode);
+            if (instrument == null)
+            {
+                MessageBoxHelper.Info("下单失败", "请检查合约信息！", Application.Current.MainWindow);
+                return;
+            }
             bool market = radioButtonDuishoujia.IsChecked.Value;
-            BLLFactory.Instance.Order.CreateOrderHttp(new Order
+            DetailView1.SendOrder(new Order
             {
                 InstrumentCode = _quote.InstrumentCode,
-                InstrumentID = instrument == null ? 0 : (int)instrument.Commission,
-                ContractID = instrument == null ? _quote.InstrumentId : instrument.InstrumentId,
+                InstrumentID = (int)instrument.Commission,
+                ContractID = instrument.InstrumentId,
                 Direction = direction,
                 OpenOffsetFlag = flag,
                 TotalVolume = volume,

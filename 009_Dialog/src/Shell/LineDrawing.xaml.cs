@@ -14,7 +14,16 @@ namespace IxreTo.AlsaRix.Dialog
         {
             InitializeComponent();
             toolList.ItemsSource = GlobalCache.LineDrawingTool;
-            toolList.SelectedIndex = GlobalCache.LineDrawingTool.FindIndex(s => s.Mode == GlobalCache.CurrentLineMode);
+            LineModeChanged(GlobalCache.CurrentLineMode);
+            GlobalCache.OnLineModeChanged += LineModeChanged;
+        }
+
+        /// <summary>
+        /// 跟随当前画线方式(画完后图表将其重置为None,同一工具可再次选中)
+        /// </summary>
+        private void LineModeChanged(LineMode mode)
+        {
+            toolList.SelectedIndex = GlobalCache.LineDrawingTool.FindIndex(s => s.Mode == mode);
         }
 
         private void ToolList_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -29,6 +38,7 @@ namespace IxreTo.AlsaRix.Dialog
         private void LineDrawing_Closed(object sender, EventArgs e)
         {
             GlobalCache.LineDrawingShowFlag = false;
+            GlobalCache.OnLineModeChanged -= LineModeChanged;
         }
     }
 }

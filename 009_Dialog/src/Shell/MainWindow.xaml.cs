@@ -75,7 +75,11 @@ namespace IxreTo.AlsaRix
                 HomeView = page;
                 InCustomFlag = false;
             }
-            NavigationBar.SelectedIndex = page == "futures" ? 0 : page == "cfd" ? 1 : page == "contract" ? 3 : InCustomFlag ? 2 : 4;
+            int index = page == "futures" ? 0 : page == "cfd" ? 1 : page == "contract" ? 3 : InCustomFlag ? 2 : 4;
+            for (int i = 0; i < NavigationBar.Children.Count; i++)
+            {
+                NavigationBar.Children[i].Visibility = i == index ? Visibility.Visible : Visibility.Collapsed;
+            }
         }
 
         public void GoBack()
@@ -83,10 +87,13 @@ namespace IxreTo.AlsaRix
             SetDisplay(HomeView, true);
         }
 
+        /// <summary>
+        /// 切换到自定义页面;页面在当前操作(如工具栏的分割)完成后才切换,ShowPage在此之前不变
+        /// </summary>
         public void ChangeToCustom()
         {
             InCustomFlag = true;
-            SetDisplay("custom", false);
+            Dispatcher.BeginInvoke(new System.Action(() => SetDisplay("custom", false)));
         }
 
         public void SetChange()
