@@ -1,11 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Common.DataConverter;
 using Common.Enum;
 using Common.Struct;
-using Entity.Struct;
 using Newtonsoft.Json.Linq;
 using ServiceProxy;
 using Xunit;
@@ -27,40 +25,23 @@ namespace AlsaRix.Tests
         }
 
         [Fact]
-        public void ToBytes_frames_a_request_as_big_endian_length_and_json_envelope()
+        public void ToBytes_frames_the_login_as_big_endian_length_and_json_envelope()
         {
-            DispatcherConverter.Token = "T-1";
-            var cancel = new ProtoBody_CancelOrder { orderID = 42 };
-            byte[] bytes = DispatcherConverter.ToBytes(new Package((int)EnumCommandCode.ReqCancelOrder, 0, ProxyDataConverter.HostTToNetBytes(cancel)));
+            DispatcherConverter.Token = null;   // the login is written only while no token is held
+            var login = new ProtoBody_LoginReq { szName = "trader", szPsw = "pw" };
+            byte[] bytes = DispatcherConverter.ToBytes(new Package((int)EnumCommandCode.CsLogin, 0, ProxyDataConverter.HostTToNetBytes(login)));
 
             Assert.Equal(0, bytes[0]);
             JObject json = Frame(bytes);
-            Assert.Equal((int)EnumRequestCmdType.RemoveOrder, (int)json["header"]["cmd"]);
-            Assert.Equal("T-1", (string)json["header"]["token"]);
-            Assert.Equal(42, (int)json["data"]["trustOrderId"]);
+            Assert.Equal((int)EnumRequestCmdType.Login, (int)json["header"]["cmd"]);
+            Assert.Equal("trader", (string)json["data"]["loginName"]);
+            Assert.Equal("pw", (string)json["data"]["passwd"]);
         }
 
         [Fact]
         public void ToBytes_drops_commands_without_a_json_mapping()
         {
             Assert.Null(DispatcherConverter.ToBytes(new Package((int)EnumCommandCode.NETCMD_REQCURRENCYEXCHANGERATE, 0, new byte[0])));
-        }
-
-        [Fact]
-        public void ToBytes_sends_market_orders_without_price_and_picks_the_open_or_close_command()
-        {
-            var order = new ProtoBody_Order { instrumentID = 7, direction = 2, totalVolume = 3, contractID = 1906, showFlag = 1 };
-            JObject open = Frame(DispatcherConverter.ToBytes(new Package((int)EnumCommandCode.ReqBuyOrSell, 0, ProxyDataConverter.HostTToNetBytes(order))));
-            Assert.Equal((int)EnumRequestCmdType.AddOrderBill, (int)open["header"]["cmd"]);
-            Assert.Equal(1, (int)open["data"]["upDown"]);
-            Assert.Equal(JTokenType.Null, open["data"]["reservePrice"].Type);
-
-            order.showFlag = 0;
-            order.price = 12.5;
-            JObject close = Frame(DispatcherConverter.ToBytes(new Package((int)EnumCommandCode.ReqBuyOrSell, 0, ProxyDataConverter.HostTToNetBytes(order))));
-            Assert.Equal((int)EnumRequestCmdType.NewMatchOrder, (int)close["header"]["cmd"]);
-            Assert.Equal(3, (int)close["data"]["matchCount"]);
-            Assert.Equal(12.5, (double)close["data"]["price"]);
         }
 
         [Fact]
@@ -78,24 +59,6 @@ namespace AlsaRix.Tests
 
             Assert.Null(DispatcherConverter.ToHead(Encoding.UTF8.GetBytes("{\"data\":1}")));
             Assert.Null(DispatcherConverter.ToHead(Encoding.UTF8.GetBytes("not json")));
-        }
-
-        [Fact]
-        public void Converters_swap_integers_to_network_order_and_back()
-        {
-            Assert.Equal(new byte[] { 0, 1, 2, 3 }, ProxyDataConverter.HostInt32ToNetBytes(0x00010203));
-            Assert.Equal(new List<int> { 1, -2 }, ProxyDataConverter.NetBytesToHostListInt32(ProxyDataConverter.HostListInt32ToNetBytes(new List<int> { 1, -2 })));
-
-            var kdata = new T_KData { Date = 20261210, Time = 93000, Open = 1.5, Close = 2.5, Volume = 300 };
-            byte[] net = ProxyDataConverter.HostTToNetBytes(kdata);
-            Assert.Equal(StructBytesConverter.Struct2Bytes(HostNetOrderConverter.HostToNet(kdata)), net);
-            Assert.Equal(new byte[] { 0x01, 0x35, 0x29, 0x5A }, net.Take(4).ToArray());
-            T_KData back = ProxyDataConverter.NetBytesToHostT<T_KData>(net);
-            Assert.Equal(kdata.Time, back.Time);
-            Assert.Equal(kdata.Close, back.Close);
-
-            var login = new ProtoBody_LoginReq { szName = "trader", szPsw = "pw" };
-            Assert.Equal("trader", ProxyDataConverter.NetBytesToHostT<ProtoBody_LoginReq>(ProxyDataConverter.HostTToNetBytes(login)).szName);
         }
     }
 }

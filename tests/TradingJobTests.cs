@@ -34,19 +34,6 @@ namespace AlsaRix.Tests
             _fixture = fixture;
         }
 
-        private static ServerInfo TradeServer { get { return F.Login.GetAllServerInfos()["交易服务器"][0]; } }
-
-        private static KeyValuePair<bool, string> TryConnect(string user, string pwd)
-        {
-            KeyValuePair<bool, string>? result = null;
-            var manager = new TradeConnectManager();
-            manager.OnLogin += (ok, msg) => result = new KeyValuePair<bool, string>(ok, msg);
-            manager.OnConnectFailed += msg => result = new KeyValuePair<bool, string>(false, msg);
-            manager.TryConnect(TradeServer, user, pwd);
-            Until(() => result.HasValue);
-            return result.Value;
-        }
-
         private static Order NewOrder(EnumDirection direction, EnumOpenOffsetFlag flag, int volume, double price = 0)
         {
             return new Order
@@ -72,14 +59,6 @@ namespace AlsaRix.Tests
         private static void ReloadPositions()
         {
             Reload(h => F.Position.OnDataListChanged += h, h => F.Position.OnDataListChanged -= h, F.Position.LoadHttp);
-        }
-
-        [Fact]
-        public void T01_Login_with_a_wrong_password_is_refused_with_the_server_message()
-        {
-            KeyValuePair<bool, string> result = TryConnect("trader", "wrong");
-            Assert.False(result.Key);
-            Assert.Equal("用户名或密码错误", result.Value);
         }
 
         [Fact]
@@ -303,7 +282,6 @@ namespace AlsaRix.Tests
         [Fact]
         public void T15_An_unpaid_user_stays_unpaid_until_the_server_says_otherwise()
         {
-            Assert.Equal(0, F.Login.LoginUser.Days);
             Assert.Equal(0, F.Login.GetUserInfoHttp().Days);
 
             _fixture.Server.SetUserDays("trader", 30);

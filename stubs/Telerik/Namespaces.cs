@@ -8,10 +8,4 @@ namespace Telerik.Windows.Controls.TransitionEffects { internal static class Nam
 namespace Telerik.Windows.Data { internal static class NamespacePlaceholder { } }                           // ChartView (chart)
 namespace Telerik.Windows.Media.Imaging { internal static class NamespacePlaceholder { } }                  // ChartView (chart)
 namespace Telerik.Windows.Documents.Spreadsheet.Expressions.Functions { internal static class NamespacePlaceholder { } } // ChartView (chart)
-
-namespace Telerik.Windows.Controls.ChartView
-{
-    // GlobalCache imports this namespace; evtetra/Controls/ChartView.xaml.cs names this type in an
-    // alias it never uses (`using TelerikChartDataPoint = ...DataPoint;`), which must resolve to a public type.
-    public class DataPoint { }
-}
+namespace Telerik.Windows.Controls.ChartView { internal static class NamespacePlaceholder { } }            // GlobalCache

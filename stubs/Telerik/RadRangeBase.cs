@@ -73,7 +73,7 @@ namespace Telerik.Windows.Controls
 
         protected virtual void OnValueChanged(double? oldValue, double? newValue)
         {
-            RaiseEvent(new RadRangeBaseValueChangedEventArgs(ValueChangedEvent, this, oldValue, newValue));
+            RaiseEvent(new RadRangeBaseValueChangedEventArgs(ValueChangedEvent, this));
         }
 
         private object CoerceToRange(double? value)
@@ -91,14 +91,9 @@ namespace Telerik.Windows.Controls
 
     public class RadRangeBaseValueChangedEventArgs : RadRoutedEventArgs
     {
-        public RadRangeBaseValueChangedEventArgs(RoutedEvent routedEvent, object source, double? oldValue, double? newValue)
+        public RadRangeBaseValueChangedEventArgs(RoutedEvent routedEvent, object source)
             : base(routedEvent, source)
         {
-            OldValue = oldValue;
-            NewValue = newValue;
         }
-
-        public double? OldValue { get; }
-        public double? NewValue { get; }
     }
 }

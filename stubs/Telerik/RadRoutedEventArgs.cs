@@ -6,7 +6,6 @@ namespace Telerik.Windows
 {
     public class RadRoutedEventArgs : RoutedEventArgs
     {
-        public RadRoutedEventArgs() { }
         public RadRoutedEventArgs(RoutedEvent routedEvent, object source) : base(routedEvent, source) { }
     }
 }

@@ -22,8 +22,8 @@ namespace StandIn
         readonly List<Pos> positions = new List<Pos>();
         readonly List<Cond> conds = new List<Cond>();
         readonly List<JObject> fills = new List<JObject>(), overs = new List<JObject>();
-        readonly List<string> clientLogs = new List<string>();
         readonly JArray goodsItems, rates, notices;
+        readonly string productVersion;
         int nextId = 1000;
 
         class Goods
@@ -44,6 +44,7 @@ namespace StandIn
         {
             JObject data = JObject.Parse(ReadData(dataFile));
             goodsItems = (JArray)data["goodsItems"]; rates = (JArray)data["exchangeRates"]; notices = (JArray)data["notices"] ?? new JArray();
+            productVersion = (string)data["productVersion"];
             long now = NowMs();
             foreach (JObject j in data["goods"])
             {
@@ -149,12 +150,6 @@ namespace StandIn
         /// <summary>The user as getUserByMyself.in returns it, plus passwd and token (the current login token, null before a login).</summary>
         public JObject UserInfo(string loginName) { lock (sync) { User u = ByLogin(loginName); JObject j = UserJson(u); j["passwd"] = u.Pass; j["token"] = u.Token; return j; } }
         public JArray TrustOrders(string loginName) { lock (sync) return new JArray(trusts.Where(t => t.UserId == ByLogin(loginName).Id).Select(TrustJson)); }
-        public JArray Positions(string loginName) { lock (sync) return new JArray(positions.Where(p => p.UserId == ByLogin(loginName).Id).Select(PosJson)); }
-        public JArray ConditionOrders(string loginName) { lock (sync) return new JArray(conds.Where(c => c.UserId == ByLogin(loginName).Id).Select(CondJson)); }
-        /// <summary>Order-over records (closed trades, the trade history).</summary>
-        public JArray History(string loginName) { lock (sync) return new JArray(overs.Where(o => (int)o["userId"] == ByLogin(loginName).Id).Select(o => o.DeepClone())); }
-        /// <summary>The msg fields posted to /pcLog/add.htm.</summary>
-        public IList<string> ClientLogs { get { lock (sync) return clientLogs.ToList(); } }
 
         // ---- lookups and helpers ----
 
@@ -168,8 +163,10 @@ namespace StandIn
         User ByToken(string token) { User u; return token != null && tokens.TryGetValue(token, out u) ? u : null; }
         Pos FindPos(int userId, int goodsId, string contract, int upDown) { return positions.FirstOrDefault(p => p.UserId == userId && p.GoodsId == goodsId && p.Contract == contract && p.UpDown == upDown); }
         static string Contract(Goods g, string c) { return string.IsNullOrEmpty(c) || c == "0" ? g.Main : c == g.Main || g.Contracts.Contains(c) ? c : null; }
-        double Rate(Goods g) { return (double?)rates.FirstOrDefault(r => (int)r["moneyResourceId"] == g.MoneyId)?["exchangeRate"] ?? 1; }
-        double Pnl(Goods g, int upDown, double open, double close, int n) { return (close - open) * (upDown == 0 ? 1 : -1) * g.Unit * n * Rate(g); }
+        double Rate(int moneyId) { return (double?)rates.FirstOrDefault(r => (int)r["moneyResourceId"] == moneyId)?["exchangeRate"] ?? 1; }
+        // a move valued as the client values it (price difference * volume * unitValue / unitMinimum, BLLPosition.UpdateQuote),
+        // then converted from the goods' currency to USD as DealView totals it
+        double Pnl(Goods g, int upDown, double open, double close, int n) { return (close - open) * (upDown == 0 ? 1 : -1) * g.Unit / g.Tick * n * Rate(g.MoneyId) / Rate(2); }
 
         static string S(P p, string k) { string v; return p.TryGetValue(k, out v) && v != "" ? v : null; }
         static int? I(P p, string k) { int v; return int.TryParse(S(p, k), NumberStyles.Integer, Inv, out v) ? v : (int?)null; }

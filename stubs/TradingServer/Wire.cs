@@ -307,8 +307,8 @@ namespace StandIn
             {
                 case "/quoteaddress": return address(QuotePort);
                 case "/tradeaddress": return address(TradePort);
-                case "/up/version.txt": type = "text/plain; charset=utf-8"; return "ProductVersion = 1.0.0.0\r\n";
-                case "/pclog/add.htm": clientLogs.Add(S(p, "msg") ?? ""); return Resp(Ok());
+                case "/up/version.txt": type = "text/plain; charset=utf-8"; return "ProductVersion = " + productVersion + "\r\n";
+                case "/pclog/add.htm": return Resp(Ok());
                 case "/notice/getnoticebyuserid.in":   // not wrapped in Resp: {data:[Notice]}
                     {
                         long now = NowMs();

@@ -196,18 +196,6 @@ unsigned GetPrivateProfileSection(const char *section, char *buf, unsigned size,
     return list(section, buf, size, path, 1);
 }
 
-unsigned GetPrivateProfileSectionNames(char *buf, unsigned size, const char *path)
-{
-    return buf ? list(NULL, buf, size, path, 0) : 0;
-}
-
-unsigned GetPrivateProfileInt(const char *section, const char *key, int def, const char *path)
-{
-    char b[64];
-    if (GetPrivateProfileString(section, key, "", b, sizeof b, path) == 0) return (unsigned)def;
-    return (unsigned)strtol(b, NULL, 0);
-}
-
 /* A growing buffer; `bad` once out of memory. */
 typedef struct { char *p; size_t n, cap; int bad; } Buf;
 static void put(Buf *b, const char *s, size_t l)

@@ -5,7 +5,6 @@ using System.Windows;
 using CheckBox = System.Windows.Controls.CheckBox;
 using System.Windows.Controls;
 using Popup = System.Windows.Controls.Primitives.Popup;
-using TelerikChartDataPoint = Telerik.Windows.Controls.ChartView.DataPoint;
 using MessageBox = System.Windows.MessageBox;
 
 namespace IxreTo.AlsaRix.Controls
