@@ -84,7 +84,7 @@ namespace BLL
             //使用_addressList中不同的地址进行尝试链接，中断循环
             AddressInfo = _addressList[_index];
             IPAddress[] addresses = Dns.GetHostAddresses(AddressInfo.IP);
-            string ip = string.Join(".", addresses.Select(a => a.ToString()));  //获取所有ip的字符串
+            string ip = (addresses.FirstOrDefault(a => a.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork) ?? addresses.First()).ToString();  //获取首选ip的字符串
             //如果连接成功，通知上层业务
             if (string.IsNullOrEmpty(BLLFactory.QuoteDispatcher.ProxyClient.Connect(ip, AddressInfo.Port, true)))
             {
