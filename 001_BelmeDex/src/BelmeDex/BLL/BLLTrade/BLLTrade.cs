@@ -157,8 +157,10 @@ namespace BLL
                 isReportFinish = this.ContinueGetTradeHistoryByDate(pageInfo.Value);
 
             }
-
-            isReportFinish = true;
+            else
+            {
+                isReportFinish = true;
+            }
 
             if (!this.is_account_report_ && this.OnDataListChanged != null)
             {
