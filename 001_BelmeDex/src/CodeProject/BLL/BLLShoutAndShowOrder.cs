@@ -45,7 +45,9 @@ namespace BLL
             ShoutOrder order = new ShoutOrder(shoutOrder, insPrecision);
 
             ShoutOrderList.Add(order);
-            OnShoutOrderAdd(order);
+            var handler = OnShoutOrderAdd;
+            if (handler != null)
+                handler(order);
         }
          /// <summary>
         /// 晒单
@@ -61,7 +63,9 @@ namespace BLL
             ShoutTradeInfo order = new ShoutTradeInfo(showOrder, insPrecision);
 
             ShowOrderList.Add(order);
-            OnShowOrderAdd(order);
+            var showHandler = OnShowOrderAdd;
+            if (showHandler != null)
+                showHandler(order);
         }
 
         public void ShoutOrder(ShoutOrder order)
