@@ -214,7 +214,7 @@ namespace BLL
 
         private void OnAddressResult(ProtoBody_Address address)
         {
-            new AddressItem(address);
+            this.addressItem = new AddressItem(address);
         }
         #endregion
     }
