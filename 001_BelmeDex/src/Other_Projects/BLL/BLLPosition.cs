@@ -66,7 +66,10 @@ namespace BLL
                     if (instruments != null)
                     {
                         instrument = BLLFactory.Instance.InstrumentWhiteList.GetInstrumentByCode(item.instrumentCode);
-                        int.TryParse(instrument.ProductId, out productId);
+                        if (instrument != null)
+                        {
+                            int.TryParse(instrument.ProductId, out productId);
+                        }
                     }
 
                     Quote quote = BLLFactory.Instance.Quote.GetQuoteByInstrumentCode(string.Format("{0}-{1}", item.instrumentCode, item.time));
@@ -75,8 +78,11 @@ namespace BLL
                         quote = BLLFactory.Instance.Quote.GetQuoteByInstrumentCode(item.instrumentCode);
                     }
                     double FloatMoney = 0;
-                    FloatMoney = (quote.LastPrice - item.price) * item.totalVolumes / instrument.TickSize * instrument.TradeUnit * ((int)item.direction == (int)Common.Enum.EnumDirection.BUY ? 1 : -1);
-                    instrument.Precision = quote.Precision;
+                    if (instrument != null && quote != null)
+                    {
+                        FloatMoney = (quote.LastPrice - item.price) * item.totalVolumes / instrument.TickSize * instrument.TradeUnit * ((int)item.direction == (int)Common.Enum.EnumDirection.BUY ? 1 : -1);
+                        instrument.Precision = quote.Precision;
+                    }
                     PositionDetailList.Add(new Position(item, instrument, productId < 5, FloatMoney));
                 }
             }
