@@ -108,11 +108,11 @@ namespace BLL
                             cat_id =ProductList[i].cat_id,productName = ProductList[i].productName, productCode = ProductList[i].productCode, productId = ProductList[i].productId,
                             tickSize = ProductList[i].tickSize,
                             openTime1 = obj.data[0].openingTime,
-                            openTime2 = obj.data[1].openingTime,
-                            openTime3 = obj.data[2].openingTime,
+                            openTime2 = obj.data.Count() > 1 ? obj.data[1].openingTime : ProductList[i].openTime2,
+                            openTime3 = obj.data.Count() > 2 ? obj.data[2].openingTime : ProductList[i].openTime3,
                             closeTime1 = obj.data[0].closingTime,
-                            closeTime2 = obj.data[1].closingTime,
-                            closeTime3 = obj.data[2].closingTime,
+                            closeTime2 = obj.data.Count() > 1 ? obj.data[1].closingTime : ProductList[i].closeTime2,
+                            closeTime3 = obj.data.Count() > 2 ? obj.data[2].closingTime : ProductList[i].closeTime3,
                         };
 
                         ProductList[i] = item;
