@@ -56,6 +56,7 @@ namespace BLL
         /// </summary>
         public void NotifyTaskDone()
         {
+            _currentTask = null;
             DoTask();
         }
     }
