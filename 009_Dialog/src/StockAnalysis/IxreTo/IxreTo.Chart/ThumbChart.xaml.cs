@@ -87,6 +87,10 @@ namespace IxreTo.Chart
                             Point e1 = new Point();
 
                             var ab = Getba(flyback.StartDate, pointModel.Date);
+                            if (ab == null)
+                            {
+                                break;
+                            }
                             aaa = GetPointX(new PointModel { Date = flyback.StartDate, Offset = 0.5 });
                             aaa.Y = ab.Item1 * aaa.X + ab.Item2;
                             a = GetPointX(new PointModel { Date = pointModel.Date, Offset = 0.5 });

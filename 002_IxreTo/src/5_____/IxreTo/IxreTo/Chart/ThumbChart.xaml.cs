@@ -231,6 +231,10 @@ namespace IxreTo.Chart
                                 Point cur = new Point();
                                 Point curUP = new Point();
                                 var itemba = Getba(flyback.StartDate, model.Date);
+                                if (itemba == null)
+                                {
+                                    break;
+                                }
                                 PointModel modelstart = new PointModel() { Date = flyback.StartDate, Offset = 0.5 };
                                 bottom = GetPointX(modelstart);
                                 bottom.Y = itemba.Item1 * bottom.X + itemba.Item2;
@@ -516,6 +520,14 @@ namespace IxreTo.Chart
             double tmp = 0d;
             int startIndex = Times.IndexOf(start);
             int endIndex = Times.IndexOf(end);
+            if (startIndex < 0)
+            {
+                startIndex = Times.Count - 1;
+            }
+            if (endIndex < 0)
+            {
+                endIndex = Times.Count - 1;
+            }
             for (int i = startIndex; i <= endIndex; i++)
             {
                 if (tmp < StockList[i].High)
@@ -1028,7 +1040,7 @@ namespace IxreTo.Chart
                             if (resachtumHitb2 != null)
                             {
                                 CanvasChart.Children.Remove(resachtumHitb2);
-                                var selectedItems = DrawingThumbList.Where(m => m.Name == resachtumHitb2.Tag.ToString());
+                                var selectedItems = DrawingThumbList.Where(m => m.Name == resachtumHitb2.Tag?.ToString());
                                 if (selectedItems.Count() > 0)
                                 {
                                     DrawingThumbList.Remove(selectedItems.First());
@@ -1040,7 +1052,7 @@ namespace IxreTo.Chart
                                 if (resachtumHitb3 != null)
                                 {
                                     CanvasChart.Children.Remove(resachtumHitb3);
-                                    var selectedItems = DrawingThumbList.Where(m => m.Name == resachtumHitb3.Tag.ToString());
+                                    var selectedItems = DrawingThumbList.Where(m => m.Name == resachtumHitb3.Tag?.ToString());
                                     if (selectedItems.Count() > 0)
                                     {
                                         DrawingThumbList.Remove(selectedItems.First());
@@ -1049,7 +1061,7 @@ namespace IxreTo.Chart
                                 else if (resachtumb1 != null)
                                 {
                                     CanvasChart.Children.Remove(resachtumb1);
-                                    var selectedItems = DrawingThumbList.Where(m => m.Name == resachtumb1.Tag.ToString());
+                                    var selectedItems = DrawingThumbList.Where(m => m.Name == resachtumb1.Tag?.ToString());
                                     if (selectedItems.Count() > 0)
                                     {
                                         DrawingThumbList.Remove(selectedItems.First());
@@ -1060,7 +1072,7 @@ namespace IxreTo.Chart
                                     CanvasChart.Children.Remove(goodthumb1);
 
 
-                                    var selectedItems = DrawingThumbList.Where(m => m.Name == goodthumb1.Tag.ToString());
+                                    var selectedItems = DrawingThumbList.Where(m => m.Name == goodthumb1.Tag?.ToString());
                                     if (selectedItems.Count() > 0)
                                     {
                                         DrawingThumbList.Remove(selectedItems.First());
