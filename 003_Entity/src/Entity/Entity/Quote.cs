@@ -541,12 +541,12 @@ namespace Entity
             {
                 if (value != _changeAmount)
                 {
-                    if(ChangeAmount < 0)
+                    if(value < 0)
                     {
                         LastPriceForeground = Quote.DOWN_FOREGROUND;
                         AlsaRixLastPriceForeground = Quote.DOWN_FOREGROUND;
                     }
-                    else if(ChangeAmount > 0)
+                    else if(value > 0)
                     {
                         LastPriceForeground = Quote.UP_FOREGROUND;
                         AlsaRixLastPriceForeground = Quote.UP_FOREGROUND;
