@@ -303,11 +303,11 @@ namespace Entity
         {
             GoodsCode = obj.instrumentCode;
             CurrentDominantContract = obj.currentDominantContract;
-            Precision = instrument.Precision;
+            Precision = instrument != null ? instrument.Precision : 0;
             PositionId = obj.positionId;    
             UserId = obj.userId;
             UserName = obj.userName;
-            InstrumentId = instrument.InstrumentId;
+            InstrumentId = instrument != null ? instrument.InstrumentId : 0;
 
             InstrumentCode = obj.instrumentCode;
             
