@@ -208,6 +208,7 @@ namespace Entity
             TickSize =tickSize;
             InstrumentNameNC = obj.InstrumentNameNc;
             PositionID = obj.PositionID;
+            ContractID = obj.contractID;
         }
 
         public ProtoBody_ConditionAndLossOrder ToStruct()
