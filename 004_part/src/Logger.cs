@@ -241,7 +241,10 @@ namespace LogHelper {
             };
         }
 
+        private static readonly object repositoryLock = new object();
+
         private static log4net.Core.ILogger GetILogger(string fullClassName, string logPath, LogLevel level,int maxFileSize, string layout) {
+            lock (repositoryLock) {
             log4net.Core.ILogger logger = null;
             Hierarchy hierarchy = null;
             log4net.Repository.ILoggerRepository[] repositories = LogManager.GetAllRepositories();
@@ -305,6 +308,7 @@ namespace LogHelper {
                 logger = hierarchy.GetLogger(fullClassName);
             }
             return logger;
+            }
         }
 
         #endregion
