@@ -97,9 +97,6 @@ namespace BLL
             {
                 AppGlobal.Logger.Error("BLLHeartBeat.StartHeartBeat[启动心跳线程失败]", ex);
             }
-
-            //第一次发起心跳
-            HeartBeat();
         }
 
         /// <summary>
