@@ -150,12 +150,14 @@ namespace BLL
                                 exchangeCode = item.exchangeCode
                                 #endregion
                             });
+                            int mainContract;
+                            int.TryParse(item.currentDominantContract, out mainContract);
                             if (item.goodsItemId < 5)
                             {
                                 instrumentList.Add(new ProtoBody_Instrument
                                 {
                                     instrumentCode = item.goodsCode,
-                                    instrumentId = int.Parse(item.currentDominantContract),
+                                    instrumentId = mainContract,
                                     instrumentName = item.goodsName
                                 });
                                 instrumentBaseInfoList.Add(new ProtoBody_InstrumentBaseInfo
@@ -164,7 +166,7 @@ namespace BLL
 
                                     instrumentCode = item.goodsCode,
                                     currentDominantContract = item.currentDominantContract,
-                                    instrumentId = int.Parse(item.currentDominantContract),
+                                    instrumentId = mainContract,
                                     instrumentName = item.goodsName,
                                     is_main = 1,
                                     tickSize = item.unitMinimum,
@@ -321,15 +323,15 @@ namespace BLL
                     tradeUnit = ProductList[i].tradeUnit,
                     currency = ProductList[i].currency,
                     exchangeCode = ProductList[i].exchangeCode,
-                    time1UseFlag = 1,
-                    time2UseFlag = 1,
-                    time3UseFlag = 1,
-                    openTime1 = timelist[0].OpeningTime,
-                    openTime2 = timelist[1].OpeningTime,
-                    openTime3 = timelist[2].OpeningTime,
-                    closeTime1 = timelist[0].ClosingTime,
-                    closeTime2 = timelist[1].ClosingTime,
-                    closeTime3 = timelist[2].ClosingTime
+                    time1UseFlag = timelist.Count > 0 ? 1 : 0,
+                    time2UseFlag = timelist.Count > 1 ? 1 : 0,
+                    time3UseFlag = timelist.Count > 2 ? 1 : 0,
+                    openTime1 = timelist.Count > 0 ? timelist[0].OpeningTime : ProductList[i].openTime1,
+                    openTime2 = timelist.Count > 1 ? timelist[1].OpeningTime : ProductList[i].openTime2,
+                    openTime3 = timelist.Count > 2 ? timelist[2].OpeningTime : ProductList[i].openTime3,
+                    closeTime1 = timelist.Count > 0 ? timelist[0].ClosingTime : ProductList[i].closeTime1,
+                    closeTime2 = timelist.Count > 1 ? timelist[1].ClosingTime : ProductList[i].closeTime2,
+                    closeTime3 = timelist.Count > 2 ? timelist[2].ClosingTime : ProductList[i].closeTime3
                 };
                 ProductList[i] = v_product;
             }
@@ -400,7 +402,7 @@ namespace BLL
 
                     List<ProtoBody_ProductCategory> list = new List<ProtoBody_ProductCategory>();
 
-                    if (resp != null)
+                    if (resp != null && resp.Data != null)
                     {
                         foreach (var item in resp.Data)
                         {
