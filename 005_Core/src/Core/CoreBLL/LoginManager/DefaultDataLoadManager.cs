@@ -41,6 +41,7 @@ namespace BLL.LoginManager
 
         private void InstrumentWhiteList_OnDataListChanged(EnumErrorCode obj)
         {
+            BLLFactory.Instance.Instrument.BLLInstrumentWhiteListOnDataListChanged -= InstrumentWhiteList_OnDataListChanged;
             var instList = BLLFactory.Instance.InstrumentWhiteList.DataList;
             BLLFactory.Instance.Quote.Load(instList);
 
