@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 
 namespace BLL
 {
@@ -56,8 +57,22 @@ namespace BLL
             }
             this.AddressInfo = _addressList[index];
 
-            IPAddress[] IPArr = Dns.GetHostAddresses(this.AddressInfo.IP);
-            string ipStr = string.Join<IPAddress>(".", IPArr);
+            string ipStr;
+            try
+            {
+                IPAddress[] IPArr = Dns.GetHostAddresses(this.AddressInfo.IP);
+                IPAddress addr = IPArr.FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork) ?? IPArr[0];
+                ipStr = addr.ToString();
+            }
+            catch (Exception)
+            {
+                if (OnConnectFailed != null)
+                {
+                    OnConnectFailed("尝试连接行情服务器失败");
+                }
+                index++;
+                return TryConnect();
+            }
             var errOut = BLLFactory.QuoteDispatcher.ProxyClient.Connect(ipStr, AddressInfo.Port, true);
             if (string.IsNullOrEmpty(errOut))
             {//连接成功
