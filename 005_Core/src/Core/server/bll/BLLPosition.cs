@@ -65,7 +65,8 @@ namespace BLL
                         if (list_instr != null)
                         {
                             instrument = BLLFactory.Instance.InstrumentWhiteList.GetInstrumentByCode(item.instrumentCode);
-                            int.TryParse(instrument.ProductId, out product_id);
+                            if (instrument != null)
+                                int.TryParse(instrument.ProductId, out product_id);
                         }
 
                         double float_money = 0;
@@ -73,9 +74,12 @@ namespace BLL
                         Quote quote = BLLFactory.Instance.Quote.GetQuoteByInstrumentCode(item.instrumentCode + "-" + item.time);
                         if (quote == null)
                             quote = BLLFactory.Instance.Quote.GetQuoteByInstrumentCode(item.instrumentCode);
-                        float_money = (quote.LastPrice - item.price) * item.totalVolumes / instrument.TickSize * instrument.TradeUnit * (item.direction == 1 ? 1 : -1);
+                        if (quote != null && instrument != null)
+                        {
+                            float_money = (quote.LastPrice - item.price) * item.totalVolumes / instrument.TickSize * instrument.TradeUnit * (item.direction == 1 ? 1 : -1);
 
-                        instrument.Precision = quote.Precision;
+                            instrument.Precision = quote.Precision;
+                        }
                         PositionList .Add(new Position(item, instrument, product_id < 5, float_money));
                     }
                 }
@@ -103,7 +107,8 @@ namespace BLL
                     if (list_instr != null)
                     {
                         instrument = BLLFactory.Instance.InstrumentWhiteList.GetInstrumentByCode(item.instrumentCode);
-                        int.TryParse(instrument.ProductId, out product_id);
+                        if (instrument != null)
+                            int.TryParse(instrument.ProductId, out product_id);
                     }
 
                     var quote = BLLFactory.Instance.Quote.GetQuoteByInstrumentCode(item.instrumentCode + "-" + item.time);
@@ -111,10 +116,13 @@ namespace BLL
                         quote = BLLFactory.Instance.Quote.GetQuoteByInstrumentCode(item.instrumentCode);
 
                     double float_money = 0;
-                    float_money = (quote.LastPrice - item.price) * item.totalVolumes / instrument.TickSize * instrument.TradeUnit * (item.direction == 1 ? 1 : -1);
+                    if (quote != null && instrument != null)
+                    {
+                        float_money = (quote.LastPrice - item.price) * item.totalVolumes / instrument.TickSize * instrument.TradeUnit * (item.direction == 1 ? 1 : -1);
 
 
-                    instrument.Precision = quote.Precision;
+                        instrument.Precision = quote.Precision;
+                    }
 
                     PositionDetailList .Add(new Position(item, instrument, product_id < 5, float_money));
                 }
