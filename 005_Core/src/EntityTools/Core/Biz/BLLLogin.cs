@@ -174,9 +174,12 @@ namespace BLL
                 #region
                 //== 使用账户Token获取交易账户
                 UserDto userinfo = this.GetUserInfoHttp();
-                user.AccountName = userinfo.RealName;
-                user.LoginName = userinfo.LoginName;
-                user.UserID = userinfo.UserId;
+                if (userinfo != null)
+                {
+                    user.AccountName = userinfo.RealName;
+                    user.LoginName = userinfo.LoginName;
+                    user.UserID = userinfo.UserId;
+                }
                 #endregion
 
 
@@ -257,7 +260,7 @@ namespace BLL
                 try
                 {
                     string engineurl = ConfigurationManager.AppSettings["EngineAddress"];
-                    string postdata = "from=pc&userToken=" + ServiceProxy.DispatcherConverter.Token + "&oldPasswd=" + oldpass + "&newPasswd=" + newpass;
+                    string postdata = "from=pc&userToken=" + ServiceProxy.DispatcherConverter.Token + "&oldPasswd=" + Uri.EscapeDataString(oldpass) + "&newPasswd=" + Uri.EscapeDataString(newpass);
                     string result = HttpWebRequestHelper.HttpPost(engineurl + "/user/updatePassword.in", postdata);
 
                     if (JsonConvert.DeserializeObject<Resp<string>>(result).Code == 0)
