@@ -21,7 +21,7 @@ namespace Entity
         {
             get
             {
-                return TradeAvgPriceStr.Substring(0, TradeAvgPriceStr.Length - 1) + "1";
+                return Math.Pow(10, -Precision).ToString(string.Format("F{0}", Precision));
             }
         }
         
