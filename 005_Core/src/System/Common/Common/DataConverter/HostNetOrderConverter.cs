@@ -48,6 +48,16 @@ namespace Common.DataConverter
                     ulong value = BitConverter.ToUInt64(TransferEndian(BitConverter.GetBytes((ulong)fieldInfo.GetValue(obj))), 0);
                     fieldInfo.SetValue(obj, value);
                 }
+                else if (fieldInfo.FieldType.IsArray)
+                {
+                    var array = (fieldInfo.GetValue(obj) as Array).Clone() as Array;
+                    for (int i = 0; i < array.Length; i++)
+                    {
+                        object oj = array.GetValue(i);
+                        array.SetValue(ObjectNetToHost(oj), i);
+                    }
+                    fieldInfo.SetValue(obj, array);
+                }
             }
 
             return (T)obj;
@@ -121,7 +131,7 @@ namespace Common.DataConverter
             else if (t.GetType() == typeof(ulong))
                 return BitConverter.ToUInt64(TransferEndian(BitConverter.GetBytes((ulong)t)), 0);
             else
-                return 0;
+                return t;
         }
 
         public static byte[] TransferEndian(byte[] data)
