@@ -58,6 +58,16 @@ namespace Common.DataConverter
                     UInt64 i = BitConverter.ToUInt64(TransferEndian(BitConverter.GetBytes((UInt64)info.GetValue(o))), 0);
                     info.SetValue(o, i);
                 }
+                else if (info.FieldType.IsArray)
+                {
+                    Array array = (Array)((Array)info.GetValue(o)).Clone();
+                    for (int j = 0; j < array.Length; j++)
+                    {
+                        object obj = array.GetValue(j);
+                        array.SetValue(ObjectNetToHost(obj), j);
+                    }
+                    info.SetValue(o, array);
+                }
             }
             return (T)o;
         }
