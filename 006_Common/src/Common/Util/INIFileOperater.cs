@@ -111,7 +111,7 @@ namespace Common.Util
         {
             byte[] buf = new byte[BUFFER_LENGTH];
             int length = GetPrivateProfileString(section, key, defaultValue, buf, buf.GetUpperBound(0), _filePath);
-            return Encoding.GetEncoding(0).GetString(buf).Substring(0, length).Trim();
+            return Encoding.GetEncoding(0).GetString(buf, 0, length).Trim();
         }
 
         private static List<string> GetStringsFromBuffer(byte[] buffer, int bufLen)
