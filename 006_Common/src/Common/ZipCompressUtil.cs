@@ -95,9 +95,9 @@ public static class ZipCompressUtil
 
                 if (directoryName != "")
                 {
-                    if (!Directory.Exists(destFolder + "\\" + directoryName))
+                    folderName = destFolder + "\\" + directoryName;
+                    if (!Directory.Exists(folderName))
                     {
-                        folderName = destFolder + "\\" + directoryName;
                         Directory.CreateDirectory(folderName);
                     }
                 }
@@ -267,6 +267,7 @@ public static class ZipCompressUtil
     /// <param name="zis"></param>
     private static void UnZipFile(string fileName, ZipInputStream zis)
     {
+        Directory.CreateDirectory(Path.GetDirectoryName(fileName));
         using (var fileS = File.Create(fileName))
         {
             byte[] buffer = new byte[4096];
@@ -369,6 +370,7 @@ public static class ZipCompressUtil
                 buffer = new byte[fs.Length];
                 fs.Read(buffer, 0, buffer.Length);
                 ZipStream.Write(buffer, 0, buffer.Length);
+                fs.Close();
             }
         }
         ZipStream.Finish();
