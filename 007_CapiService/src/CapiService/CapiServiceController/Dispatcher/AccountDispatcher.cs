@@ -97,6 +97,15 @@ namespace ServiceController.Dispatcher
             downloader.DownloadDataCompleted += (obj, e) =>
             {
                 List<ProtoBody_QuoteAddressInfo> list = new List<ProtoBody_QuoteAddressInfo>();
+                if (e.Error != null || e.Cancelled)
+                {
+                    AppGlobal.Logger.Error("AccountDispatcher.GetQuoteAddressList()", e.Error ?? new Exception("请求已取消"));
+                    if (OnGetQuoteAddressList != null)
+                    {
+                        OnGetQuoteAddressList(list);
+                    }
+                    return;
+                }
                 Stream buffer = new MemoryStream(e.Result);
                 DataContractJsonSerializer Serializer = new DataContractJsonSerializer(typeof(ServerModel));
                 ServerModel serverModel = (ServerModel)Serializer.ReadObject(buffer);
