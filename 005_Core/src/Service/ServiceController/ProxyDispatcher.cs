@@ -77,7 +77,14 @@ namespace ServiceController
 
                 if (package != null)
                 {
-                    HandlePackage(package);
+                    try
+                    {
+                        HandlePackage(package);
+                    }
+                    catch (System.Exception ex)
+                    {
+                        Common.Util.AppGlobal.Logger.Error("ProxyDispatcher.Run()", ex);
+                    }
                 }
                 else
                 {

@@ -69,7 +69,14 @@ namespace ServiceController
 
                 if (pkg != null)
                 {
-                    HandlePackage(pkg);
+                    try
+                    {
+                        HandlePackage(pkg);
+                    }
+                    catch (System.Exception ex)
+                    {
+                        Common.Util.AppGlobal.Logger.Error("ProxyDispatcher.Run()", ex);
+                    }
                 }
                 else
                 {
