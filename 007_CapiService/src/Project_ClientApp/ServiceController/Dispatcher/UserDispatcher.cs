@@ -210,6 +210,11 @@ namespace ServiceController.Dispatcher
             MemoryStream ms = new MemoryStream(protoBody);
             DataContractJsonSerializer ds = new DataContractJsonSerializer(typeof(ResponseUser));
             ResponseUser response = (ResponseUser)ds.ReadObject(ms);
+            if (response == null || response.header.code != "0" || response.data == null)
+            {
+                OnLogin(EnumErrorCode.LoginFailed, new ProtoBody_User() { message = response == null ? null : response.header.errorMsg });
+                return;
+            }
             OnLogin(EnumErrorCode.ERR_NOERROR, new ProtoBody_User()
             {
                 userID = response.data.userId,
