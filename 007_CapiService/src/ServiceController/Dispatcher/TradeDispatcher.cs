@@ -135,7 +135,7 @@ namespace ServiceController.Dispatcher
             ResponseTradeList data = (ResponseTradeList)serializer.ReadObject(memStream);
             if (data != null)
             {
-                List<ProtoBody_Position> list = new List<ProtoBody_Position>();
+                List<ProtoBody_Position> list = _positionPages;
                 if (data.data != null)
                 {
                     for (int i = 0; i < data.data.Length; i++)
@@ -166,6 +166,7 @@ namespace ServiceController.Dispatcher
                 else
                 {
                     DispatcherConverter.TradeItemIndex = 0;
+                    _positionPages = new List<ProtoBody_Position>();
                     _positionHelper_OnResult(EnumErrorCode.ERR_NOERROR, list);
                 }
             }
@@ -791,6 +792,7 @@ namespace ServiceController.Dispatcher
         }
 
         ListDataReceiveHelper<ProtoBody_Position> _positionHelper;
+        List<ProtoBody_Position> _positionPages = new List<ProtoBody_Position>();
         ListDataReceiveHelper<ProtoBody_Order> _unTradedOrderHelper = null;
         ListDataReceiveHelper<Common.Struct.ProtoBody_Order> _getUserOrdersHelper = null;
         ListDataReceiveHelper<Common.Struct.ProtoBody_ConditionAndLossOrder> _LossOrderHelper = null;
