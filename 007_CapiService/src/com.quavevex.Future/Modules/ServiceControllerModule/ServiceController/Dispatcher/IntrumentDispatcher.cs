@@ -156,7 +156,7 @@ namespace ServiceController.Dispatcher
             ResponseGoodsItem model = (ResponseGoodsItem)new DataContractJsonSerializer(typeof(ResponseGoodsItem)).ReadObject(ms);
 
             List<ProtoBody_ProductCategory> list = new List<ProtoBody_ProductCategory>();
-            if (model != null)
+            if (model != null && model.data != null)
             {
                 foreach (var item in model.data)
                 {
@@ -268,11 +268,13 @@ namespace ServiceController.Dispatcher
                         product.Add(new ProtoBody_Product() { cat_id = item.goodsItemId,productName=item.goodsName,productCode=item.goodsCode,productId = item.goodsId,tickSize = item.unitMinimum, currency = ((MoneyType)item.monetaryUnitId).ToString(), exchangeCode=item.exchangeCode});
                         if (item.goodsItemId < 5)  //5=其他
                         {
-                            list.Add(new ProtoBody_Instrument() { instrumentCode = item.goodsCode, instrumentId = int.Parse(item.currentDominantContract), instrumentName = item.goodsName});
+                            int dominantContractId;
+                            int.TryParse(item.currentDominantContract, out dominantContractId);
+                            list.Add(new ProtoBody_Instrument() { instrumentCode = item.goodsCode, instrumentId = dominantContractId, instrumentName = item.goodsName});
                             whitelist.Add(new ProtoBody_InstrumentBaseInfo() { 
                                     instrumentCode = item.goodsCode,
                                     currentDominantContract = item.currentDominantContract,
-                                    instrumentId = int.Parse(item.currentDominantContract),
+                                    instrumentId = dominantContractId,
                                     instrumentName = item.goodsName,
                                     is_main = 1,
                                     tickSize = item.unitMinimum,
