@@ -14,6 +14,7 @@ namespace ServiceProxy
         private byte[] _buffer;    // System.Byte类型缓存区
         private int _bufferLength; // 缓存区字节总数
         private int _capacity;     // 缓存区容器字节数
+        private readonly object _syncRoot = new object(); // 缓存区同步锁
         #endregion
 
         #region 属性
@@ -60,8 +61,13 @@ namespace ServiceProxy
         {
             try
             {
-                lock (_buffer)
+                lock (_syncRoot)
                 {
+                    if (length > 0 && _bufferLength + length > _capacity)
+                    {
+                        _capacity = Math.Max(_capacity * 2, _bufferLength + length);
+                        Array.Resize(ref _buffer, _capacity);
+                    }
                     Array.Copy(tempBuffer, 0, _buffer, _bufferLength, length);
                     _bufferLength += length;
                 }
@@ -89,7 +95,7 @@ namespace ServiceProxy
             try
             {
                 bytes = new byte[length];
-                lock (_buffer)
+                lock (_syncRoot)
                 {
                     //剩余长度
                     int remainingLength = _bufferLength - length;
