@@ -50,12 +50,7 @@ namespace ServiceProxy
         public static string Zip(string value)
         {
             //Transform the string into byte[]
-            byte[] byteArray = new byte[value.Length];
-            int index = 0;
-            foreach (char item in value.ToCharArray())
-            {
-                byteArray[index++] = (byte)item;
-            }
+            byte[] byteArray = Encoding.UTF8.GetBytes(value);
 
             //Prepare for compress
             System.IO.MemoryStream ms = new System.IO.MemoryStream();
@@ -98,17 +93,18 @@ namespace ServiceProxy
 
             //Reset variable to collect uncompressed result
             byteArray = new byte[byteArray.Length];
+            System.IO.MemoryStream outMs = new System.IO.MemoryStream();
 
             //Decompress
-            int rByte = sr.Read(byteArray, 0, byteArray.Length);
+            int rByte;
+            while ((rByte = sr.Read(byteArray, 0, byteArray.Length)) != 0)
+            {
+                outMs.Write(byteArray, 0, rByte);
+            }
 
             //Transform byte[] unzip data to string
-            System.Text.StringBuilder sB = new System.Text.StringBuilder(rByte);
-            //Read rByte from 0. Store in sB
-            for (int i = 0; i < rByte; i++)
-            {
-                sB.Append((char)byteArray[i]);
-            }
+            System.Text.StringBuilder sB = new System.Text.StringBuilder(Encoding.UTF8.GetString(outMs.ToArray()));
+            outMs.Dispose();
             sr.Close();
             ms.Close();
             sr.Dispose();
