@@ -393,7 +393,7 @@ namespace ServiceProxy
                             data = new RequestRecord.Data
                             {
                                 count = 10,
-                                limitStart = 0,
+                                limitStart = 10 * (reqData.pageIndex - 1),
                                 startTime = reqData.startTime,
                                 endTime = reqData.endTime,
                             },
