@@ -508,19 +508,19 @@ namespace IxreTo.AlsaRix.Controls
                             quote.UpdateTime = quote.UpdateTime.AddHours(-(quote.UpdateTime.Hour % (CurrentKLineType.Period/60)));
                             key = quote.UpdateTime.ToString("yyyy-MM-dd HH:00");
                             quote.UpdateTime=quote.UpdateTime.AddHours(-(quote.UpdateTime.Hour % (CurrentKLineType.Period / 60)));
-                            quote.UpdateTime = quote.UpdateTime.AddSeconds(-quote.UpdateTime.Minute);
+                            quote.UpdateTime = quote.UpdateTime.AddMinutes(-quote.UpdateTime.Minute);
                             break;
                         case Common.Enum.EnumKType.M120:
                             quote.UpdateTime = quote.UpdateTime.AddHours(-(quote.UpdateTime.Hour % (CurrentKLineType.Period/60)));
                             key = quote.UpdateTime.ToString("yyyy-MM-dd HH:00");
                             quote.UpdateTime = quote.UpdateTime.AddHours(-(quote.UpdateTime.Hour % (CurrentKLineType.Period / 60)));
-                            quote.UpdateTime = quote.UpdateTime.AddSeconds(-quote.UpdateTime.Minute);
+                            quote.UpdateTime = quote.UpdateTime.AddMinutes(-quote.UpdateTime.Minute);
                             break;
                         case Common.Enum.EnumKType.M240:
                             quote.UpdateTime = quote.UpdateTime.AddHours(-(quote.UpdateTime.Hour % (CurrentKLineType.Period/60)));
                             key = quote.UpdateTime.ToString("yyyy-MM-dd HH:00");
                             quote.UpdateTime = quote.UpdateTime.AddHours(-(quote.UpdateTime.Hour % (CurrentKLineType.Period / 60)));
-                            quote.UpdateTime = quote.UpdateTime.AddSeconds(-quote.UpdateTime.Minute);
+                            quote.UpdateTime = quote.UpdateTime.AddMinutes(-quote.UpdateTime.Minute);
                             break;
                         default:
                             key = quote.UpdateTime.ToString("yyyy-MM-dd HH:mm");
