@@ -247,9 +247,8 @@ namespace IxreTo.AlsaRix.Core
                 }
                 using (System.IO.FileStream fs = new System.IO.FileStream(global::Core.Setting.DataDirSetting.ApplicationSystemPath + "\\" + FileName, System.IO.FileMode.OpenOrCreate))
                 {
-                    byte[] data = new byte[20000];
-                    int len = fs.Read(data, 0, 20000);
-                    JsonString = System.Text.Encoding.UTF8.GetString(data, 0, len);
+                    using (System.IO.StreamReader sr = new System.IO.StreamReader(fs, System.Text.Encoding.UTF8))
+                        JsonString = sr.ReadToEnd();
                 }
                 if (JsonString != null && JsonString.Length > 0)
                 {
@@ -552,9 +551,8 @@ namespace IxreTo.AlsaRix.Core
             {
                 using (System.IO.FileStream fs = new System.IO.FileStream(GlobalCache.CustomPagePath, System.IO.FileMode.OpenOrCreate))
                 {
-                    byte[] data = new byte[20000];
-                    int len = fs.Read(data, 0, 20000);
-                    JsonString = System.Text.Encoding.UTF8.GetString(data, 0, len);
+                    using (System.IO.StreamReader sr = new System.IO.StreamReader(fs, System.Text.Encoding.UTF8))
+                        JsonString = sr.ReadToEnd();
                 }
                 if (JsonString != null && JsonString.Length > 0)
                 {
