@@ -372,7 +372,7 @@ namespace PublicClient.UI
                 double.TryParse(win.ContentText,out w);
                 if (_info.Direction == Common.Enum.EnumDirection.Buy)//买
                 {
-                    if (win.ContentText == null && win.ContentText.Length <= 0)
+                    if (win.ContentText == null || win.ContentText.Length <= 0)
                     {
                         win.Value = LatestQuote.LastPrice + baseinfo.TickSize;
                     }
