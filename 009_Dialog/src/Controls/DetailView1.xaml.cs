@@ -295,9 +295,12 @@ namespace IxreTo.AlsaRix.Controls
                     {
                         Entity.InstrumentBaseInfo item2 =BLLFactory.Instance.InstrumentWhiteList.GetInstrumentByInstrumentCode(position.InstrumentCode);
                         int commission = 0;
+                        int contractID = 0;
+                        int.TryParse(position.CurrentDominantContract, out contractID);
                         if (item2 != null)
                         {
                             commission = (int)item2.Commission;
+                            contractID = item2.InstrumentId;
                         }
                         Order orderUp = new Order
                         {
@@ -311,10 +314,10 @@ namespace IxreTo.AlsaRix.Controls
                             Price = 0.0,
                             TotalVolume = position.Volume,
                             OrderWayType = EnumOrderWayType.ClientStandard,
-                            ContractID = item2.InstrumentId
+                            ContractID = contractID
 
                         };
-                        orderUp.ContractID = item2.InstrumentId;
+                        orderUp.ContractID = contractID;
 
                         Order orderDown = new Order
                         {
@@ -328,9 +331,9 @@ namespace IxreTo.AlsaRix.Controls
                             Price = 0.0,
                             TotalVolume = position.Volume,
                             OrderWayType = EnumOrderWayType.ClientStandard,
-                            ContractID = item2.InstrumentId
+                            ContractID = contractID
                         };
-                        orderDown.ContractID = item2.InstrumentId;
+                        orderDown.ContractID = contractID;
 
 
                         BLLFactory.Instance.Order.CreateOrderHttp(orderUp); BLLFactory.Instance.Order.CreateOrderHttp(orderDown);
@@ -362,9 +365,12 @@ namespace IxreTo.AlsaRix.Controls
                     {
                         Entity.InstrumentBaseInfo item2 = BLLFactory.Instance.InstrumentWhiteList.GetInstrumentByInstrumentCode(position.InstrumentCode);
                         int commission = 0;
+                        int contractID = 0;
+                        int.TryParse(position.CurrentDominantContract, out contractID);
                         if (item2 != null)
                         {
                             commission = (int)item2.Commission;
+                            contractID = item2.InstrumentId;
                         }
 
                         Order order = new Order
@@ -379,10 +385,10 @@ namespace IxreTo.AlsaRix.Controls
                             Price = 0.0,
                             TotalVolume = position.Volume,
                             OrderWayType = EnumOrderWayType.ClientStandard,
-                            ContractID = item2.InstrumentId
+                            ContractID = contractID
 
                         };
-                        order.ContractID = item2.InstrumentId;
+                        order.ContractID = contractID;
 
                         BLLFactory.Instance.Order.CreateOrderHttp(order);
                     }
@@ -635,7 +641,7 @@ namespace IxreTo.AlsaRix.Controls
                             }
                         }
 
-                    this.DataGridLimitOrder.SelectedIndex = this.index;
+                    this.DataGridLimitOrder.SelectedIndex = this.selectedRow;
                 }));
         }
 
@@ -954,6 +960,7 @@ namespace IxreTo.AlsaRix.Controls
         /// 编辑后更新限价单前暂存
         /// </summary>
         int index = 0;
+        int selectedRow = 0;
         private void DgQuotation_2_BeginningEdit(object sender, DataGridBeginningEditEventArgs e)
         {
             index = e.Column.DisplayIndex;
@@ -979,10 +986,15 @@ namespace IxreTo.AlsaRix.Controls
 
                 if (MessageBox.Show("将委托单的" + tt + "改为" + yy + "，将撤销原委托重新挂单，请确认", "改单提示", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
-                        BLLFactory.Instance.Order.CancelOrderHttp(drg.OrderID, drg.InstrumentID, true);
-
                     double newPrice;
-                    double.TryParse(drg.PriceStrChange, out newPrice);
+                    if (!double.TryParse(drg.PriceStrChange, out newPrice) && index == 4)
+                    {
+                        drg.TotalVolumeChanged = drg.TotalVolume;
+                        drg.PriceStrChange = drg.PriceStr;
+                        return;
+                    }
+
+                        BLLFactory.Instance.Order.CancelOrderHttp(drg.OrderID, drg.InstrumentID, true);
 
                     Entity.Order order = new Entity.Order
                     { 
@@ -1019,7 +1031,7 @@ namespace IxreTo.AlsaRix.Controls
 
         private void DgQuotation_2_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            index = this.DataGridLimitOrder.SelectedIndex >= 0 ? this.DataGridLimitOrder.SelectedIndex : index;
+            selectedRow = this.DataGridLimitOrder.SelectedIndex >= 0 ? this.DataGridLimitOrder.SelectedIndex : selectedRow;
         }
 
         private void DataGirdQuotation_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
