@@ -135,11 +135,11 @@ namespace IxreTo.AlsaRix.Controls
         {
             var selected = dgQuotation.SelectedItem;
 
-            var order = selected as StopProfitAndLossOrder;
+            var order = selected as ConditionOrderDto;
 
             if (order != null)
             {
-                var quoteModel = BLL.BLLFactory.Instance.Quote.DataList.Where(m => m.InstrumentCode == order.InstrumentCode);
+                var quoteModel = BLL.BLLFactory.Instance.Quote.DataList.Where(m => m.GoodsNo == order.GoodsCode && m.CurrentDominantContract == order.CurrentDominantContract);
 
                 if (quoteModel.Count() > 0)
                 {
