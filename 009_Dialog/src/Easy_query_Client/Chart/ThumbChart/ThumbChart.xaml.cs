@@ -375,7 +375,7 @@ namespace IxreTo.Chart
                         if (element != null)
                         {
                             CanvasChart.Children.Remove(element);
-                            IEnumerable<ThumbModel> find = DrawingThumbList.Where(m => m.Name == element.Tag.ToString());
+                            IEnumerable<ThumbModel> find = DrawingThumbList.Where(m => m.Name == Convert.ToString(element.Tag));
                             if (find.Count() > 0)
                             {
                                 this.DrawingThumbList.Remove(find.First());
@@ -403,7 +403,7 @@ namespace IxreTo.Chart
                         break;
                 }
 
-                if (DrawingMode != LineMode.None)
+                if (DrawingMode != LineMode.None && DrawingMode != LineMode.Eraser)
                 {
                     DrawingThumbList.Add(new ThumbModel() { Mode = DrawingMode, Name = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"), Points = new List<PointModel>() { GetKeyValue(pos) } });
                 }
@@ -637,7 +637,7 @@ namespace IxreTo.Chart
                 CanvasChart.Children.Remove(SelectedShape);
                 CircelChart.Children.Clear();
 
-                IEnumerable<ThumbModel> find = DrawingThumbList.Where(m => m.Name == SelectedShape.Tag.ToString());
+                IEnumerable<ThumbModel> find = DrawingThumbList.Where(m => m.Name == Convert.ToString(SelectedShape.Tag));
                 if (find.Count() > 0)
                 {
                     this.DrawingThumbList.Remove(find.First());
