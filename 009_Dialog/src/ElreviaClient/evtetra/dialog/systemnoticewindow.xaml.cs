@@ -78,6 +78,7 @@ namespace PublicClient.UI
             }
             is_clicked_ = true;
             btnTitle.IsEnabled = false;
+            openTimer.Stop();
             ClossTimer.Stop();
             this.Width = 600;
             this.Height = 450;
@@ -112,17 +113,21 @@ namespace PublicClient.UI
 
         void OpenTimer_Tick(object sender, EventArgs e)
         {
-            while (this.Top > this.StopTop)
+            if (this.Top > this.StopTop)
             {
-                this.Top = this.Top - 0.00273;
+                this.openTimer.Interval = TimeSpan.FromMilliseconds(10);
+                this.Top = Math.Max(this.StopTop, this.Top - 5);
+                return;
             }
             this.openTimer.Stop();
             this.ClossTimer.Start();
         }
         private void ClossTimer_Tick(object sender, EventArgs e)
         {
-            while (this.Top < System.Windows.SystemParameters.PrimaryScreenHeight){
-                this.Top = this.Top + 0.00273;
+            if (this.Top < System.Windows.SystemParameters.PrimaryScreenHeight){
+                this.ClossTimer.Interval = TimeSpan.FromMilliseconds(10);
+                this.Top = this.Top + 5;
+                return;
             }
             this.ClossTimer.Stop();
             this.Close();
