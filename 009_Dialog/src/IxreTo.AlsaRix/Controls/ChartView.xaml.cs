@@ -67,8 +67,8 @@ namespace IxreTo.AlsaRix.Controls
                             }
                             else
                             {
-                                RightCount = 0;
                                 LeftCount -= (int)Math.Floor((Range - LeftCount - RightCount) * 0.15) - RightCount;
+                                RightCount = 0;
                             }
 
                         }
@@ -89,8 +89,8 @@ namespace IxreTo.AlsaRix.Controls
                             }
                             else
                             {
-                                RightCount = 0;
                                 LeftCount -= (int)Math.Floor(Range * 0.3) - RightCount;
+                                RightCount = 0;
                             }
                         }
                         else
@@ -233,6 +233,8 @@ namespace IxreTo.AlsaRix.Controls
                                 {
                                     Range++;
                                     RightCount++;
+                                    Seek[CurrentKLineType.Mode]--;
+                                    Calculate(false, false);
                                 }
                             }
 
