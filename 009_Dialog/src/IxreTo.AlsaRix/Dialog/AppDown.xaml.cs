@@ -45,6 +45,7 @@ namespace IxreTo.AlsaRix.Dialog
         /// </summary>  
         public static byte[] GetImageFromResponse(string url, string cookie = null)
         {
+            int attempts = 0;
             while (true)
             {
                 try
@@ -70,7 +71,7 @@ namespace IxreTo.AlsaRix.Dialog
                 }
                 catch (System.Net.WebException ex) 
                 {
-                    if (ex.Message == "基础连接已经关闭: 发送时发生错误。")
+                    if (ex.Message == "基础连接已经关闭: 发送时发生错误。" && ++attempts < 3)
                     {
                         continue;
                     }
