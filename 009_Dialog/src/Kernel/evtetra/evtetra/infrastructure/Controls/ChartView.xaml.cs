@@ -18,7 +18,7 @@ namespace IxreTo.AlsaRix.Controls
             if (curQuote != null)
             {
                 var list = BLLFactory.Instance.InstrumentWhiteList.DataList.Where(m => m.InstrumentCode == curQuote.InstrumentCode);
-                var instrument = list.First();
+                var instrument = list.FirstOrDefault();
                 if (instrument != null)
                 {
 
@@ -109,7 +109,7 @@ namespace IxreTo.AlsaRix.Controls
             if (curQuote != null)
             {
                 var list = BLLFactory.Instance.InstrumentWhiteList.DataList.Where(m => m.InstrumentCode == curQuote.InstrumentCode);
-                var instrument = list.First();
+                var instrument = list.FirstOrDefault();
                 if (instrument != null)
                 {
                     Stock t = new Stock();
@@ -148,8 +148,8 @@ namespace IxreTo.AlsaRix.Controls
                         {
                             last = Trend[dateList[dateIndex - 1]];
                             t1.Index["LastClosePrice"] = last.Close;
-                            t1.Index["RiseFall"] = t1.Close - last.Close;
-                            t1.Index["RiseFallRate"] = (t1.Close - last.Close) * 100 / last.Close;
+                            t1.Index["RiseFall"] = stock.Close - last.Close;
+                            t1.Index["RiseFallRate"] = (stock.Close - last.Close) * 100 / last.Close;
                         }
                         t1.Open = stock.Open;
                         t1.Close = stock.Close;
