@@ -162,13 +162,16 @@ namespace IxreTo.AlsaRix.Views
             if (this.rbCustom.IsChecked == true)
             {
                 if (this.rtpStartTime.SelectedTime.HasValue)
-                    this._startDate = this._startDate.Add(this.rtpStartTime.SelectedTime.Value);
+                {
+                    startHour = this.rtpStartTime.SelectedTime.Value.Hours;
+                    startMinute = this.rtpStartTime.SelectedTime.Value.Minutes;
+                }
                 if (this.rtpEndTime.SelectedTime.HasValue)
-                    this._endDate = this._endDate.Add(this.rtpEndTime.SelectedTime.Value);
-                startHour = this._startDate.Hour;
-                startMinute = this._startDate.Minute;
-                endHour = this._endDate.Hour;
-                endMinute = this._endDate.Minute;
+                {
+                    this._endDate = this._endDate.Date;
+                    endHour = this.rtpEndTime.SelectedTime.Value.Hours;
+                    endMinute = this.rtpEndTime.SelectedTime.Value.Minutes;
+                }
             }
             this._startDate = this._startDate.AddHours((double)startHour);
             this._startDate = this._startDate.AddMinutes((double)startMinute);
