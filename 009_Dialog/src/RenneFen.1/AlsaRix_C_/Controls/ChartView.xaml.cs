@@ -489,9 +489,9 @@ namespace IxreTo.AlsaRix.Controls
                 double TempCRMA1 = Temps.GetRange(i - m1 + 1, m1).Average(s => s.Index["CR"]);
                 stock.Index["TempCRMA1"] = TempCRMA1;
 
-                if (i >= n + m1 + (int)(m1 / 2.5) - 2 + 1)
+                if (i >= n + m1 + (int)(m1 / 2.5) - 2 + 2)
                 {
-                    double crma1 = Temps[i - (int)(m1 / 2.5) + 1].Index["TempCRMA1"];
+                    double crma1 = Temps[i - (int)(m1 / 2.5) - 1].Index["TempCRMA1"];
                     stock.Index["CRMA1"] = crma1;
                 }
             }
@@ -501,9 +501,9 @@ namespace IxreTo.AlsaRix.Controls
                 double TempCRMA2 = Temps.GetRange(i - m2 + 1, m2).Average(s => s.Index["CR"]);
                 stock.Index["TempCRMA2"] = TempCRMA2;
 
-                if (i >= n + m2 + (int)(m2 / 2.5) - 2 + 1)
+                if (i >= n + m2 + (int)(m2 / 2.5) - 2 + 2)
                 {
-                    double crma2 = Temps[i - (int)(m2 / 2.5) + 1].Index["TempCRMA2"];
+                    double crma2 = Temps[i - (int)(m2 / 2.5) - 1].Index["TempCRMA2"];
                     stock.Index["CRMA2"] = crma2;
                 }
             }
@@ -513,9 +513,9 @@ namespace IxreTo.AlsaRix.Controls
                 double TempCRMA3 = Temps.GetRange(i - m3 + 1, m3).Average(s => s.Index["CR"]);
                 stock.Index["TempCRMA3"] = TempCRMA3;
 
-                if (i >= n + m3 + (int)(m3 / 2.5) - 2 + 1)
+                if (i >= n + m3 + (int)(m3 / 2.5) - 2 + 2)
                 {
-                    double crma3 = Temps[i - (int)(m3 / 2.5) + 1].Index["TempCRMA3"];
+                    double crma3 = Temps[i - (int)(m3 / 2.5) - 1].Index["TempCRMA3"];
                     stock.Index["CRMA3"] = crma3;
                 }
             }
@@ -525,9 +525,9 @@ namespace IxreTo.AlsaRix.Controls
                 double TempCRMA4 = Temps.GetRange(i - m4 + 1, m4).Average(s => s.Index["CR"]);
                 stock.Index["TempCRMA4"] = TempCRMA4;
 
-                if (i >= n + m4 + (int)(m4 / 2.5) - 2 + 1)
+                if (i >= n + m4 + (int)(m4 / 2.5) - 2 + 2)
                 {
-                    double crma4 = Temps[i - (int)(m4 / 2.5) + 1].Index["TempCRMA4"];
+                    double crma4 = Temps[i - (int)(m4 / 2.5) - 1].Index["TempCRMA4"];
                     stock.Index["CRMA4"] = crma4;
                 }
             }
