@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -80,7 +81,7 @@ namespace IxreTo.Thumb
                 if (x2 == 0 && y2 == 0)
                 {
                     //描绘
-                    string data = string.Format("M {0},{1} L {2},{3}", new object[]
+                    string data = string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", new object[]
                     {
                         x1,
                         y1,
@@ -103,7 +104,7 @@ namespace IxreTo.Thumb
                     double t = k == 0 ? 0 : (0 - n - m * MaxSize.Width) / k;
                     if (m == 0)
                     {
-                        path.Data = Geometry.Parse(string.Format("M 0,{0} L {1},{2} M 0,{3} L {4},{5} M 0,{6} L {7},{8}", new object[]
+                        path.Data = Geometry.Parse(string.Format(CultureInfo.InvariantCulture, "M 0,{0} L {1},{2} M 0,{3} L {4},{5} M 0,{6} L {7},{8}", new object[]
                         {
                              f,MaxSize.Width,t,
                              point.Y,MaxSize.Width,point.Y,
@@ -113,18 +114,18 @@ namespace IxreTo.Thumb
                     }
                     else if (k == 0)
                     {
-                        path.Data = Geometry.Parse(string.Format("M {0},0  L {1},{2} M {3},0 L {4},{5} M {6},0  L {7},{8}", new object[]
+                        path.Data = Geometry.Parse(string.Format(CultureInfo.InvariantCulture, "M {0},0  L {1},{2} M {3},0 L {4},{5} M {6},0  L {7},{8}", new object[]
                         {
-                            MaxSize.Width,MaxSize.Width,MaxSize.Height,
+                            x1,x1,MaxSize.Height,
                             point.X,point.X,MaxSize.Height,
-                            2*MaxSize.Width-point.X,2*MaxSize.Width-point.X,MaxSize.Height
+                            2*x1-point.X,2*x1-point.X,MaxSize.Height
                         }));
                         return;
                     }
                     else
                     {
                         double extend_line = m * 0 + y3;
-                        var line1Cord = string.Format("M {0} {1} L {2} {3}", new object[]
+                        var line1Cord = string.Format(CultureInfo.InvariantCulture, "M {0} {1} L {2} {3}", new object[]
                         {
                                 x3 - 10,m*0.0 + y3,
                                 x3 + 10,m*0+ y3
@@ -133,7 +134,7 @@ namespace IxreTo.Thumb
                         Canvas.SetTop(TextThumbList[2], extend_line - UpOff);
 
                         var extend_line0_382 = m * 0.382 + y3;
-                        var line382Cord = string.Format("M {0} {1} L {2} {3}", new object[]
+                        var line382Cord = string.Format(CultureInfo.InvariantCulture, "M {0} {1} L {2} {3}", new object[]
                         {
                                 x3 - 10,m*0.382 + y3,
                                 x3 + 10,m*0.382+ y3
@@ -142,7 +143,7 @@ namespace IxreTo.Thumb
                         Canvas.SetTop(TextThumbList[3], extend_line0_382 - UpOff);
 
                         var extend_line0_618 = m * 0.618 + y3;
-                        var line618Cord = string.Format("M {0} {1} L {2} {3}", new object[]
+                        var line618Cord = string.Format(CultureInfo.InvariantCulture, "M {0} {1} L {2} {3}", new object[]
                         {
                                 x3 - 10,m*0.618 + y3,
                                 x3 + 10,m*0.618+ y3
@@ -151,7 +152,7 @@ namespace IxreTo.Thumb
                         Canvas.SetTop(TextThumbList[4], extend_line0_618 - UpOff);
 
                         var extend_line1 = m * 1 + y3;
-                        var line1Cord1 = string.Format("M {0} {1} L {2} {3}", new object[]
+                        var line1Cord1 = string.Format(CultureInfo.InvariantCulture, "M {0} {1} L {2} {3}", new object[]
                         {
                                 x3 - 10,m*1 + y3,
                                 x3 + 10,m*1+ y3
@@ -160,7 +161,7 @@ namespace IxreTo.Thumb
                         Canvas.SetTop(TextThumbList[5], extend_line1 - UpOff);
 
                         var extend_line1_382 = m * 1.382 + y3;
-                        var startY_1382 = string.Format("M {0} {1} L {2} {3}", new object[]
+                        var startY_1382 = string.Format(CultureInfo.InvariantCulture, "M {0} {1} L {2} {3}", new object[]
                         {
                             x3-10,m*1.382 + y3,
                             x3+10,m*1.382+ y3
@@ -169,7 +170,7 @@ namespace IxreTo.Thumb
                         Canvas.SetTop(TextThumbList[6], extend_line1_382 - UpOff);
 
                         var extend_line1_618 = m * 1.618 + y3;
-                        var startY_1618 = string.Format("M {0} {1} L {2} {3}", new object[]
+                        var startY_1618 = string.Format(CultureInfo.InvariantCulture, "M {0} {1} L {2} {3}", new object[]
                         {
                                 x3-10,m*1.618 + y3,
                                 x3+10,m*1.618+ y3
@@ -178,7 +179,7 @@ namespace IxreTo.Thumb
                         Canvas.SetTop(TextThumbList[7], extend_line1_618 - UpOff);
 
                         var extend_line2 = m * 2 + y3;
-                        var startY_2 = string.Format("M {0} {1} L {2} {3}", new object[]
+                        var startY_2 = string.Format(CultureInfo.InvariantCulture, "M {0} {1} L {2} {3}", new object[]
                         {
                                 x3-10,m*2 + y3,
                                 x3+10,m*2+ y3
@@ -186,7 +187,7 @@ namespace IxreTo.Thumb
                         Canvas.SetLeft(TextThumbList[8], x3);
                         Canvas.SetTop(TextThumbList[8], extend_line2 - UpOff);
 
-                        var data1 = string.Format("M {0},{1} L {2},{3} M {4},{5} L {6},{7}  M  {8},{9}L {10},{11} {12} {13} {14} {15} {16} {17} {18}", new object[]
+                        var data1 = string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3} M {4},{5} L {6},{7}  M  {8},{9}L {10},{11} {12} {13} {14} {15} {16} {17} {18}", new object[]
                         {
                             x1,
                             y1,

@@ -36,7 +36,7 @@ namespace IxreTo.Thumb
                 item.StrokeDashArray = new DoubleCollection() { 8, 4 };
             }
 
-            item.Data = Geometry.Parse($"M {point.X},{0} L {point.X},{MaxSize.Height}");
+            item.Data = Geometry.Parse(FormattableString.Invariant($"M {point.X},{0} L {point.X},{MaxSize.Height}"));
             return item;
         }
 
@@ -61,8 +61,8 @@ namespace IxreTo.Thumb
                 }
 
                 string str = "";
-                str += $"M {x1},{y1}";
-                str += $" A {Math.Abs(x2 - x1)},{Math.Abs(y2 - y1)} 0 0 {dir} { x1+2*(x2-x1)},{y1}";
+                str += FormattableString.Invariant($"M {x1},{y1}");
+                str += FormattableString.Invariant($" A {Math.Abs(x2 - x1)},{Math.Abs(y2 - y1)} 0 0 {dir} { x1+2*(x2-x1)},{y1}");
                 item.Data = Geometry.Parse(str);
             }
         }

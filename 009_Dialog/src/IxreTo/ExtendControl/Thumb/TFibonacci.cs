@@ -39,7 +39,7 @@ namespace IxreTo.Thumb
                 item.StrokeDashArray = new DoubleCollection() { 8, 4 };
             }
 
-            item.Data = Geometry.Parse($"M {point.X},{0} L {point.X},{MaxSize.Height}");
+            item.Data = Geometry.Parse(System.FormattableString.Invariant($"M {point.X},{0} L {point.X},{MaxSize.Height}"));
             return item;
         }
 
@@ -63,7 +63,7 @@ namespace IxreTo.Thumb
                 for (int i = 1; i < 18; i++)
                 {
                     feinum = F2(i);
-                    str += $"M {point.X + feinum * perwidth } , {0} L {point.X + feinum * perwidth } , {MaxSize.Height} ";
+                    str += System.FormattableString.Invariant($"M {point.X + feinum * perwidth } , {0} L {point.X + feinum * perwidth } , {MaxSize.Height} ");
                 }
 
                 shpath.Data = Geometry.Parse(str);
@@ -87,7 +87,7 @@ namespace IxreTo.Thumb
                 string str = $"";
                 for (int i = 0; i < count; i++)
                 {
-                    str += $"M {point.X + offset * i } , {0} L {point.X + offset * i } , {MaxSize.Height} ";
+                    str += System.FormattableString.Invariant($"M {point.X + offset * i } , {0} L {point.X + offset * i } , {MaxSize.Height} ");
                 }
 
                 item.Data = Geometry.Parse(str);

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using System.Globalization;
 
 namespace IxreTo.Thumb
 {
@@ -48,9 +49,9 @@ namespace IxreTo.Thumb
             Path path = shape as Path;
             if (path != null)
             {
-                string s1 = string.Format("M {0},{1} L {2},{3}", m1.X, m1.Y, m2.X, m2.Y);
-                string s2 = string.Format("M {0},{1} L {2},{3}", m3.X, m3.Y, m4.X, m4.Y);
-                string s3 = string.Format("M {0},{1} L {2},{3}", m5.X, m5.Y, m6.X, m6.Y);
+                string s1 = string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", m1.X, m1.Y, m2.X, m2.Y);
+                string s2 = string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", m3.X, m3.Y, m4.X, m4.Y);
+                string s3 = string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", m5.X, m5.Y, m6.X, m6.Y);
                 string s = s1 + " " + s2 + " " + s3;
                 path.Data = Geometry.Parse(s);
             }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -51,7 +52,7 @@ namespace IxreTo.Thumb
             {
                 path.StrokeDashArray = new DoubleCollection() { 8, 4 };
             }
-            path.Data = Geometry.Parse(string.Format("M {0},{1} L {2},{3}", 0, point.Y, MaxSize.Width, point.Y));
+            path.Data = Geometry.Parse(string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", 0, point.Y, MaxSize.Width, point.Y));
             return path;
         }
 
@@ -62,13 +63,13 @@ namespace IxreTo.Thumb
             {
                 y2 = point.Y;
                 double a = y2 - y1;
-                string snum = string.Format("M {0},{1} L {2},{3}", 0, y1, MaxSize.Width, y1);
+                string snum = string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", 0, y1, MaxSize.Width, y1);
                 foreach (double ratio in Ratios)
                 {
                     double y = y1 + a * ratio;
-                    snum += string.Format("M {0},{1} L {2},{3}", 0, y, MaxSize.Width, y);
+                    snum += string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", 0, y, MaxSize.Width, y);
                 }
-                snum += string.Format("M {0},{1} L {2},{3}", 0, y2, MaxSize.Width, y2);
+                snum += string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", 0, y2, MaxSize.Width, y2);
                 path.Data = Geometry.Parse(snum);
             }
         }

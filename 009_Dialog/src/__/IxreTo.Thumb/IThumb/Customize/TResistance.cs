@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using System.Globalization;
 
 namespace IxreTo.Thumb
 {
@@ -42,12 +43,12 @@ namespace IxreTo.Thumb
                 if (x1 == x2)
                     return;
                 double endX = x2 > x1 ? MaxSize.Width : 0;
-                string s = string.Format("M {0},{1} L {2},{3}", x1, y1, x2, y2);
+                string s = string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", x1, y1, x2, y2);
                 foreach (double k in new[] { 1.0, 2.0 / 3, 1.0 / 3 })
                 {
                     double y = y1 + (y2 - y1) * k;
                     double endY = y1 + (endX - x1) / (x2 - x1) * (y - y1);
-                    s += string.Format(" M {0},{1} L {2},{3}", x1, y1, endX, endY);
+                    s += string.Format(CultureInfo.InvariantCulture, " M {0},{1} L {2},{3}", x1, y1, endX, endY);
                 }
                 path.Data = Geometry.Parse(s);
             }

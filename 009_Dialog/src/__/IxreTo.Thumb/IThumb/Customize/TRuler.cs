@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -51,7 +52,7 @@ namespace IxreTo.Thumb
             Path path = shape as Path;
             if (path != null)
             {
-                path.Data = Geometry.Parse(string.Format("M {0},{1} L {2},{3}", X1, Y1, point.X, point.Y));
+                path.Data = Geometry.Parse(string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", X1, Y1, point.X, point.Y));
             }
             if (TextThumbList != null)
             {

@@ -44,7 +44,7 @@ namespace IxreTo.Thumb
             var item = shape as Path;
             if (item != null)
             {
-                item.Data = Geometry.Parse($"M {x1},{y1} L {point.X},{point.Y}");
+                item.Data = Geometry.Parse(FormattableString.Invariant($"M {x1},{y1} L {point.X},{point.Y}"));
             }
         }
 
@@ -58,7 +58,7 @@ namespace IxreTo.Thumb
                 double r = Math.Sqrt((x2 - x1) * (x2 - x1) + (y2 - y1) * (y2 - y1)) / 2;
                 if (r == 0)
                     return;
-                item.Data = Geometry.Parse($"M {x1},{y1} A {r},{r} 0 0 1 {x2},{y2}");
+                item.Data = Geometry.Parse(FormattableString.Invariant($"M {x1},{y1} A {r},{r} 0 0 1 {x2},{y2}"));
             }
         }
     }
