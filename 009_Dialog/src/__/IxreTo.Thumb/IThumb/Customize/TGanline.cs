@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Shapes;
@@ -60,16 +61,16 @@ namespace IxreTo.Thumb
                 double lastX_1_4 = x1 + (y2 < y1 ? y1 : MaxSize.Height - y1) / Math.Abs(y1 - y2) * i_1_4;
                 double lastX_1_3 = x1 + (y2 < y1 ? y1 : MaxSize.Height - y1) / Math.Abs(y1 - y2) * i_1_3;
                 double lastX_1_2 = x1 + (y2 < y1 ? y1 : MaxSize.Height - y1) / Math.Abs(y1 - y2) * i_1_2;
-                string s0 = string.Format("M {0},{1} L {2},{3}", x1, y1, MaxSize.Width, startY0);
-                string s1_8 = string.Format("M {0},{1} L {2},{3}", x1, y1, MaxSize.Width, startY1_8);
-                string s1_4 = string.Format("M {0},{1} L {2},{3}", x1, y1, MaxSize.Width, startY1_4);
-                string s1_3 = string.Format("M {0},{1} L {2},{3}", x1, y1, MaxSize.Width, startY1_3);
-                string s1_2 = string.Format("M {0},{1} L {2},{3}", x1, y1, MaxSize.Width, startY1_2);
+                string s0 = string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", x1, y1, MaxSize.Width, startY0);
+                string s1_8 = string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", x1, y1, MaxSize.Width, startY1_8);
+                string s1_4 = string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", x1, y1, MaxSize.Width, startY1_4);
+                string s1_3 = string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", x1, y1, MaxSize.Width, startY1_3);
+                string s1_2 = string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", x1, y1, MaxSize.Width, startY1_2);
                 double maxMinY = y2 < y1 ? 0 : MaxSize.Height;
-                string sB0 = string.Format("M {0},{1} L {2},{3}", x1, y1, lastX_1_8, maxMinY);
-                string sB1_8 = string.Format("M {0},{1} L {2},{3}", x1, y1, lastX_1_4, maxMinY);
-                string sB1_4 = string.Format("M {0},{1} L {2},{3}", x1, y1, lastX_1_3, maxMinY);
-                string sB1_3 = string.Format("M {0},{1} L {2},{3}", x1, y1, lastX_1_2, maxMinY);
+                string sB0 = string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", x1, y1, lastX_1_8, maxMinY);
+                string sB1_8 = string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", x1, y1, lastX_1_4, maxMinY);
+                string sB1_4 = string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", x1, y1, lastX_1_3, maxMinY);
+                string sB1_3 = string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", x1, y1, lastX_1_2, maxMinY);
 
                 string s = s0 + " " + s1_8 + " " + s1_4 + " " + s1_3 + " " + s1_2 + " " + sB0 + " " + sB1_8 + " " + sB1_4 + " " + sB1_3;
                 path.Data = Geometry.Parse(s);
