@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -54,7 +55,7 @@ namespace IxreTo.Thumb
             {
                 path.StrokeDashArray = new DoubleCollection() { 8, 4 };
             }
-            path.Data = Geometry.Parse(string.Format("M {0},{1} L {2},{3}", 0, point.Y, MaxSize.Width, point.Y));
+            path.Data = Geometry.Parse(string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", 0, point.Y, MaxSize.Width, point.Y));
             return path;
         }
 
@@ -66,8 +67,8 @@ namespace IxreTo.Thumb
                 string num = "";
                 for (int i = 0; i < count; i++)
                 {
-                    num += string.Format("M {0},{1} L {2},{3}", 0, point.Y, MaxSize.Width, point.Y);
-                    num += string.Format("M {0} , {1} L {2} , {3} ", point.X + offset * i, 0, point.X + offset * i, MaxSize.Height);
+                    num += string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", 0, point.Y, MaxSize.Width, point.Y);
+                    num += string.Format(CultureInfo.InvariantCulture, "M {0} , {1} L {2} , {3} ", point.X + offset * i, 0, point.X + offset * i, MaxSize.Height);
                 }
 
                 path.Data = Geometry.Parse(num);
@@ -84,22 +85,22 @@ namespace IxreTo.Thumb
                 string snum = "";
                 double x;
                 x = y1 + a * 0.0f;
-                snum += string.Format("M {0},{1} L {2},{3}", 0, x, MaxSize.Width, x);
+                snum += string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", 0, x, MaxSize.Width, x);
                 x = y1 + a * 0.191;
-                snum += string.Format("M {0},{1} L {2},{3}", 0, x, MaxSize.Width, x);
+                snum += string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", 0, x, MaxSize.Width, x);
                
                 x = y1 + a * 0.382;
-                snum += string.Format("M {0},{1} L {2},{3}", 0, x, MaxSize.Width, x);
+                snum += string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", 0, x, MaxSize.Width, x);
                 x = y1 + a * 0.5f;
-                snum += string.Format("M {0},{1} L {2},{3}", 0, x, MaxSize.Width, x);
+                snum += string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", 0, x, MaxSize.Width, x);
                
                 x = y1 + a * 0.618;
-                snum += string.Format("M {0},{1} L {2},{3}", 0, x, MaxSize.Width, x);
+                snum += string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", 0, x, MaxSize.Width, x);
               
                 x = y1 + a * 0.809;
-                snum += string.Format("M {0},{1} L {2},{3}", 0, x, MaxSize.Width, x);
+                snum += string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", 0, x, MaxSize.Width, x);
                 x = y1 + a * 1.0f;
-                snum += string.Format("M {0},{1} L {2},{3}", 0, x, MaxSize.Width, x);
+                snum += string.Format(CultureInfo.InvariantCulture, "M {0},{1} L {2},{3}", 0, x, MaxSize.Width, x);
                 path.Data = Geometry.Parse(snum);
             }
         }
