@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using System.Globalization;
 
 namespace IxreTo.Thumb
 {
@@ -44,7 +45,7 @@ namespace IxreTo.Thumb
                     double startY = m == 0 ? 0 : (0 - n) / m;
                     double endX = MaxSize.Width;
                     double endY = m == 0 ? 0 : (0 - n - a * endX) / m;
-                    string s = string.Format("M 0,{0} L {1},{2}", startY, endX, endY);
+                    string s = m == 0 ? string.Format(CultureInfo.InvariantCulture, "M {0},0 L {1},{2}", x1, x1, MaxSize.Height) : string.Format(CultureInfo.InvariantCulture, "M 0,{0} L {1},{2}", startY, endX, endY);
                     path.Data = Geometry.Parse(s);
                 }
                 else
@@ -57,21 +58,21 @@ namespace IxreTo.Thumb
                     double minMaxY = m == 0 ? 0 : (0 - n - a * lx2) / m;
                     if (a == 0)
                     {
-                        path.Data = Geometry.Parse(string.Format("M 0,{0} L {1},{2} M 0,{3} L {4},{5} M 0,{6} L {7},{8}",
+                        path.Data = Geometry.Parse(string.Format(CultureInfo.InvariantCulture, "M 0,{0} L {1},{2} M 0,{3} L {4},{5} M 0,{6} L {7},{8}",
                                                                  lx1, lx2, minMaxY, point.Y, MaxSize.Width, point.Y,
                                                                  2 * minMaxY - point.Y, MaxSize.Width, 2 * minMaxY - point.Y));
                     }
                     else if (m == 0)
                     {
-                        path.Data = Geometry.Parse(string.Format("M {0},0  L {1},{2} M {3},0 L {4},{5} M {6},0  L {7},{8}",
-                                                      lx2, lx2, MaxSize.Height, point.X, point.X, MaxSize.Height,
-                                                      2 * lx2 - point.X, 2 * lx2 - point.X, MaxSize.Height));
+                        path.Data = Geometry.Parse(string.Format(CultureInfo.InvariantCulture, "M {0},0  L {1},{2} M {3},0 L {4},{5} M {6},0  L {7},{8}",
+                                                      x1, x1, MaxSize.Height, point.X, point.X, MaxSize.Height,
+                                                      2 * x1 - point.X, 2 * x1 - point.X, MaxSize.Height));
                     }
                     else
                     {
                         double oldK = -a / m;//原線的k
                         m = point.Y - oldK * point.X;//新線的n
-                        path.Data = Geometry.Parse(string.Format("M 0,{0} L {1},{2} M 0,{3} L {4},{5} M 0,{6} L {7},{8}", lx1, lx2,
+                        path.Data = Geometry.Parse(string.Format(CultureInfo.InvariantCulture, "M 0,{0} L {1},{2} M 0,{3} L {4},{5} M 0,{6} L {7},{8}", lx1, lx2,
                                                                  minMaxY, m, MaxSize.Width, MaxSize.Width * oldK + m,
                                                                  2 * lx1 - m, MaxSize.Width, 2 * minMaxY - (MaxSize.Width * oldK + m)));
                     }
