@@ -34,10 +34,10 @@ namespace IxreTo.Thumb
                 double j = point.Y - y1;
                 double m = x1 - point.X;
                 double n = point.X * y1 - x1 * point.Y;
-                line.X1 = 0;
+                line.X1 = m == 0 ? x1 : 0;
                 line.Y1 = m == 0 ? 0 : (0 - n) / m;
-                line.X2 = MaxSize.Width;
-                line.Y2 = m == 0 ? 0 : (0 - n - j * line.X2) / m;
+                line.X2 = m == 0 ? x1 : MaxSize.Width;
+                line.Y2 = m == 0 ? MaxSize.Height : (0 - n - j * line.X2) / m;
             }
         }
     }

@@ -47,8 +47,8 @@ namespace IxreTo.Thumb
                 {
                     line.X2 = x1;
                     line.Y2 = y1;
-                    line.X1 = 0;
-                    line.Y1 = m == 0 ? 0 : (0 - n) / m;
+                    line.X1 = m == 0 ? x1 : 0;
+                    line.Y1 = m == 0 ? (j < 0 ? 0 : j > 0 ? MaxSize.Height : y1) : (0 - n) / m;
                 }
             }
         }
