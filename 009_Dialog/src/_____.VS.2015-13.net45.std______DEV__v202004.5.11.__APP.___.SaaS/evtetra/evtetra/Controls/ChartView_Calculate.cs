@@ -138,7 +138,7 @@ namespace IxreTo.AlsaRix.Controls
                     int count = 0;
                     foreach (Stock stock in DicStocks.Values)
                     {
-                        if (count % AnyDay == 0)
+                        if (count > 0 && count % AnyDay == 0)
                         {
                             if (Temps.Count > 0)
                             {
@@ -185,7 +185,7 @@ namespace IxreTo.AlsaRix.Controls
                             int cusMinuteTempCount = 0;//计数
                             foreach (Stock stock in Trend.Values)
                             {
-                                if (cusMinuteTempCount % truncateMoment == 0)
+                                if (cusMinuteTempCount > 0 && cusMinuteTempCount % truncateMoment == 0)
                                 {
                                     if (Temps.Count > 0)//设置涨跌
                                     { 
@@ -227,8 +227,8 @@ namespace IxreTo.AlsaRix.Controls
                             Stock realPreClose = Temps[Temps.Count - 2];
                             //临时计算最后一分K, 以实际分时线最后一个时间为计算基准
                             temp.Index["LastClosePrice"] = realPreClose.Close;
-                            temp.Index["RiseFall"] = temp.Close - realPreClose.Close;
-                            temp.Index["RiseFallRate"] = (temp.Close - realPreClose.Close) * 100 / realPreClose.Close;
+                            temp.Index["RiseFall"] = realCloseStockMinute.Close - realPreClose.Close;
+                            temp.Index["RiseFallRate"] = (realCloseStockMinute.Close - realPreClose.Close) * 100 / realPreClose.Close;
                             if (temp.Open == 0)
                                 temp.Open = realCloseStockMinute.Open;
                             temp.Close = realCloseStockMinute.Close;
