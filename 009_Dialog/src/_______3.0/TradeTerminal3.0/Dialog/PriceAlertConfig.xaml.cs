@@ -39,6 +39,10 @@ namespace IxreTo.AlsaRix.Dialog
         private void SetFormat()
         {
             SelectedQuote = comboBoxInstance.SelectedItem as Quote;
+            if (SelectedQuote == null)
+            {
+                return;
+            }
             InstrumentBaseInfo instrument = BLLFactory.Instance.InstrumentWhiteList.DataList.First(y => y.InstrumentCode == SelectedQuote.InstrumentCode && SelectedQuote.InstrumentId != 0);
             textBoxPriceCeiling1.NumberDecimalDigits = SelectedQuote.Precision;
             textBoxPriceFloor1.NumberDecimalDigits = SelectedQuote.Precision;
@@ -181,6 +185,10 @@ namespace IxreTo.AlsaRix.Dialog
         private void ButtonSava_Click(object sender, RoutedEventArgs e)
         {
             SelectedQuote = comboBoxInstance.SelectedItem as Quote;
+            if (SelectedQuote == null)
+            {
+                return;
+            }
             string instrumentCode = SelectedQuote.GoodsNo;
             string currentDominantContract = SelectedQuote.CurrentDominantContract;
             bool isAdd = false;
