@@ -44,6 +44,7 @@ namespace IxreTo.AlsaRix.Dialog
             PriceAlertList pl = new PriceAlertList();
             pl.Owner = Application.Current.MainWindow;
             pl.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            player.Stop();
             this.Hide();
             pl.ShowDialog();
         }
@@ -55,6 +56,7 @@ namespace IxreTo.AlsaRix.Dialog
 
         void ButtonClose_Click(object sender, RoutedEventArgs e)
         {
+            player.Stop();
             this.Hide();
         }
 
@@ -70,6 +72,7 @@ namespace IxreTo.AlsaRix.Dialog
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             e.Cancel = true;
+            player.Stop();
             this.Hide();
         }
     }
