@@ -454,8 +454,9 @@ namespace IxreTo.AlsaRix.Dialog
                 string[] temp = tb.Tag.ToString().Split(',');
                 min = int.Parse(temp[0]);
                 max = int.Parse(temp[1]);
-                int value = int.Parse(tb.Text + e.Text);
-                if (value >= min && value <= max)
+                string text = tb.Text.Remove(tb.SelectionStart, tb.SelectionLength).Insert(tb.SelectionStart, e.Text);
+                int value = int.Parse(text);
+                if (value <= max && (value >= min || text.Length < max.ToString().Length))
                     e.Handled = false;
                 else
                     e.Handled = true;
