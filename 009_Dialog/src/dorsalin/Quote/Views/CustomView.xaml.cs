@@ -627,6 +627,8 @@ namespace IxreTo.AlsaRix.Views
                 {
                     fourGrid.Panel01 = null;
                     fourGrid.Panel00 = panel;
+                    fourGrid.FourPanel00 = fourPanel;
+                    fourGrid.FourPanel01 = null;
                     if (parentGrid.RowDefinitions.Count > 1)
                     {
                         parentGrid.RowDefinitions.RemoveAt(1);
@@ -669,11 +671,13 @@ namespace IxreTo.AlsaRix.Views
             else//4窗口
             {
                 CurrentStackPanel = FindDockPanel(fourgrid);
-                int r = Grid.GetRow(grid.Children[0]);
-                int c = Grid.GetColumn(grid.Children[0]);
-                bool upperLeft = (c + r) == 1;
-                UIElement left = upperLeft ? grid.Children[1] : grid.Children[0];
-                UIElement right = upperLeft ? grid.Children[0] : grid.Children[1];
+                List<UIElement> parts = grid.Children.Cast<UIElement>().Where(x => !(x is GridSplitter)).ToList();
+                GridSplitter nestedSplitter = grid.Children.OfType<GridSplitter>().FirstOrDefault();
+                int r = Grid.GetRow(parts[0]);
+                int c = Grid.GetColumn(parts[0]);
+                bool upperLeft = (c + r) == 2;
+                UIElement left = upperLeft ? parts[1] : parts[0];
+                UIElement right = upperLeft ? parts[0] : parts[1];
                 grid.Children.Clear();
                 parentGrid.RowDefinitions.Clear();
                 parentGrid.ColumnDefinitions.Clear();
@@ -691,6 +695,8 @@ namespace IxreTo.AlsaRix.Views
                 }
                 parentGrid.Children.Add(left);
                 parentGrid.Children.Add(right);
+                if (nestedSplitter != null)
+                    parentGrid.Children.Add(nestedSplitter);
                 row = Grid.GetRow(parentGrid);
                 column = Grid.GetColumn(parentGrid);
                 if(left is Border)
@@ -1599,6 +1605,7 @@ namespace IxreTo.AlsaRix.Views
                     baseView.CustomSelected = true;
                     baseView.CustonViewFlag = true;
                     CurrentStackPanel.Child = baseView;
+                    SubSingle(CurrentStackPanel.Tag.ToString(), quote);
                     baseView.LoadStockOnFenshi(quote);
                     return;
                 }
@@ -2142,7 +2149,8 @@ namespace IxreTo.AlsaRix.Views
                             }
                         }
                     }
-                    SetScale(Root, parent, one / one, Math.Round((two / one), 1));
+                    if (one > 0)
+                        SetScale(Root, parent, one / one, Math.Round((two / one), 1));
                 }
             }
         }
