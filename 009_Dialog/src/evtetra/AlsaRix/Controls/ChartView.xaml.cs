@@ -268,6 +268,12 @@ namespace IxreTo.AlsaRix.Controls {
 		private void MainChart_Loaded(object sender, RoutedEventArgs e) {
 			BLL.BLLFactory.Instance.Quote.OnQuoteChanged += Quote_OnQuoteChanged;
 			Application.Current.MainWindow.PreviewKeyUp += ChartView_PreviewKeyUp;
+			if (!thread1.IsAlive) {
+				thread1 = new System.Threading.Thread(Timer_Tick);
+				thread1.Name = "[TH-001]-ChartView定时更新";
+				thread1.IsBackground = true;
+				thread1.Start();
+			}
 			Range = 100;
 			SetGroupHeight();
 		}
