@@ -187,10 +187,12 @@ namespace IxreTo.AlsaRix.Controls
         private List<Stock> UpdateLightning(ref bool reCalc)
         {
             List<Stock> ticks;
+            int first;
             lock (myLock)
             {
                 int count = Math.Min(LightningIndex, lightningRange);
-                ticks = LightningArray.Skip(LightningIndex - count).Take(count).Where(s => s != null).ToList();
+                first = LightningIndex - count;
+                ticks = LightningArray.Skip(first).Take(count).Where(s => s != null).ToList();
             }
             if (ticks.Count == 0)
             {
@@ -203,7 +205,7 @@ namespace IxreTo.AlsaRix.Controls
                 min -= PriceStep;
                 max += PriceStep;
             }
-            reCalc = CheckScale(reCalc, "L", min, max, ticks.Count, range);
+            reCalc = CheckScale(reCalc, "L", min, max, first, ticks.Count, range);
 
             StockChart.reCalcFlag = reCalc;
             MainChart.ShowMaxPrice(false);
