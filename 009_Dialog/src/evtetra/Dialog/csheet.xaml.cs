@@ -15,7 +15,7 @@ namespace IxreTo.AlsaRix.Dialog
     /// </summary>
     public partial class Csheet : Window
     {
-        string CurrentContract { get { return (comboBoxContract.SelectedItem as Entity.Quote).InstrumentCode; } }
+        string CurrentContract { get { var selected = comboBoxContract.SelectedItem as Entity.Quote; return selected == null ? null : selected.InstrumentCode; } }
 
         public static int DebugQuoteCount;//debug 实际有效个数
         public static int DebugAllQuoteCount;//debug 总个数
@@ -67,6 +67,7 @@ namespace IxreTo.AlsaRix.Dialog
             this.buyTypeA.Click += new RoutedEventHandler(this.BuyTypeA_Click);
 
             BLL.BLLFactory.Instance.Quote.OnQuoteChanged += Quote_OnQuoteChanged;
+            this.Closed += (s, e) => BLL.BLLFactory.Instance.Quote.OnQuoteChanged -= Quote_OnQuoteChanged;
         }
 
         private void Window_MouseLeftButtonDown_1(object sender, MouseButtonEventArgs e)
