@@ -324,8 +324,6 @@ namespace IxreTo.Chart
                 if (model.Name == _selectName)
                 {
                     double tmpValue = (MaxValue - MinValue) * (allowVerticalChange / ActualHeight);
-                    model.Points[0].Offset += allowHorizontalChange / PartWidth;
-                    model.Points[1].Offset += allowHorizontalChange / PartWidth;
 
                     if (model.Mode == LineMode.Ratio || model.Mode == LineMode.Golden)
                     {
@@ -333,6 +331,8 @@ namespace IxreTo.Chart
                     }
                     else
                     {
+                        model.Points[0].Offset += allowHorizontalChange / PartWidth;
+                        model.Points[1].Offset += allowHorizontalChange / PartWidth;
                         if (model.Points[0].Offset >= 1 || model.Points[0].Offset < 0)
                         {
                             int symbol = 0;
@@ -597,6 +597,14 @@ namespace IxreTo.Chart
             double max = 0;
             int start1 = Times.IndexOf(start);
             int end1 = Times.IndexOf(end);
+            if (start1 < 0)
+            {
+                start1 = Times.Count - 1;
+            }
+            if (end1 < 0)
+            {
+                end1 = Times.Count - 1;
+            }
             for (int i = start1; i <= end1; i++)
             {
                 if (max < StockList[i].High)
