@@ -142,6 +142,8 @@ namespace IxreTo.AlsaRix.Views
         /// <param name="e"></param>
         private void Quotation_Load(object sender, RoutedEventArgs e)
         {
+            BLLFactory.Instance.InstrumentSelfChoose.OnDataListChanged -= InstrumentSelfChoose_OnDataListChanged;
+            BLLFactory.Instance.InstrumentSelfChoose.OnDataListChanged += InstrumentSelfChoose_OnDataListChanged;
             Init();
 
             if (TypeList.Items.Count > 1)
