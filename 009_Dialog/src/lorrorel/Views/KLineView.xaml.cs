@@ -309,7 +309,7 @@ namespace IxreTo.AlsaRix.Views
             listPath.Clear();
             listPath.Add(KLineType.SelectedIndex);
             is_quote_init = false;
-            cur_klinetype_index = -1;
+            cur_klinetype_index = KLineType.SelectedIndex;
             Ticks.Clear();
             StockChart?.SetQuote(quote);
             CurrentInstrumentCode = quote.InstrumentCode;
