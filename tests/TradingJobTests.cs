@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using BLL;
 using BLL.LocalCache;
 using Common.Enum;
@@ -7,10 +9,12 @@ using Common.Model;
 using Common.NewModel;
 using Common.Struct;
 using Core.Dto;
+using Core.Setting;
 using Entity;
 using Entity.Struct;
 using IxreTo.AlsaRix.Core;
 using IxreTo.ViewModel;
+using Newtonsoft.Json;
 using ServiceProxy;
 using Xunit;
 using static AlsaRix.Tests.ServerFixture;
@@ -106,6 +110,12 @@ namespace AlsaRix.Tests
             }
             finally { F.Quote.OnQuoteChanged -= handler; }
             Assert.Same(F.Quote.GetQuoteByInstrumentCode("GC"), changed);
+
+            // the last price takes the colour of the new change when its sign flips
+            Until(() => { _fixture.Server.SetPrice("GC", 3000); return changed.LastPrice == 3000; });
+            Until(() => { _fixture.Server.SetPrice("GC", 1000); return changed.LastPrice == 1000; });
+            Assert.Equal(Quote.DOWN_FOREGROUND, changed.LastPriceForeground);
+            Until(() => { _fixture.Server.SetPrice("GC", 1890.3); return changed.LastPrice == 1890.3; });
         }
 
         [Fact]
@@ -123,6 +133,13 @@ namespace AlsaRix.Tests
             Assert.Equal("1", GlobalCache.CheckAlert(gc).AlertType);
             Assert.Null(GlobalCache.CheckAlert(gc));
             Assert.Contains("价格上限1:1895", GlobalCache.QuoteAlertHisList.Single().AlertMessage);
+
+            // the saved alerts are read back whole at start, however many there are
+            var saved = Enumerable.Range(0, 300).ToDictionary(i => "GC¤" + i, i => new QuoteAlert { GoodsCode = "GC", CurrentDominantContract = i.ToString(), AlertType = "1", PriceCeiling1 = 1895 });
+            File.WriteAllText(DataDirSetting.ApplicationSystemPath + "\\UserAlert.dll", JsonConvert.SerializeObject(saved));
+            typeof(OnStartupInit).GetMethod("InitAlert", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Assert.Equal(300, GlobalCache.QuoteAlertList.Count);
+            GlobalCache.QuoteAlertList = new Dictionary<string, QuoteAlert>();
         }
 
         [Fact]
