@@ -675,9 +675,9 @@ namespace IxreTo.AlsaRix.Views
                 GridSplitter nestedSplitter = grid.Children.OfType<GridSplitter>().FirstOrDefault();
                 int r = Grid.GetRow(parts[0]);
                 int c = Grid.GetColumn(parts[0]);
-                bool upperLeft = (c + r) == 2;
-                UIElement left = upperLeft ? parts[1] : parts[0];
-                UIElement right = upperLeft ? parts[0] : parts[1];
+                bool firstIsLowerRight = (c + r) == 2;
+                UIElement left = firstIsLowerRight ? parts[1] : parts[0];
+                UIElement right = firstIsLowerRight ? parts[0] : parts[1];
                 grid.Children.Clear();
                 parentGrid.RowDefinitions.Clear();
                 parentGrid.ColumnDefinitions.Clear();
