@@ -128,7 +128,7 @@ namespace Entity
             this.ProductCode = obj.productCode;
             this.InstrumentCode = obj.instrumentCode;
             this.InstrumentName = obj.instrumentName;
-            this.Precision = obj.exchange;
+            this.Precision = (decimal.GetBits((decimal)obj.tickSize)[3] >> 16) & 0xFF; // 最小变动价位的小数位数
             this.TradeUnit = obj.tradeUnit;
             this.TickSize = obj.tickSize;
 

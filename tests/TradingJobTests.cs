@@ -90,7 +90,7 @@ namespace AlsaRix.Tests
             Assert.Equal(1001, F.Login.LoginUser.UserID);
             Assert.Equal((string)_fixture.Server.UserInfo("trader")["token"], DispatcherConverter.Token);
             Assert.Equal(new[] { 1, 2, 5 }, F.Instrument.ProductCatList.Select(c => c.catId).OrderBy(i => i));
-            Assert.Contains(F.InstrumentWhiteList.DataList, i => i.InstrumentCode == "GC" && i.IsMain);
+            Assert.Contains(F.InstrumentWhiteList.DataList, i => i.InstrumentCode == "GC" && i.IsMain && i.Precision == 1);   // tick 0.1
             Assert.Contains(F.InstrumentWhiteList.DataList, i => i.InstrumentCode == "RB-2105");
             Until(() => F.Instrument.ProductList.All(p => p.GetOpenTimeRanges().Count == 3));
             Assert.Equal(4, F.Instrument.CurrencyList.Count);
