@@ -26,7 +26,9 @@ namespace Common.Struct
     {
         #region 组合交易品种信息
         public int goodsId;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 12)]
         public string goodsCode;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 20)]
         public string currentDominantContract;
         #endregion
         public int instrumentId;
@@ -70,6 +72,7 @@ namespace Common.Struct
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 50)]
         public string exchangeCloseTime;
 
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 50)]
         public string productId;
     }
     /// <summary>

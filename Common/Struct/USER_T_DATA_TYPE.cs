@@ -88,6 +88,7 @@ namespace Common.Struct{
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
     public struct ProtoBody_TradeHistoryReq
     {
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 50)]
         public string sessionId;
         public int userId;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 30)]
@@ -138,6 +139,7 @@ namespace Common.Struct{
         public int templateID;
         public int param1;
 
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 50)]
         public string message;
         //充值金额
         public float rechargeMoney;

@@ -6,6 +6,7 @@ namespace Common.Struct
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi, Pack = 1, Size = 0)]
     public struct ProtoBody_InstrumentBaseInfo
     {
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 20)]
         public String currentDominantContract;
         public Int32 instrumentId;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 12)]
@@ -34,6 +35,7 @@ namespace Common.Struct
         public String exchangeOpenTime;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 50)]
         public String exchangeCloseTime;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 50)]
         public String productId;
     }
 }
