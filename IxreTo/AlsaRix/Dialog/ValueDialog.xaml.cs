@@ -177,13 +177,13 @@ namespace IxreTo.AlsaRix.Dialog
                     if (order.Direction == Common.Enum.EnumDirection.Sell)
                     {
                         if ((tBox as Telerik.Windows.Controls.RadRangeBase).Value <= 0)
-                            (tBox as Telerik.Windows.Controls.RadRangeBase).Value = quote.LastPrice - ins.TickSize;
+                            (tBox as Telerik.Windows.Controls.RadRangeBase).Value = quote.LastPrice + ins.TickSize;
                         this._StopLossPrice[order] = tBox.ContentText;
                     }
                     else if (order.Direction == Common.Enum.EnumDirection.Buy)
                     {
                         if ((tBox as Telerik.Windows.Controls.RadRangeBase).Value <= 0)
-                            (tBox as Telerik.Windows.Controls.RadRangeBase).Value = quote.LastPrice + ins.TickSize;
+                            (tBox as Telerik.Windows.Controls.RadRangeBase).Value = quote.LastPrice - ins.TickSize;
                         this._StopLossPrice[order] = tBox.ContentText;
                     }
                 }
@@ -205,13 +205,13 @@ namespace IxreTo.AlsaRix.Dialog
                     if (order.Direction == Common.Enum.EnumDirection.Sell)
                     {
                         if ((tBox as Telerik.Windows.Controls.RadRangeBase).Value <= 0)
-                            (tBox as Telerik.Windows.Controls.RadRangeBase).Value = quote.LastPrice + ins.TickSize;
+                            (tBox as Telerik.Windows.Controls.RadRangeBase).Value = quote.LastPrice - ins.TickSize;
                         this._StopWinPrice[order] = tBox.ContentText;
                     }
                     else if (order.Direction == Common.Enum.EnumDirection.Buy)
                     {
                         if ((tBox as Telerik.Windows.Controls.RadRangeBase).Value <= 0)
-                            (tBox as Telerik.Windows.Controls.RadRangeBase).Value = quote.LastPrice - ins.TickSize;
+                            (tBox as Telerik.Windows.Controls.RadRangeBase).Value = quote.LastPrice + ins.TickSize;
                         this._StopWinPrice[order] = tBox.ContentText;
                     }
 
