@@ -88,7 +88,7 @@ namespace IxreTo.AlsaRix.Core
               
                 var task = client.GetStringAsync(ConfigurationManager.AppSettings["UpAddress"]);
                 task.Wait();
-                string newv = task.Result.Split('\n').Where(s => s.StartsWith("ProductVersion = ")).FirstOrDefault().Substring(17, 7);
+                string newv = task.Result.Split('\n').Where(s => s.StartsWith("ProductVersion = ")).FirstOrDefault().Substring(17).Trim();
                 string currV = Assembly.GetExecutingAssembly().GetName().Version.ToString();
                 if (newv != currV)
                 {
