@@ -373,6 +373,11 @@ namespace IxreTo.AlsaRix.Controls
             }
 
             double var5 = var4;
+            if (i > Math.Max(n1, n2) + n2 - 1)
+            {
+                var5 = (1 * var4 + (n2 - 1) * preStock.Index["VAR5"]) / n2;
+            }
+            stock.Index["VAR5"] = var5;
             double K = 3 * var4 - 2 * var5;
 
             stock.Index["J"] = K;
